@@ -1,0 +1,135 @@
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Data;
+using Grasshopper.Kernel.Types;
+using ZalviVio.Mappers;
+using Rhino.Geometry;
+using CalvaDor.Models;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Constants;
+namespace ZalviVio.Components.Nodes
+{
+    public class SkyCivCreateNodes : GH_Component
+    {
+        public override Guid ComponentGuid => new Guid("5F4FC61C-56D4-4C39-9A81-EAB26B9914CD");
+
+
+
+        public SkyCivCreateNodes() 
+          : base("SkyCivCreateNodes", "CreateNodes/CN",
+              "Component for Creating Nodes from List of Points or List of strings in {x,y,z} format specified via Panel.",
+              "SkyCiv",
+              IconConstants.GEOMETRY_SUBCATEGORY_NAME)
+        {
+        }
+
+        protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
+        {
+            pManager.AddGenericParameter("Points","P","3D Points",GH_ParamAccess.tree);
+           
+        }
+
+        protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
+        {
+            pManager.AddGenericParameter("Nodes", "N", "Nodes", GH_ParamAccess.list);
+            pManager.AddGenericParameter("Ids", "Ids", "Ids", GH_ParamAccess.list);
+
+        }
+
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+           List<Grasshopper.Kernel.Types.GH_ObjectWrapper> ptList = new List<Grasshopper.Kernel.Types.GH_ObjectWrapper>();
+          
+            Grasshopper.Kernel.Data.GH_Structure<Grasshopper.Kernel.Types.IGH_Goo> PointsTree = new Grasshopper.Kernel.Data.GH_Structure<Grasshopper.Kernel.Types.IGH_Goo>();
+            List<Grasshopper.Kernel.Types.GH_Point> points = new List<Grasshopper.Kernel.Types.GH_Point>();
+            List<Rhino.Geometry.Line> linesList = new List<Rhino.Geometry.Line>();
+            List<Grasshopper.Kernel.Types.GH_Curve> curveList = new List<Grasshopper.Kernel.Types.GH_Curve>();
+
+            DA.GetDataTree(0, out PointsTree);
+            List<Node> coordNodesList = new List<Node>();
+            bool isAllValid = true;
+            string invalidPts = "";
+            // Items are flattened across all branches in order, so one node is produced per valid
+            // point regardless of tree shape.
+            if (PointsTree != null)
+            {
+                for (var i = 0; i < PointsTree.Branches.Count; i++)
+                {
+                    var branch = PointsTree.Branches[i];
+                    for (var j = 0; j < branch.Count; j++)
+                    {
+                        var obj = branch[j];
+                        Type objType = obj.GetType();
+                        if (objType == typeof(GH_Point))
+                        {
+                            points.Add((GH_Point)obj);
+                        }
+                        else if (objType == typeof(GH_String))
+                        {
+                            GH_String gh_point = (GH_String)((object)obj);
+                            // Each line of a panel string is treated as one point, written as
+                            // "{x,y,z}".
+                            string[] gHPoints = ((GH_String)((object)obj)).Value.ToString().Split(new[] { '\r', '\n' });
+
+                            foreach (string item in gHPoints)
+                            {
+                                if (item == null || item == "")
+                                    continue;
+                                var newPt = item.Replace("{", "");
+                                newPt = newPt.Replace("}", "");
+                                if (newPt != null)
+                                {
+                                    // The line must contain at least three comma-separated
+                                    // numbers. Fewer throws an index error, non-numeric parts
+                                    // throw on parse, and extra parts are ignored.
+                                    string[] angleCsv = newPt.Split(',');
+                                    Rhino.Geometry.Point3d pt = new Point3d(double.Parse(angleCsv[0]), double.Parse(angleCsv[1]), double.Parse(angleCsv[2]));
+
+                                    if(pt.IsValid)
+                                    {
+                                        points.Add(new Grasshopper.Kernel.Types.GH_Point(pt));
+                                        // Every valid parsed point is also added to the active
+                                        // Rhino document, on each solve.
+                                        Rhino.RhinoDoc.ActiveDoc.Objects.AddPoint(pt);
+                                    }
+                                    else
+                                    {
+                                        isAllValid = false;
+                                        // Invalid entries are appended with no separator, so the
+                                        // error message runs them together.
+                                        invalidPts += item;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            if(!isAllValid)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Some of the points are not valid. Please correct or remove. Invalid points are ::" + invalidPts);
+            }
+            if (points.Count > 0)
+            {
+                foreach (GH_Point p in points)
+                {
+                    coordNodesList.Add(new Node(p.Value.X, p.Value.Y, p.Value.Z));
+                }
+               
+            }
+
+            // Only nodes are output; the Ids output stays empty.
+            DA.SetDataList(0, coordNodesList);
+            
+        }
+
+        protected override System.Drawing.Bitmap Icon
+        {
+            get
+            {
+                return global::ZalviVio.Properties.Resources.nodes;
+            }
+        }
+    }
+}

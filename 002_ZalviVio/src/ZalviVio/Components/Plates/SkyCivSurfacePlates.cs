@@ -1,0 +1,114 @@
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Data;
+using Grasshopper.Kernel.Types;
+using Rhino;
+using Rhino.Commands;
+using Rhino.Geometry;
+using Rhino.UI;
+using CalvaDor.Models;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Design;
+using System.Linq;
+using Constants;
+
+namespace ZalviVio.Components.Plates
+{
+    public class SkyCivSurfacePlates : GH_Component
+    {
+        public SkyCivSurfacePlates()
+          : base("SkyCivSurfacePlates", "SurfacePlate/MeshPlate",
+              "Component for creating plates from surfaces or meshed surfaces.",
+              "SkyCiv",
+              IconConstants.GEOMETRY_SUBCATEGORY_NAME)
+        {
+        }
+
+        protected override void RegisterInputParams(GH_Component.GH_InputParamManager pManager)
+        {
+            pManager.AddGenericParameter(
+                      "Surface/Mesh",
+                      "Surface/Mesh",
+                      "Surfaces or meshed surfaces from which the plates are to be created.",
+                      GH_ParamAccess.tree);
+            pManager.AddGenericParameter(
+                      "Plate Thickness",
+                      "PT",
+                      "Thickness of the plate.",
+                      GH_ParamAccess.item);
+            pManager.AddGenericParameter(
+                    "Material",
+                    "M",
+                    "Material of the plate.",
+                    GH_ParamAccess.item);
+            pManager.AddGenericParameter(
+                "Attrs",
+                "Attrs",
+                "Plate Attributes",
+                GH_ParamAccess.item);
+            // Only the plate attributes input may be left unconnected; surfaces, thickness and
+            // material must be supplied.
+            pManager[3].Optional = true;
+        }
+        protected override void RegisterOutputParams(GH_Component.GH_OutputParamManager pManager)
+        {
+            pManager.AddGenericParameter(
+                "Plate",
+                "Plate",
+                "List of plate object(s) created. The base index starts from 1. ",
+                GH_ParamAccess.list);
+        }
+
+
+        /// <summary>
+        /// Builds a rectangular planar surface from the first three nodes and adds it to the active
+        /// Rhino document. Needs at least three nodes; fewer throws on the array index, and
+        /// collinear nodes give an invalid plane.
+        /// </summary>
+        public static Rhino.Commands.Result PlanarSurface(RhinoDoc doc, List<Node> nodeList)
+        {
+
+
+            Rhino.Geometry.Point3d[] coords = nodeList.Select(x => new Point3d(x.X, x.Y, x.Z)).ToArray();
+
+            // The plane origin is the first node and its X axis points toward the second, so the
+            // surface starts at node 1.
+            Plane plane = new Plane(coords[0], coords[1], coords[2]);
+
+            // Width is the node 1 to node 2 distance and height the node 2 to node 3 distance. For
+            // nodes (0,0,0), (4,0,0), (4,3,0) this gives a 4 by 3 rectangle, and any fourth node
+            // is ignored.
+            Rhino.Geometry.PlaneSurface srf =
+                new PlaneSurface(plane, new Interval(0, coords[0].DistanceTo(coords[1])), new Interval(0, coords[1].DistanceTo(coords[2])));
+
+            Grasshopper.Kernel.Types.GH_Surface gH_Surface = new GH_Surface((Surface)srf);
+
+            // Adding to the document changes the Rhino model itself, so each call leaves another
+            // surface behind.
+            doc.Objects.Add(srf);
+            doc.Views.Redraw();
+            return Rhino.Commands.Result.Success;
+
+
+        }
+        protected override System.Drawing.Bitmap Icon
+        {
+            get
+            {
+
+                return global::ZalviVio.Properties.Resources.plate;
+            }
+        }
+
+
+        public override Guid ComponentGuid
+        {
+            // Grasshopper identifies saved component instances by this GUID, so it must stay
+            // fixed.
+            get { return new Guid("3D91ABDB-C4EE-4778-B320-05795651A94D"); }
+        }
+
+
+    }
+
+}

@@ -1,0 +1,83 @@
+using CalvaDor.Models;
+using System;
+using System.Collections.Generic;
+using Grasshopper.Kernel;
+using ZalviVio.Components;
+using Grasshopper.Kernel.Types;
+using Rhino.Geometry;
+using ZalviVio.Components.AreaLoads;
+using ZalviVio.Components.LineLoads;
+using ZalviVio.Components.PointLoads;
+using ZalviVio.Components.ModelSettings;
+using Grasshopper.Kernel.Special;
+using Grasshopper.Kernel.Parameters;
+
+namespace ZalviVio.Util
+{
+    /// <summary>
+    /// Collects the area loads produced by SkyCivAreaLoad components in a document, so that another
+    /// component can read them without a direct wire.
+    /// </summary>
+    public class AreaLoadUtil
+    {
+        public static List<AreaLoad> GetAllAreaLoads(GH_Document document, Guid instanceGuid)
+        {
+            var AllAreaLoads = new List<AreaLoad>();
+
+            foreach (var obj in document.Objects)
+            {
+                string name = obj.Name;
+
+                // Skips the calling component itself, so it never reads its own output while it is
+                // being solved.
+                if (instanceGuid == obj.InstanceGuid)
+                    continue;
+
+                if (obj is SkyCivAreaLoad)
+                {
+                    var comp = obj as SkyCivAreaLoad;
+                    if (comp != null)
+                    {
+                        // Only the first output is read, and only if it is a generic-object
+                        // parameter; any other parameter type is ignored.
+                        var param = comp.Params.Output[0] as Param_GenericObject;
+
+                        if (param != null && !param.VolatileData.IsEmpty)
+                        {
+                            // This outer loop runs once per item in the volatile data, while the
+                            // inner loops already visit every branch, so each load is added once
+                            // per item. With two loads, four entries come back.
+                            for (var i = 0; i < param.VolatileDataCount; i++)
+                            {
+                                var branchless = param.VolatileData.PathCount;
+                                for (var j = 0; j < branchless; j++)
+                                {
+                                    var branch = param.VolatileData.get_Branch(j);
+                                    // The branch is cast to a list of goo. A branch of any other
+                                    // type throws here.
+                                    var temp = (List<IGH_Goo>)(object)branch;
+                                    for (int l = 0; l <= temp.Count - 1; l++)
+                                    {
+                                        // Items are filtered by their type name, so only goo that
+                                        // reports itself as "Area Load" is kept.
+                                        if (temp[l].TypeName == "Area Load")
+                                        {
+                                            var node = (AreaLoad)(object)temp[l];
+                                            AllAreaLoads.Add(node);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+
+            }
+
+
+            // The result is empty when no SkyCivAreaLoad component has data.
+            return AllAreaLoads;
+        }
+
+    }
+}

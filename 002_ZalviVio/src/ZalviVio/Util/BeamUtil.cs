@@ -1,0 +1,113 @@
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Parameters;
+using Grasshopper.Kernel.Types;
+using CalvaDor.Models;
+using System.Collections.Generic;
+
+namespace ZalviVio.Util
+{
+    /// <summary>
+    /// Collects members from the member components on the canvas, in document order.
+    /// </summary>
+    public class BeamUtil
+    {
+        /// <summary>
+        /// The instance is compared as a string, so a null instanceGuid never matches and no
+        /// component is skipped.
+        /// </summary>
+        public static List<Member> GetAllMembers(GH_Document document, string instanceGuid = null)
+        {
+            List<Member> members = new List<Member>();
+
+            // List all objects in the loaded document
+            foreach (var obj in document.Objects)
+            {
+                if (obj.InstanceGuid.ToString() == instanceGuid)
+                {
+                    // Skip current instance
+                    continue;
+                }
+
+                if (obj is Components.Members.SkyCivMemberFromBLC)
+                {
+                    // Cast object to our component (or some other grasshopper component)
+                    Components.Members.SkyCivMemberFromBLC component = obj as Components.Members.SkyCivMemberFromBLC;
+
+                    if (component != null)
+                    {
+                        // Get the Members output and evaluate the results
+                        Param_GenericObject output = component.Params.Output[0] as Param_GenericObject;
+
+                        if (output != null && !output.VolatileData.IsEmpty)
+                        {
+                            // Only the first branch of the output is read; data in any later
+                            // branch is not collected.
+                            int pathCount = 1;
+                            for (int i = 0; i < pathCount; i++)
+                            {
+                                // Get all the data within the branch
+                                List<IGH_Goo> values = (List<IGH_Goo>)output.VolatileData.get_Branch(i);
+
+                                for (int ii = 0; ii <= values.Count - 1; ii++)
+                                {
+                                    IGH_Goo value = values[ii];
+
+                                    // CastTo filters out goo that cannot become a Member. The
+                                    // extra null check covers a cast that succeeds but yields
+                                    // null.
+                                    if (value != null && value.CastTo(out Member r))
+                                    {
+                                        if (r != null)
+                                        {
+                                            // Add the member in the list
+                                            members.Add(r);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+                else if (obj is Components.Members.SkyCivMemberFromPoints)
+                {
+                    // Cast object to our component (or some other grasshopper component)
+                    Components.Members.SkyCivMemberFromPoints component = obj as Components.Members.SkyCivMemberFromPoints;
+
+                    if (component != null)
+                    {
+                        // Get the Members output and evaluate the results
+                        Param_GenericObject output = component.Params.Output[0] as Param_GenericObject;
+
+                        if (output != null && !output.VolatileData.IsEmpty)
+                        {
+                            // Same single-branch read as above, applied to members built from
+                            // points.
+                            int pathCount = 1;
+                            for (int i = 0; i < pathCount; i++)
+                            {
+                                // Get all the data within the branch
+                                List<IGH_Goo> values = (List<IGH_Goo>)output.VolatileData.get_Branch(i);
+
+                                for (int ii = 0; ii <= values.Count - 1; ii++)
+                                {
+                                    IGH_Goo value = values[ii];
+
+                                    if (value != null && value.CastTo(out Member r))
+                                    {
+                                        if (r != null)
+                                        {
+                                            // Add the member in the list
+                                            members.Add(r);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+
+            return members;
+        }
+    }
+}

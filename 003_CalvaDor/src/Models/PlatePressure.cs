@@ -1,0 +1,33 @@
+using Newtonsoft.Json;
+
+namespace CalvaDor.Models
+{
+    /// <summary>
+    /// Pressure on the plate given by PlateId. The magnitudes are read in the axes named by Axes.
+    /// </summary>
+    public class PlatePressure: BaseSeldeZa
+    {
+        /// <summary>
+        /// Initializes an instance of the <see cref="PlatePressure"/> class.
+        /// </summary>
+        public PlatePressure(int index, string name) : base(index)
+        {
+            Name = name;
+        }
+
+        [JsonProperty("name")]
+        public string Name { get; set; }
+        [JsonProperty("plate_id")]
+        public int PlateId { get; set; }
+        [JsonProperty("x_mag")]
+        public double XMag { get; set; }
+        [JsonProperty("y_mag")]
+        public double YMag { get; set; }
+        [JsonProperty("z_mag")]
+        public double ZMag { get; set; }
+        [JsonProperty("load_group")]
+        public string LoadGroup { get; set; }
+        [JsonProperty("axes")]
+        public string Axes { get; set; }
+    }
+}
