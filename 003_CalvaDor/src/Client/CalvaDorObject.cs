@@ -8,7 +8,7 @@ namespace CalvaDor.Client
     {
         public CalvaDorResponse Request(SkyCivRequestObject requestObj)
         {
-            var client = new SkyCivWebClient(URL: "https://api.skyciv.com:8085/v3");
+            var client = new SkyCivWebClient(URL: System.Environment.GetEnvironmentVariable("CALVADOR_API_URL") ?? "https://api.skyciv.com:8085/v3");
             // The timeout comes from the request's own options, so each call can choose its own.
             int timeout = requestObj.options.Timeout;
             var response = client.PostRequest(requestObj, timeout);

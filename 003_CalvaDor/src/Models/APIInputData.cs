@@ -14,7 +14,7 @@ namespace CalvaDor.Models
         public string FilePath { get; set; }
         public string JobName { get; set; }
         public bool RepairCheck { get; set; }
-        public SeldeZaModelObject ModelObject { get; set; }
+        public SkyCivModelObject ModelObject { get; set; }
         public string JsonModel { get; set; }
         /// <summary>
         /// The load combination count is kept as a string, and it starts at "0" until combinations

@@ -18,6 +18,18 @@ namespace CalvaDor.Models
             Name = name;
         }
 
+        public Material() : base(0) { }
+
+        public Material(int index, string name, double elasticityModulus, double density, double poissonsRatio, double yieldStrength, double ultimateStrength, string materialClass) : this(index, name)
+        {
+            Elasticity_modulus = elasticityModulus;
+            Density = density;
+            Poissons_ratio = poissonsRatio;
+            YieldStrength = yieldStrength;
+            UltimateStrength = ultimateStrength;
+            Class = materialClass;
+        }
+
         /// <summary>
         /// The schema version is sent as a string, not a number.
         /// </summary>

@@ -17,6 +17,16 @@ namespace CalvaDor.Models
         /// <param name="index"></param>
         public Moment(int index) : base(index) { }
         public Moment(int index, string name) : base(index) { Name = name; }
+        public Moment() : base(0) { }
+        public Moment(int index, string type, int node) : base(index) { Type = type; Node = node; }
+        public Moment(int index, string type, int node, double x, double y, double z, string loadGroup) : this(index, type, node)
+        {
+            XMag = x;
+            YMag = y;
+            ZMag = z;
+            LoadGroup = loadGroup;
+        }
+        public Moment(int index, string type, int member, double position) : base(index) { Type = type; Member = member; this.position = position; }
 
         [JsonProperty("name")]
         public string Name { get; set; }
@@ -27,8 +37,12 @@ namespace CalvaDor.Models
         [JsonProperty("z_mag")]
         public double ZMag { get; set; }
         [JsonProperty("load_group")]
-        public string LoadGroup { get; set; }
+        public string LoadGroup { get; set; } = "LG";
         [JsonProperty("node")]
         public int Node { get; set; }
+        [JsonProperty("member")]
+        public int Member { get; set; }
+        [JsonProperty("position")]
+        public double position { get; set; }
     }
 }

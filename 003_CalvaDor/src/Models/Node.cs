@@ -16,6 +16,8 @@ namespace CalvaDor.Models
         [JsonProperty("z")]
         public double Z = 0.0;
 
+        public Node(double x, double y, double z) : this(0, x, y, z) { }
+
         public Node(int index, double x, double y, double z) : base(index)
         {
             X = Math.Round(x, 5);

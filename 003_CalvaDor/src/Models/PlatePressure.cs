@@ -15,6 +15,8 @@ namespace CalvaDor.Models
             Name = name;
         }
 
+        public PlatePressure() : base(0) { }
+
         [JsonProperty("name")]
         public string Name { get; set; }
         [JsonProperty("plate_id")]
@@ -29,5 +31,22 @@ namespace CalvaDor.Models
         public string LoadGroup { get; set; }
         [JsonProperty("axes")]
         public string Axes { get; set; }
+        [JsonProperty("type", NullValueHandling = NullValueHandling.Ignore)]
+        public string Type { get; set; }
+        [JsonProperty("attributes", NullValueHandling = NullValueHandling.Ignore)]
+        public PlatePressureAttributes Attributes { get; set; }
+    }
+
+    /// <summary>
+    /// The three nodes and magnitudes that define a linearly varying (non-uniform) pressure.
+    /// </summary>
+    public class PlatePressureAttributes
+    {
+        [JsonProperty("nodes")]
+        public int[] Nodes { get; set; }
+        [JsonProperty("mags")]
+        public double[] Mags { get; set; }
+        [JsonProperty("direction")]
+        public string Direction { get; set; }
     }
 }

@@ -6,6 +6,12 @@ namespace CalvaDor.Models
     /// </summary>
     public class SectionProperties
     {
+        public string Name { get; set; }
+        public float Version { get; set; }
+        public int MaterialId { get; set; }
+        public double ShearAreaY { get; set; } = 0.0;
+        public double ShearAreaZ { get; set; } = 0.0;
+        public object Aux { get; set; }
         public string shape { get; set; }
         public double Iy { get; set; } = 0.0;
         public double Iz { get; set; } = 0.0;

@@ -16,6 +16,8 @@ namespace CalvaDor.Models
             Name = name;
         }
 
+        public SelfWeight() : base(0) { }
+
         [JsonProperty("name")]
         public string Name { get; set; }
         /// <summary>

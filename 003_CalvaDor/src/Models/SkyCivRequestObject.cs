@@ -27,10 +27,19 @@ namespace CalvaDor.Models
     /// <summary>
     /// The index is handed to the base class; Node is the node this support restrains.
     /// </summary>
-    public class Support: BaseSkyCiv
+    public class Support: BaseSeldeZa
     {
         [JsonProperty("node")]
         public int Node = 0;
+        /// <summary>
+        /// "node" for a support on Node, "line" for one along the nodes listed in Nodes.
+        /// </summary>
+        [JsonProperty("type")]
+        public string Type = "node";
+        [JsonProperty("nodes", NullValueHandling = NullValueHandling.Ignore)]
+        public string Nodes;
+        [JsonProperty("direction_code")]
+        public string DirectionCode = "BBBBBB";
 
         /// <summary>
         /// Each support defaults to a six-character code, one character per translation and
@@ -56,6 +65,8 @@ namespace CalvaDor.Models
         /// Spring stiffnesses stay 0 with this overload, so only the restraint code defines the
         /// support.
         /// </summary>
+        public Support() : base(0) { }
+
         public Support(int index, int node, string restraint_Code): base(index)
         {
             Node = node;

@@ -923,7 +923,7 @@ namespace SeldeZa.Tests
         public void AddCustomLoadCombination_Should_AddToSeldeZaModelObject()
         {
             // Arrange
-            var model = new CalvaDor.Models.SeldeZaModelObject();
+            var model = new CalvaDor.Models.SkyCivModelObject();
             var name = "Name";
             var criteria = "Criteria";
             var options = "{ 'Factor1': 1.0, 'Factor2': 2.0 }";
@@ -1009,7 +1009,7 @@ namespace SeldeZa.Tests
                 Key = "YOUR_API_KEY"
             };
 
-            var apiRequest = new SeldeZaRequestObject
+            var apiRequest = new SkyCivRequestObject
             {
                 Auth = apiAuth,
             };
