@@ -239,7 +239,7 @@ public class CustomAssembleAttributes : GH_ComponentAttributes
         //C# code for Beam
         if (e.Button == MouseButtons.Left)
         {
-            if (BeamAddBounds.Contains(e.CanvasLocation))
+            if (((RectangleF)BeamAddBounds).Contains(e.CanvasLocation))
             {
                 Param_GenericObject param = new Param_GenericObject();
                 param.Optional = true;
@@ -262,7 +262,7 @@ public class CustomAssembleAttributes : GH_ComponentAttributes
         if (e.Button == MouseButtons.Left)
         {
 
-            if (BeamMinusBounds.Contains(e.CanvasLocation))
+            if (((RectangleF)BeamMinusBounds).Contains(e.CanvasLocation))
             {
                 // Only the most recently listed matching input is removed, and only after the user
                 // confirms the removal.
@@ -286,7 +286,7 @@ public class CustomAssembleAttributes : GH_ComponentAttributes
         //C# code for Plate
         if (e.Button == MouseButtons.Left)
         {
-            if (PlateAddBounds.Contains(e.CanvasLocation))
+            if (((RectangleF)PlateAddBounds).Contains(e.CanvasLocation))
             {
                 Param_GenericObject param = new Param_GenericObject();
                 param.Optional = true;
@@ -306,7 +306,7 @@ public class CustomAssembleAttributes : GH_ComponentAttributes
         if (e.Button == MouseButtons.Left)
         {
 
-            if (PlateMinusBounds.Contains(e.CanvasLocation))
+            if (((RectangleF)PlateMinusBounds).Contains(e.CanvasLocation))
             {
                 IGH_Param lastParameter = Owner.Params.Input.FindLast(x => x.Name.Contains("Plate") && !x.Name.Contains("PlatePressure"));
                 if (lastParameter != null)
@@ -330,7 +330,7 @@ public class CustomAssembleAttributes : GH_ComponentAttributes
         //C# code for Support
         if (e.Button == MouseButtons.Left)
         {
-            if (SupportAddBounds.Contains(e.CanvasLocation))
+            if (((RectangleF)SupportAddBounds).Contains(e.CanvasLocation))
             {
                 Param_GenericObject param = new Param_GenericObject();
                 param.Optional = true;
@@ -348,7 +348,7 @@ public class CustomAssembleAttributes : GH_ComponentAttributes
         if (e.Button == MouseButtons.Left)
         {
 
-            if (SupportMinusBounds.Contains(e.CanvasLocation))
+            if (((RectangleF)SupportMinusBounds).Contains(e.CanvasLocation))
             {
                 // Unlike beams and plates, supports and loads are removed without a confirmation
                 // prompt.
@@ -366,7 +366,7 @@ public class CustomAssembleAttributes : GH_ComponentAttributes
         //C# code for Nodal Load
         if (e.Button == MouseButtons.Left)
         {
-            if (NodalAddBounds.Contains(e.CanvasLocation))
+            if (((RectangleF)NodalAddBounds).Contains(e.CanvasLocation))
             {
                 Param_GenericObject param = new Param_GenericObject();
                 param.Optional = true;
@@ -386,7 +386,7 @@ public class CustomAssembleAttributes : GH_ComponentAttributes
         if (e.Button == MouseButtons.Left)
         {
 
-            if (NodalMinusBounds.Contains(e.CanvasLocation))
+            if (((RectangleF)NodalMinusBounds).Contains(e.CanvasLocation))
             {
                 IGH_Param lastParameter = Owner.Params.Input.FindLast(x => x.Name.Contains("PointLoads"));
 
@@ -402,7 +402,7 @@ public class CustomAssembleAttributes : GH_ComponentAttributes
         //C# code for Dist Load
         if (e.Button == MouseButtons.Left)
         {
-            if (DistAddBounds.Contains(e.CanvasLocation))
+            if (((RectangleF)DistAddBounds).Contains(e.CanvasLocation))
             {
                 Param_GenericObject param = new Param_GenericObject();
                 param.Optional = true;
@@ -420,7 +420,7 @@ public class CustomAssembleAttributes : GH_ComponentAttributes
         if (e.Button == MouseButtons.Left)
         {
 
-            if (DistMinusBounds.Contains(e.CanvasLocation))
+            if (((RectangleF)DistMinusBounds).Contains(e.CanvasLocation))
             {
                 IGH_Param lastParameter = Owner.Params.Input.FindLast(x => x.Name.Contains("DistLoads"));
 

@@ -60,7 +60,7 @@ public class CustomModelWriterAttributes : GH_ComponentAttributes
         //C# code for Launch 
         if (e.Button == MouseButtons.Left)
         {
-            if (LaunchS3DBounds.Contains(e.CanvasLocation))
+            if (((RectangleF)LaunchS3DBounds).Contains(e.CanvasLocation))
             {
                 // The owner must be a GhcSkyCivModelWriter; its JsonFileName is appended to the
                 // polling path so the platform can find this upload.

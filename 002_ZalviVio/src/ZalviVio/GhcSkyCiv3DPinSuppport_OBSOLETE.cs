@@ -1,10 +1,8 @@
-using GhcSkyCivPlugin.Params.Load;
 using Grasshopper.Kernel;
 using CalvaDor;
 using System;
 using System.Collections.Generic;
 using ZalviVio.Properties;
-using CalvaDor.ModelObject.InterfaceDataObjects;
 
 namespace ZalviVio
 {
@@ -24,7 +22,7 @@ namespace ZalviVio
         public GhcSkyCiv3DPinSuppport_OBSOLETE()
           : base("SkyCiv3DPinSupport", "3DPin Support",
             "Support Component for offering 3DPin Support",
-            "SkyCiv", Constants.IconConstants.SUPPORTS_SUBCATEGORY_NAME)
+            "SkyCiv", global::Constants.IconConstants.SUPPORTS_SUBCATEGORY_NAME)
         {
         }
 
@@ -64,7 +62,7 @@ namespace ZalviVio
             // points connected the list stays empty.
             DA.GetDataList("Point", points);
             // The same restraint string applies to every point in the list.
-            var pointSupport = new CalvaDor.CalvaDorSupportObj(points, restraintsString);
+            var pointSupport = new global::CalvaDor.CalvaDorSupportObj(points, restraintsString);
             DA.SetData("Support", pointSupport);
         }
 

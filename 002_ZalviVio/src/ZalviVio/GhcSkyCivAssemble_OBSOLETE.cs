@@ -412,7 +412,7 @@ namespace ZalviVio
                 {
                     modifiedNodes = new List<Node>();
                 }
-                var tempScDict = new Dictionary<int, CalvaDor.Models.Section>();
+                var tempScDict = new Dictionary<int, global::CalvaDor.Models.Section>();
 
 
                 foreach (var currentMemBeams in memberBeams)
@@ -451,7 +451,7 @@ namespace ZalviVio
                     // Later beams with the same section keep the first material.
                     if (!tempScDict.ContainsKey(currentXsecId))
                     {
-                        var sectionObject = new CalvaDor.Models.Section
+                        var sectionObject = new global::CalvaDor.Models.Section
                         {
                             MaterialId = currentMaterial
                         };

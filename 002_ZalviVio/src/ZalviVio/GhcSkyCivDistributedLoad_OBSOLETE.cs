@@ -49,8 +49,8 @@ namespace ZalviVio
         /// </summary>
         Dictionary<string, CalvaDorDistLoadDefinition> distLoads;
 
-        Dictionary<string, CalvaDor.Models.Node> startNodeDict = new Dictionary<string, CalvaDor.Models.Node>();
-        Dictionary<string, CalvaDor.Models.Node> endNodeDict = new Dictionary<string, CalvaDor.Models.Node>();
+        Dictionary<string, global::CalvaDor.Models.Node> startNodeDict = new Dictionary<string, global::CalvaDor.Models.Node>();
+        Dictionary<string, global::CalvaDor.Models.Node> endNodeDict = new Dictionary<string, global::CalvaDor.Models.Node>();
 
 
         /// <summary>

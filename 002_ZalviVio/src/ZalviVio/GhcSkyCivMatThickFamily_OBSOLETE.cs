@@ -8,7 +8,6 @@ using Newtonsoft.Json.Linq;
 using System.Net.Http;
 using Grasshopper.GUI;
 using ZalviVio.Util;
-using ZalviVio.Util.Section;
 using ZalviVio.Constants;
 using Grasshopper.GUI.Canvas;
 using Constants;

@@ -4,11 +4,9 @@ using System.Windows.Forms;
 using Grasshopper.Kernel;
 using System.Drawing;
 
-using ZalviVio.Util.Section;
 using Grasshopper.Kernel.Special;
 using ZalviVio.Constants;
 using System.IO;
-using ZalviVio.Infrastructure;
 using System.Security.Principal;
 using Grasshopper.GUI.Canvas;
 using Constants;

@@ -30,7 +30,7 @@ namespace ZalviVio
         private CheckBox divideAll;
         private int loadCounter = 0;
         public GhcSkyCivPointNodalLoad_OBSOLETE()
-          : base("SkyCivPointNodalLoad", "PointNodalLoad","Point Load on Nodes", "SkyCiv", Constants.IconConstants.LOADS_SUBCATEGORY_NAME)
+          : base("SkyCivPointNodalLoad", "PointNodalLoad","Point Load on Nodes", "SkyCiv", global::Constants.IconConstants.LOADS_SUBCATEGORY_NAME)
         {
 		}
 
@@ -113,12 +113,12 @@ namespace ZalviVio
             nodalListBox.Columns.Add(zColumn);
 
             // populate beam nodal coordinates on the list view control
-            Dictionary<string, CalvaDor.Models.Node> nodeList = new Dictionary<string, CalvaDor.Models.Node>();
+            Dictionary<string, global::CalvaDor.Models.Node> nodeList = new Dictionary<string, global::CalvaDor.Models.Node>();
             foreach (GH_ObjectWrapper wrapper in Params.Input[0].VolatileData.AllData(true))
             {
                 global::CalvaDor.CalvaDorBeam b = (global::CalvaDor.CalvaDorBeam)wrapper.Value;
-                Dictionary<string, CalvaDor.Models.Node> nodes = b.calvaDorNodes.nodes;
-                foreach (KeyValuePair<string, CalvaDor.Models.Node> nds in nodes)
+                Dictionary<string, global::CalvaDor.Models.Node> nodes = b.calvaDorNodes.nodes;
+                foreach (KeyValuePair<string, global::CalvaDor.Models.Node> nds in nodes)
                 {
                     if (!nodeList.ContainsKey(nds.Key))
                     {
@@ -152,7 +152,7 @@ namespace ZalviVio
                 } 
             } 
 
-            foreach (KeyValuePair<string, CalvaDor.Models.Node> jkl in nodeList)
+            foreach (KeyValuePair<string, global::CalvaDor.Models.Node> jkl in nodeList)
             {
                 ListViewItem lvi = new ListViewItem(new string[] { jkl.Value.X.ToString(), jkl.Value.Y.ToString(), jkl.Value.Z.ToString() });
                 nodalListBox.Items.Add(lvi);

@@ -12,7 +12,7 @@ namespace ZalviVio
     public class GhcSkyCivRollerXSupport_OBSOLETE : GH_Component
     {
         public GhcSkyCivRollerXSupport_OBSOLETE()
-        : base("SkyCivRollerXSupport", "RollerX Support", "Support Component for offering RollerX Support", "SkyCiv", Constants.IconConstants.SUPPORTS_SUBCATEGORY_NAME)
+        : base("SkyCivRollerXSupport", "RollerX Support", "Support Component for offering RollerX Support", "SkyCiv", global::Constants.IconConstants.SUPPORTS_SUBCATEGORY_NAME)
         {
         }
 

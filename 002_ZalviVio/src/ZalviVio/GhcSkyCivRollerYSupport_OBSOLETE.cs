@@ -12,7 +12,7 @@ namespace ZalviVio
     public class GhcSkyCivRollerYSupport_OBSOLETE : GH_Component
     {
         public GhcSkyCivRollerYSupport_OBSOLETE()
-        : base("SkyCivRollerYSupport", "RollerY Support", "Support Component for offering RollerY Support", "SkyCiv", Constants.IconConstants.SUPPORTS_SUBCATEGORY_NAME)
+        : base("SkyCivRollerYSupport", "RollerY Support", "Support Component for offering RollerY Support", "SkyCiv", global::Constants.IconConstants.SUPPORTS_SUBCATEGORY_NAME)
         {
         }
 

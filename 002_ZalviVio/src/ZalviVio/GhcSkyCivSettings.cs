@@ -15,7 +15,7 @@ namespace ZalviVio
 {
     /// <summary>
     /// Exposes the unit system as one settings object. It is "Metric" until a saved file supplies
-    /// another value.
+    /// another value or the settings form applies one.
     /// </summary>
     public class GhcSkyCivSettings : GH_Component
     {
@@ -107,6 +107,9 @@ namespace ZalviVio
         {
             //This is the new form for Unit system entry
             SkyCivSettingsForm skyCivSettingsForm = new SkyCivSettingsForm();
+            unitSysBox = skyCivSettingsForm.UnitSystemBox;
+            skyCivSettingsForm.ApplyButton.Click += ApplyChangedSettings;
+            skyCivSettingsForm.HelpLink.LinkClicked += HelpLinkClicked;
             // The settings form is modal, so this call blocks until the user closes it.
             DialogResult diagForm = skyCivSettingsForm.ShowDialog();
           

@@ -4,7 +4,6 @@ using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.Plugin;
-using Grasshopper.Special;
 using Newtonsoft.Json.Linq;
 using Rhino.Geometry;
 using CalvaDor.Models;
@@ -83,7 +82,7 @@ namespace ZalviVio
         public GhcSeldeZaCrossSecFamily_OBSOLETE()
           : base("SeldeZaCrossSection", "Sections & Materials",
               "Component for setting the Family,code,Size and Shapes along with Material",
-              "SeldeZa", Constants.IconConstants.SECTIONS_SUBCATEGORY_NAME)
+              "SeldeZa", global::Constants.IconConstants.SECTIONS_SUBCATEGORY_NAME)
         {
         }
 

@@ -1,4 +1,4 @@
-using GhcSeldeZaPlugin;
+using GhcSkyCivPlugin;
 using Newtonsoft.Json;
 
 namespace ZalviVio.CalvaDor

@@ -52,7 +52,7 @@ namespace ZalviVio.CalvaDor
         public string Nodes { get; set; }
 
         [JsonIgnore]
-        public Dictionary<int, CalvaDor.Models.Node> NodeDict { get; set; }
+        public Dictionary<int, global::CalvaDor.Models.Node> NodeDict { get; set; }
 
         [JsonProperty("material_id")]
         public int MaterialId { get; set; }
@@ -87,13 +87,13 @@ namespace ZalviVio.CalvaDor
         public bool Triangle { get; set; } = false;
 
         [JsonIgnore]
-        public CalvaDor.Models.Node NodeCoordinatesA { get; set; }
+        public global::CalvaDor.Models.Node NodeCoordinatesA { get; set; }
         [JsonIgnore]
-        public CalvaDor.Models.Node NodeCoordinatesB { get; set; }
+        public global::CalvaDor.Models.Node NodeCoordinatesB { get; set; }
         [JsonIgnore]
-        public CalvaDor.Models.Node NodeCoordinatesC { get; set; }
+        public global::CalvaDor.Models.Node NodeCoordinatesC { get; set; }
 
         [JsonIgnore]
-        public CalvaDor.Models.Node NodeCoordinatesD { get; set; }
+        public global::CalvaDor.Models.Node NodeCoordinatesD { get; set; }
     }
 }

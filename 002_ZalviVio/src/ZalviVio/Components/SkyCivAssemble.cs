@@ -92,7 +92,7 @@ namespace ZalviVio.Components
                 // document. With three distinct nodes it stands at 4, and that is the first id
                 // handed to a new member endpoint below.
                 int startPointIndex = 1;
-                nodes = NodeUtil.GetAllNodes(this.OnPingDocument(), (List<Guid>)null);
+                nodes = NodeUtil.GetAllNodes(this.OnPingDocument(), (string)null);
                 foreach (Node node in nodes)
                 {
                     // Duplicate nodes keep the id of their first occurrence. The map relies on

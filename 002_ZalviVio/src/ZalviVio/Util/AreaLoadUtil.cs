@@ -6,9 +6,7 @@ using ZalviVio.Components;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 using ZalviVio.Components.AreaLoads;
-using ZalviVio.Components.LineLoads;
 using ZalviVio.Components.PointLoads;
-using ZalviVio.Components.ModelSettings;
 using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Parameters;
 

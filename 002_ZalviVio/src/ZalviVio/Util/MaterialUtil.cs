@@ -6,6 +6,7 @@ using CalvaDor.Models;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using File = System.IO.File;
 
 namespace ZalviVio.Util
 {

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.IO;
 using static ZalviVio.Constants.ParamNameConstants;
 using static ZalviVio.Constants.PathConstants;
+using File = System.IO.File;
 
 namespace ZalviVio.Util
 {

@@ -20,6 +20,7 @@ using System.Windows.Forms;
 using ClosedXML.Excel;
 using static CalvaDor.Constant.APIConstants.Enums;
 using ZalviVio.Models;
+using File = System.IO.File;
 
 namespace ZalviVio.Components.Analysis
 {
@@ -423,7 +424,7 @@ namespace ZalviVio.Components.Analysis
 
             Report report = new Report();
             report.JobName = JobName;
-            report.FileType = CalvaDor.Constant.APIConstants.Enums.FileType.PDF; 
+            report.FileType = global::CalvaDor.Constant.APIConstants.Enums.FileType.PDF; 
 
             functionFields.Add(new Function(GlobalConstants.FUNCTION_S3D_REPORT_ANALYSIS, reportArgs));
 

@@ -134,9 +134,9 @@ namespace ZalviVio.Components.AreaLoads
                             int node_id = NodeUtil.GetNodeId(nodes, node);
                             all_corner_nodes.Add(node_id);
                         }
-                        else if (type == typeof(CalvaDor.Models.Node))
+                        else if (type == typeof(global::CalvaDor.Models.Node))
                         {
-                            CalvaDor.Models.Node temp = (CalvaDor.Models.Node)node_gh_object.Value;
+                            global::CalvaDor.Models.Node temp = (global::CalvaDor.Models.Node)node_gh_object.Value;
                             // A Node object brings its own Index, so no lookup in the document
                             // nodes is needed.
                             int node_id = temp.Index;

@@ -4,11 +4,8 @@ using System;
 using Grasshopper.Kernel;
 using System.Collections.Generic;
 using ZalviVio.CalvaDor;
-using ZalviVio.UI;
 using ZalviVio;
 using ZalviVio.Constants;
-using SkyCivUnits.Converters;
-using SkyCivUnits;
 using GH_IO.Serialization;
 
 namespace ZalviVio.Components.DistributedLoads

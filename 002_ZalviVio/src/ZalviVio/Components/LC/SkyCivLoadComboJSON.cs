@@ -16,7 +16,7 @@ namespace ZalviVio.Components.LC
     public class SkyCivLoadComboJSON : BaseComponent
     {
         public SkyCivLoadComboJSON()
-          : base("SkyCivLoadCombosJSON", "LoadComboJSON", "Component for creating load combinations via JSON.", "SkyCiv", Constants.IconConstants.LOAD_COMBOS_SUBCATEGORY_NAME)
+          : base("SkyCivLoadCombosJSON", "LoadComboJSON", "Component for creating load combinations via JSON.", "SkyCiv", global::Constants.IconConstants.LOAD_COMBOS_SUBCATEGORY_NAME)
         { }
 
         /// <summary>

@@ -75,7 +75,7 @@ namespace ZalviVio.Components.Mat
             var foundMaterials =
             (from x in jarray
              where ((x != null && x.HasValues && (String)x["name"] == materialSelected))
-             select new CalvaDor.Models.Material()
+             select new global::CalvaDor.Models.Material()
              {
                  Name = (String)x["name"],
                  Density = (x["density"] != null && !String.IsNullOrWhiteSpace(x["density"].ToString())) ? (double)x["density"] : 0,

@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using System;
 using Rhino.Geometry;
 using CalvaDor.Models;
-using CalvaDor.Util;
 using System.Collections.Generic;
 using System.Security.Policy;
 using Grasshopper.Kernel.Special;
@@ -32,7 +31,7 @@ namespace ZalviVio.Components.Members
         public SkyCivMemberAttrs()
         : base("SkyCivMemberAttrs", "Member Attributes/MA",
             "Component for Creating Member Attributes", "SkyCiv",
-            Constants.IconConstants.GEOMETRY_SUBCATEGORY_NAME)
+            global::Constants.IconConstants.GEOMETRY_SUBCATEGORY_NAME)
         {
         }
 

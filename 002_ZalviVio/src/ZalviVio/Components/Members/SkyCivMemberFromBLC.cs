@@ -8,7 +8,6 @@ using System;
 using Rhino.Geometry;
 using Rhino.Geometry.Collections;
 using CalvaDor.Models;
-using CalvaDor.Util;
 using System.Collections.Generic;
 using System.Security.Policy;
 
@@ -30,7 +29,7 @@ namespace ZalviVio.Components.Members
         public SkyCivMemberFromBLC()
         : base("SkyCivMemberFromBLC", "CreateBeam/CreateMember",
             "Component for Converting Brep/Line/Curve to Member/Beam and Associate Cross Section with it.", "SkyCiv",
-            Constants.IconConstants.GEOMETRY_SUBCATEGORY_NAME)
+            global::Constants.IconConstants.GEOMETRY_SUBCATEGORY_NAME)
         {
         }
 

@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using System;
 using Rhino.Geometry;
 using CalvaDor.Models;
-using CalvaDor.Util;
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.Policy;
@@ -32,7 +31,7 @@ namespace ZalviVio.Components.Members
                 "Component for converting points to beam and Associate Cross Section with it." +
                 "While doing this it will create beams from points in a sequential manner i.e n, n+1 point " +
                 "will make 1 beam & so on.", "SkyCiv",
-                Constants.IconConstants.GEOMETRY_SUBCATEGORY_NAME)
+                global::Constants.IconConstants.GEOMETRY_SUBCATEGORY_NAME)
             {
             }
 

@@ -32,7 +32,7 @@ namespace ZalviVio.Components.Meshing
         public SkyCivMeshComponent()
           : base("SkyCivMeshComponent", "Mesher",
               "Component to perform meshing using SkyCiv's powerful mesher.",
-              "SkyCiv", Constants.IconConstants.MESH_SUBCATEGORY_NAME)
+              "SkyCiv", global::Constants.IconConstants.MESH_SUBCATEGORY_NAME)
         {
         }
         /// <summary>

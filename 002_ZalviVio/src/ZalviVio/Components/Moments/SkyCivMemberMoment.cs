@@ -7,10 +7,7 @@ using CalvaDor.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZalviVio.Mappers;
 using ZalviVio.Models;
-using ZalviVio.Helpers;
-using ZalviVio.UI;
 using Grasshopper.GUI;
 using Constants;
 namespace ZalviVio.Components.Moments

@@ -4,9 +4,6 @@ using Grasshopper.Kernel;
 using Rhino.Geometry;
 using CalvaDor;
 using CalvaDor.Models;
-using ZalviVio.Utility;
-using Skyciv.Models.API;
-using ZalviVio.DataModels;
 using ZalviVio.CalvaDor;
 
 

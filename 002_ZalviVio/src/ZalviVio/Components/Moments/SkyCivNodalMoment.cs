@@ -86,7 +86,7 @@ namespace ZalviVio.Components.Moments
 
             // Collect all the node IDs
             List<int> inputNodeIDs = null;
-            List<CalvaDor.Models.Node> inputNodesNew = null;
+            List<global::CalvaDor.Models.Node> inputNodesNew = null;
 
             // Only the first item decides how the whole list is read. Every later item goes
             // through the same dynamic access, so all items must be of that first item's type.
@@ -103,27 +103,27 @@ namespace ZalviVio.Components.Moments
             if ( inputNodes[0].GetType() == typeof(Point3d) )
             {
                 nodeType = "NodeCoord";
-                inputNodesNew = new List<CalvaDor.Models.Node>();
+                inputNodesNew = new List<global::CalvaDor.Models.Node>();
 
                 foreach( var node in inputNodes)
                 {
-                    inputNodesNew.Add(new CalvaDor.Models.Node(node.X, node.Y, node.Z));
+                    inputNodesNew.Add(new global::CalvaDor.Models.Node(node.X, node.Y, node.Z));
                 }
             }
             else if ( inputNodes[0].GetType() == typeof(Grasshopper.Kernel.Types.GH_Point))
             {
                 nodeType = "NodeCoord";
-                inputNodesNew = new List<CalvaDor.Models.Node>();
+                inputNodesNew = new List<global::CalvaDor.Models.Node>();
 
                 foreach (var node in inputNodes)
                 {
-                    inputNodesNew.Add(new CalvaDor.Models.Node(node.Value.X, node.Value.Y, node.Value.Z));
+                    inputNodesNew.Add(new global::CalvaDor.Models.Node(node.Value.X, node.Value.Y, node.Value.Z));
                 }
             }
-            else if (inputNodes[0].GetType() == typeof(CalvaDor.Models.Node))
+            else if (inputNodes[0].GetType() == typeof(global::CalvaDor.Models.Node))
             {
                 nodeType = "Node";
-                inputNodesNew = new List<CalvaDor.Models.Node>();
+                inputNodesNew = new List<global::CalvaDor.Models.Node>();
 
                 foreach (var node in inputNodes)
                 {

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using ZalviVio.CalvaDor;
 using ZalviVio.Properties;
-using CalvaDor.Enum;
 using CalvaDor.Models;
 using ZalviVio.Components.Moments;
 using Constants;
@@ -20,7 +19,7 @@ namespace ZalviVio.Components.Moments
         public SkyCivNodalMomentVec()
           : base("SkyCivNodalMomentVec", "NodalMoment_Vec",
               "Component for creating nodal moments by specifying x,y,z magnitudes via vector.",
-              "SkyCiv", Constants.IconConstants.MOMENTS_SUBCATEGORY_NAME)
+              "SkyCiv", global::Constants.IconConstants.MOMENTS_SUBCATEGORY_NAME)
         { }
 
         protected override void RegisterInputParams(GH_InputParamManager pManager)

@@ -1,7 +1,6 @@
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
-using ZalviVio.Mappers;
 using Rhino.Geometry;
 using CalvaDor.Models;
 using System;

@@ -4,11 +4,8 @@ using System;
 using System.Collections.Generic;
 using Rhino.Geometry;
 using CalvaDor.Models;
-using ZalviVio.UI;
 using ZalviVio.CalvaDor;
 using ZalviVio.Constants;
-using SkyCivUnits.Converters;
-using SkyCivUnits;
 using System.Drawing;
 
 namespace ZalviVio.Components.PointLoads

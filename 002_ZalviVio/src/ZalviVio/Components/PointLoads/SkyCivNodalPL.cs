@@ -10,7 +10,6 @@ using ZalviVio.Constants;
 using GH_IO;
 using ZalviVio.CalvaDor;
 using CalvaDor.Models;
-using static ZalviVio.Components.Beams.SkyCivBeamId;
 using ZalviVio.Components.Loads;
 
 namespace ZalviVio.Components.PointLoads
@@ -78,7 +77,7 @@ namespace ZalviVio.Components.PointLoads
             else
             { 
                 List<int> nodeIds = null;
-                List<CalvaDor.Models.Node> nodeCoordinates = null;
+                List<global::CalvaDor.Models.Node> nodeCoordinates = null;
 
                 // The type of the first item decides how the whole list is read, and every later
                 // item is treated as that same type. If the first item is none of the four handled
@@ -98,7 +97,7 @@ namespace ZalviVio.Components.PointLoads
                 else if (nodeType == typeof(Rhino.Geometry.Point3d))
                 {
                     nodeInputType = "NodeCoord";
-                    nodeCoordinates = new List<CalvaDor.Models.Node>();
+                    nodeCoordinates = new List<global::CalvaDor.Models.Node>();
 
                     foreach (dynamic node in nodeObject)
                     {
@@ -108,17 +107,17 @@ namespace ZalviVio.Components.PointLoads
                 else if (nodeType == typeof(Grasshopper.Kernel.Types.GH_Point))
                 {
                     nodeInputType = "NodeCoord";
-                    nodeCoordinates = new List<CalvaDor.Models.Node>();
+                    nodeCoordinates = new List<global::CalvaDor.Models.Node>();
 
                     foreach (dynamic node in nodeObject)
                     {
                         nodeCoordinates.Add(new Node(node.Value.X, node.Value.Y, node.Value.Z));
                     }
                 }
-                else if (nodeType == typeof(CalvaDor.Models.Node))
+                else if (nodeType == typeof(global::CalvaDor.Models.Node))
                 {
                     nodeInputType = "Node";
-                    nodeCoordinates = new List<CalvaDor.Models.Node>();
+                    nodeCoordinates = new List<global::CalvaDor.Models.Node>();
 
                     foreach (dynamic node in nodeObject)
                     {

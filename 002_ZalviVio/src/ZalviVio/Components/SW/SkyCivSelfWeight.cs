@@ -42,7 +42,7 @@ namespace ZalviVio.Components.SW
             DA.GetData(2, ref zMag);
             DA.GetData(3, ref loadGroup);
 
-            CalvaDor.Models.SelfWeight selfWeight = new CalvaDor.Models.SelfWeight();
+            global::CalvaDor.Models.SelfWeight selfWeight = new global::CalvaDor.Models.SelfWeight();
             selfWeight.XMag = xMag;
             selfWeight.YMag = yMag;
             selfWeight.ZMag = zMag;

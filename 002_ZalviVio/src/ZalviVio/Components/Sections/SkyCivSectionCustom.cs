@@ -9,10 +9,6 @@ using Grasshopper.Kernel.Types;
 using Grasshopper.Kernel.Parameters;
 
 using CalvaDor.Models;
-using CalvaDor.Models.Loads;
-using CalvaDor.Models.Reactions;
-using CalvaDor.Models.Results.Requests;
-using CalvaDor.Models.Results.Responses;
 using ZalviVio.Util;
 using Material = CalvaDor.Models.Material;
 using Constants;
