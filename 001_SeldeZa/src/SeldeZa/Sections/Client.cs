@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using SeldeZa.Sections.factory;
-using SeldeZa.Sections.Helpers;
 
 namespace SeldeZa.Sections
 {

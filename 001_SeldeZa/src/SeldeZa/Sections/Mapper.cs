@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
-using SeldeZa.Sections.Helpers;
 
 namespace SeldeZa.Sections
 {

@@ -208,13 +208,14 @@ namespace SeldeZa.Sections
                 double ISkyCivt = seldeZaDims[2] * _inches2mm;
 
                 return (deviation(ISeldeZaD, D), deviation(ISkyCivt, t), 0);
-            }else if(profile == RHS && shape == "Rectangular HSS" || (profile == RHS && (shape == "Rectangular hollow sections" || MapShape(name).Contains(RHS)))){
+            }else if(profile == RHS && shape == "Rectangular HSS" || (profile == RHS && (shape.StartsWith("Rect") || MapShape(name).Contains(RHS)))){
                 double D = dims[0];
                 double B = dims[1];
                 double t = dims[2];
-                double SeldeZaD = seldeZaDims[0] * _inches2mm;
-                double SeldeZaB = seldeZaDims[1] * _inches2mm;
-                double SkyCivt = seldeZaDims[2] * _inches2mm;
+                double k = shape == "Rectangular HSS" ? _inches2mm : 1;
+                double SeldeZaD = seldeZaDims[0] * k;
+                double SeldeZaB = seldeZaDims[1] * k;
+                double SkyCivt = seldeZaDims[2] * k;
 
                 return (deviation(SeldeZaD, D), deviation(SeldeZaB, B), deviation(SkyCivt, t));
             }else if(profile == W && shape == UB){
@@ -268,13 +269,13 @@ namespace SeldeZa.Sections
             else if((profile == UB || profile == UC || profile == WB || profile == WC) && (shape == UB || shape == UC || shape == WB || shape == WC))
             {
                 double h = dims[0];
-                double W = dims[1];
+                double W = dims[dims.Length - 1];
                 double skycivh = seldeZaDims[0];
-                double seldezaW = seldeZaDims[1];
+                double seldezaW = seldeZaDims[seldeZaDims.Length - 1];
 
                 return (deviation(skycivh, h), deviation(seldezaW, W), 0);
 
-            }else if((profile == Channels || profile == "American standard channels" || profile == "HP shapes" || profile == "Miscellaneous channels") && (shape == Channels || shape == "American standard channels" || shape == "HP shapes" || shape == "Miscellaneous channels"))
+            }else if((profile == Channels || profile == "American standard channels" || profile == "HP shapes" || profile == "Miscellaneous channels" || profile == "C shapes") && (shape == Channels || shape == "American standard channels" || shape == "HP shapes" || shape == "Miscellaneous channels" || shape == "C shapes"))
             {
                 double h = dims[0];
                 double W = dims[1];

@@ -51,7 +51,7 @@ namespace cs_section_mapper.util
                 }
                 else if ((familyName != null && (familyName.Contains("Rectangular") || familyName.Contains("Square")) ||
                  (familyName.Contains("Tube") && familyName.ToLower().Contains("square")) || (familyName.Contains("Tube")
-                && familyName.ToLower().Contains("rectangle"))))
+                && familyName.ToLower().Contains("rectang"))))
                 {
                     shape = "hollow rectangle";
                 }

@@ -250,15 +250,15 @@ namespace SeldeZa.Sections.Country
         /// Only the American equal angles family is looked up, under the "Equal angles" key. Any
         /// other family, or a missing key or a null node on the way, gives null.
         /// </summary>
-        public override JToken GetSections((string Section, string Material, string FamilyNam) path, JObject Json)
+        public override JToken GetSections((string, string, string) path, JObject Json)
         {
             JToken sections = null;
             try
             {
 
-                if (path.FamilyNam == AMERICAN_EQUAL_ANGLES)
+                if (path.Item3 == AMERICAN_EQUAL_ANGLES)
                 { 
-                    sections = Json[path.Section][path.Material]["Equal angles"];
+                    sections = Json[path.Item1][path.Item2]["Equal angles"];
                 }
                 
             }

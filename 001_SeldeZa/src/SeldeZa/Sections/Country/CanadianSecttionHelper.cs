@@ -40,7 +40,7 @@ namespace SeldeZa.Sections.Country
             var family = "";
             // Tests are substring matches taken in order, so the first folder name that matches
             // wins and later branches never see it.
-            if (parentFilePath.Contains("C Channel"))
+            if (parentFilePath.Contains("C Channel") && !parentFilePath.Contains("MC Channel"))
             {
                 family = "C shapes";
             }
