@@ -2,9 +2,12 @@ using Rhino.Geometry;
 using CalvaDor.Models;
 using System;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
 using System.Collections.Generic;
 using ZalviVio.CalvaDor;
 using ZalviVio;
+using ZalviVio.Components.PointLoads;
+using ZalviVio.Util;
 using ZalviVio.Constants;
 using GH_IO.Serialization;
 
@@ -103,6 +106,53 @@ namespace ZalviVio.Components.DistributedLoads
             return inputList;
         }
 
+
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            List<IGH_Goo> members = new List<IGH_Goo>();
+            List<Vector3d> startVector = new List<Vector3d>();
+            List<Vector3d> endVector = new List<Vector3d>();
+            string axes = "Global";
+            string distanceType = "Percentage";
+            List<double> startPosition = new List<double>();
+            List<double> endPosition = new List<double>();
+            List<string> loadGroup = new List<string>();
+
+            if (!DA.GetDataList(0, members)) return;
+            DA.GetDataList(1, startVector);
+            DA.GetDataList(2, endVector);
+            DA.GetData(3, ref axes);
+            DA.GetData(4, ref distanceType);
+            DA.GetDataList(5, startPosition);
+            DA.GetDataList(6, endPosition);
+            DA.GetDataList(7, loadGroup);
+
+            // One load per member. Without end positions the load runs to the member end (100 %),
+            // and a missing load group is "LG".
+            IdCount = members.Count;
+            startVector = ProcessVecListForDefaults(startVector);
+            endVector = ProcessVecListForDefaults(endVector);
+            startPosition = ProcessListForDefaults(startPosition);
+
+            List<Member> docMembers = BeamUtil.GetAllMembers(OnPingDocument());
+            List<DL> loads = new List<DL>();
+            for (int i = 0; i < IdCount; i++)
+            {
+                int member = SkyCivMemberPL.MemberId(members[i], docMembers, out Member found);
+                loads.Add(new DL
+                {
+                    Member = member,
+                    X_mag_A = startVector[i].X, X_mag_B = endVector[i].X,
+                    Y_mag_A = startVector[i].Y, Y_mag_B = endVector[i].Y,
+                    Z_mag_A = startVector[i].Z, Z_mag_B = endVector[i].Z,
+                    Position_A = SkyCivMemberPL.Percent(startPosition[i], distanceType, found),
+                    Position_B = i < endPosition.Count ? SkyCivMemberPL.Percent(endPosition[i], distanceType, found) : 100,
+                    load_group = i < loadGroup.Count ? loadGroup[i] : "LG",
+                    Axes = axes.ToLower()
+                });
+            }
+            DA.SetDataList(0, loads);
+        }
 
         protected override System.Drawing.Bitmap Icon => Properties.Resources.distributed_load;
         public override bool Write(GH_IWriter writer)

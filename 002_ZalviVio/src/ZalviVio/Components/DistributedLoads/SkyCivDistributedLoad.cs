@@ -4,7 +4,10 @@ using System.Linq;
 using GH_IO.Serialization;
 using ZalviVio.Constants;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
+using ZalviVio.Components.PointLoads;
 using ZalviVio.Properties;
+using ZalviVio.Util;
 using CalvaDor.Models;
 using ParamNameConstants = ZalviVio.Constants.ParamNameConstants;
 
@@ -107,6 +110,63 @@ namespace ZalviVio.Components.DistributedLoads
             }
             return inputList;
 
+        }
+
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            List<IGH_Goo> members = new List<IGH_Goo>();
+            List<double>[] mags = { XStart, XEnd, YStart, YEnd, ZStart, ZEnd };
+            string axes = "Global";
+            string distanceType = "Percentage";
+            List<double> startPosition = new List<double>();
+            List<double> endPosition = new List<double>();
+            List<string> loadGroup = new List<string>();
+
+            if (!DA.GetDataList(0, members)) return;
+            // Inputs 1 to 6 fill the magnitude fields in the order of mags; they are emptied first
+            // because the fields outlive a solve.
+            for (int k = 0; k < mags.Length; k++)
+            {
+                mags[k].Clear();
+                DA.GetDataList(k + 1, mags[k]);
+            }
+            DA.GetData(7, ref axes);
+            DA.GetData(8, ref distanceType);
+            DA.GetDataList(9, startPosition);
+            DA.GetDataList(10, endPosition);
+            DA.GetDataList(11, loadGroup);
+
+            if (mags.All(m => m.Count == 0))
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "At least one of the magnitude needs to be specified.");
+                return;
+            }
+
+            // One load per member, over the whole member unless positions are given.
+            IdCount = members.Count;
+            foreach (List<double> mag in mags) ProcessListForDefaults(mag);
+            ProcessListForDefaults(startPosition);
+            ProcessListForDefaults(endPosition, 100);
+            ProcessListForDefaults(loadGroup, "LG");
+
+            List<Member> docMembers = BeamUtil.GetAllMembers(OnPingDocument());
+            List<DL> loads = new List<DL>();
+            for (int i = 0; i < IdCount; i++)
+            {
+                int member = SkyCivMemberPL.MemberId(members[i], docMembers, out Member found);
+                loads.Add(new DL
+                {
+                    Member = member,
+                    X_mag_A = XStart[i], X_mag_B = XEnd[i],
+                    Y_mag_A = YStart[i], Y_mag_B = YEnd[i],
+                    Z_mag_A = ZStart[i], Z_mag_B = ZEnd[i],
+                    Position_A = SkyCivMemberPL.Percent(startPosition[i], distanceType, found),
+                    Position_B = SkyCivMemberPL.Percent(endPosition[i], distanceType, found),
+                    load_group = loadGroup[i],
+                    Axes = axes.ToLower()
+                });
+            }
+            DA.SetDataList(0, loads);
         }
 
         protected override System.Drawing.Bitmap Icon => Resources.distributed_load;

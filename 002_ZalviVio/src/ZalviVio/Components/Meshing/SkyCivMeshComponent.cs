@@ -2,6 +2,7 @@ using System.Drawing;
 using CalvaDor.Models;
 using Grasshopper.Kernel;
 using System;
+using System.Collections.Generic;
 using Grasshopper.Kernel.Parameters;
 using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
@@ -24,8 +25,7 @@ using Rhino.Geometry.Collections;
 namespace ZalviVio.Components.Meshing
 {
     /// <summary>
-    /// Grasshopper component that only declares inputs and an output for surface meshing; it has no
-    /// SolveInstance of its own, so nothing is computed here.
+    /// Grasshopper component that meshes plates and surfaces into a regular grid of elements.
     /// </summary>
     public class SkyCivMeshComponent : GH_Component
     {
@@ -64,6 +64,66 @@ namespace ZalviVio.Components.Meshing
         {
 
             pManager.AddGenericParameter("Mesh", "Mesh", "Meshed Surfaces", GH_ParamAccess.list);
+        }
+
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            List<IGH_Goo> items = new List<IGH_Goo>();
+            string elements = "";
+            double granularity = 1;
+            // The meshing method (input 2) is required, but this plain grid mesher has no method to
+            // choose.
+            if (!DA.GetDataList(0, items) || !DA.GetData(1, ref elements) || !DA.GetData(3, ref granularity)) return;
+
+            // Granularity is the element size as a share of the plate's sides: 0.25 gives 4 by 4
+            // quads, or 16 triangles on a triangular plate. Quadrilateral element types give quads
+            // on 4-corner plates, anything else two triangles per grid cell.
+            int n = (int)Math.Ceiling(1 / granularity);
+            bool quads = elements.IndexOf("Quad", StringComparison.OrdinalIgnoreCase) >= 0;
+            List<Mesh> meshes = new List<Mesh>();
+            foreach (IGH_Goo item in items)
+            {
+                // Plates give their corners, surfaces their corner vertices; other items are passed
+                // over.
+                Point3d[] c = item.CastTo(out Plate plate) ? plate.NodeCoordArr.Select(p => new Point3d(p.X, p.Y, p.Z)).ToArray()
+                    : (item as GH_Surface)?.Value.Vertices.Select(x => x.Location).ToArray();
+                if (c == null) continue;
+
+                bool tri = c.Length == 3;
+                Mesh mesh = new Mesh();
+                int[,] id = new int[n + 1, n + 1];
+                for (int i = 0; i <= n; i++)
+                {
+                    for (int j = 0; j <= (tri ? n - i : n); j++)
+                    {
+                        double u = (double)i / n, v = (double)j / n;
+                        id[i, j] = mesh.Vertices.Add(tri ? c[0] + (c[1] - c[0]) * u + (c[2] - c[0]) * v
+                            : (c[0] * (1 - u) + c[1] * u) * (1 - v) + (c[3] * (1 - u) + c[2] * u) * v);
+                    }
+                }
+                for (int i = 0; i < n; i++)
+                {
+                    for (int j = 0; j < (tri ? n - i : n); j++)
+                    {
+                        if (tri)
+                        {
+                            mesh.Faces.AddFace(id[i, j], id[i + 1, j], id[i, j + 1]);
+                            if (i + j < n - 1) mesh.Faces.AddFace(id[i + 1, j], id[i + 1, j + 1], id[i, j + 1]);
+                        }
+                        else if (quads)
+                        {
+                            mesh.Faces.AddFace(id[i, j], id[i + 1, j], id[i + 1, j + 1], id[i, j + 1]);
+                        }
+                        else
+                        {
+                            mesh.Faces.AddFace(id[i, j], id[i + 1, j], id[i + 1, j + 1]);
+                            mesh.Faces.AddFace(id[i, j], id[i + 1, j + 1], id[i, j + 1]);
+                        }
+                    }
+                }
+                meshes.Add(mesh);
+            }
+            DA.SetDataList(0, meshes);
         }
 
         protected override System.Drawing.Bitmap Icon

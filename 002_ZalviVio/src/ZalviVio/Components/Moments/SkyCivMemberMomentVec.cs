@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
 using Rhino.Geometry;
 using CalvaDor;
 using CalvaDor.Models;
 using ZalviVio.CalvaDor;
+using ZalviVio.Components.PointLoads;
+using ZalviVio.Util;
 
 
 namespace ZalviVio.Components.Moments {
@@ -74,6 +77,27 @@ namespace ZalviVio.Components.Moments {
                 description: "Member moment object.",
                 access: GH_ParamAccess.item
                 );
+        }
+
+        protected override void SolveInstance(IGH_DataAccess DA) {
+            List<IGH_Goo> members = new List<IGH_Goo>();
+            Vector3d momentVector = Vector3d.Zero;
+            string loadGroup = "LG";
+
+            if (!DA.GetDataList(0, members) || !DA.GetData(3, ref momentVector)) return;
+            DA.GetData(4, ref loadGroup);
+
+            // The one vector and load group of this solve apply to every member. DistanceType and
+            // Position (inputs 1, 2) are not read: the moment definition has no position to carry.
+            List<Member> docMembers = BeamUtil.GetAllMembers(OnPingDocument());
+            List<CalvaDorMomentDefinition> momentList = new List<CalvaDorMomentDefinition>();
+            for (int i = 0; i < members.Count; i++) {
+                momentList.Add(new CalvaDorMomentDefinition {
+                    Index = i + 1, Type = "m", Member = SkyCivMemberPL.MemberId(members[i], docMembers, out _),
+                    XMag = momentVector.X, YMag = momentVector.Y, ZMag = momentVector.Z, LoadGroup = loadGroup
+                });
+            }
+            DA.SetDataList(0, momentList);
         }
 
         protected override System.Drawing.Bitmap Icon =>

@@ -11,6 +11,8 @@ using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Linq;
 using Constants;
+using ZalviVio.Models;
+using ZalviVio.Util;
 namespace ZalviVio.Components.Plates
 {
     public class SkyCivNodePlates : GH_Component
@@ -58,6 +60,23 @@ namespace ZalviVio.Components.Plates
                 GH_ParamAccess.item);
         }
 
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            List<IGH_Goo> corners = new List<IGH_Goo>();
+            double thickness = 0;
+            Material material = null;
+            PlateAttrs attrs = new PlateAttrs();
+            if (!DA.GetDataList(0, corners) || !DA.GetData(1, ref thickness) || !DA.GetData(2, ref material)) return;
+            DA.GetData(3, ref attrs);
+
+            // A node id is looked up among the document's nodes; a Node or a point gives its own
+            // coordinates.
+            List<Node> nodes = NodeUtil.GetAllNodes(OnPingDocument(), InstanceGuid.ToString());
+            Node[] coords = corners.Select(c => c.CastTo(out int id) ? nodes.Find(n => n.Index == id)
+                : c.CastTo(out Node node) ? node
+                : c.CastTo(out Point3d p) ? new Node(p.X, p.Y, p.Z) : null).ToArray();
+            DA.SetData(0, SkyCivSurfacePlates.NewPlate(coords, thickness, material, attrs));
+        }
 
         /// <summary>
         /// Builds a planar surface from the first three nodes only, sized from the distances

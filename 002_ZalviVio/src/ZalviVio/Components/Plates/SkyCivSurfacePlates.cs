@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Linq;
 using Constants;
+using ZalviVio.Models;
 
 namespace ZalviVio.Components.Plates
 {
@@ -59,6 +60,54 @@ namespace ZalviVio.Components.Plates
                 GH_ParamAccess.list);
         }
 
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            double thickness = 0;
+            Material material = null;
+            PlateAttrs attrs = new PlateAttrs();
+            if (!DA.GetDataTree(0, out GH_Structure<IGH_Goo> surfaces) || !DA.GetData(1, ref thickness) || !DA.GetData(2, ref material)) return;
+            DA.GetData(3, ref attrs);
+
+            // One plate per mesh face, on its 3 or 4 vertices, and one per surface, on its corner
+            // vertices; other items are passed over.
+            List<Plate> plates = new List<Plate>();
+            foreach (IGH_Goo goo in surfaces.AllData(true))
+            {
+                if (goo is GH_Mesh mesh)
+                {
+                    foreach (MeshFace f in mesh.Value.Faces)
+                    {
+                        int[] corners = f.IsQuad ? new[] { f.A, f.B, f.C, f.D } : new[] { f.A, f.B, f.C };
+                        plates.Add(NewPlate(corners.Select(v => new Node(mesh.Value.Vertices[v].X, mesh.Value.Vertices[v].Y, mesh.Value.Vertices[v].Z)).ToArray(), thickness, material, attrs));
+                    }
+                }
+                else if (goo is GH_Surface surface)
+                {
+                    plates.Add(NewPlate(surface.Value.Vertices.Select(v => new Node(v.Location.X, v.Location.Y, v.Location.Z)).ToArray(), thickness, material, attrs));
+                }
+            }
+            DA.SetDataList(0, plates);
+        }
+
+        /// <summary>
+        /// A plate on the corners with the given thickness, material and attributes. An attribute
+        /// thickness of 0 means not given and takes the plate thickness.
+        /// </summary>
+        internal static Plate NewPlate(Node[] corners, double thickness, Material material, PlateAttrs attrs)
+        {
+            return new Plate
+            {
+                NodeCoordArr = corners,
+                Thickness = thickness,
+                MaterialId = material.Index,
+                rotZ = attrs.RotationZ,
+                Offset = attrs.Offset,
+                Diaphragm = attrs.Diaphragm.ToLower(),
+                MembraneThickness = attrs.MembraneThickness == 0 ? thickness : attrs.MembraneThickness,
+                ShearThickness = attrs.ShearThickness == 0 ? thickness : attrs.ShearThickness,
+                BendingThickness = attrs.BendingThickness == 0 ? thickness : attrs.BendingThickness
+            };
+        }
 
         /// <summary>
         /// Builds a rectangular planar surface from the first three nodes and adds it to the active

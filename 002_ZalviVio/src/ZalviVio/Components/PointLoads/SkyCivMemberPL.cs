@@ -1,4 +1,5 @@
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
 using GH_IO.Serialization;
 using System;
 using System.Collections.Generic;
@@ -6,6 +7,7 @@ using Rhino.Geometry;
 using CalvaDor.Models;
 using ZalviVio.CalvaDor;
 using ZalviVio.Constants;
+using ZalviVio.Util;
 using System.Drawing;
 
 namespace ZalviVio.Components.PointLoads
@@ -49,6 +51,72 @@ namespace ZalviVio.Components.PointLoads
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
         {
             pManager.AddGenericParameter(ParamNameConstants.POINT_LOAD, "PL", "Point Load object", GH_ParamAccess.list);
+        }
+
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            List<IGH_Goo> members = new List<IGH_Goo>();
+            string distanceType = "Percentage";
+            List<double> position = new List<double>();
+            List<double> x = new List<double>();
+            List<double> y = new List<double>();
+            List<double> z = new List<double>();
+            List<string> loadGroup = new List<string>();
+
+            if (!DA.GetDataList(0, members)) return;
+            DA.GetData(1, ref distanceType);
+            DA.GetDataList(2, position);
+            DA.GetDataList(3, x);
+            DA.GetDataList(4, y);
+            DA.GetDataList(5, z);
+            DA.GetDataList(6, loadGroup);
+
+            if (x.Count == 0 && y.Count == 0 && z.Count == 0)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "At least one of the magnitude needs to be specified.");
+                return;
+            }
+
+            // One load per member; a single position or magnitude applies to every member.
+            IdCount = members.Count;
+            position = ProcessListForDefaults(position, 0d);
+            x = ProcessListForDefaults(x, 0d);
+            y = ProcessListForDefaults(y, 0d);
+            z = ProcessListForDefaults(z, 0d);
+            loadGroup = ProcessListForDefaults(loadGroup, "LG");
+
+            List<Member> docMembers = BeamUtil.GetAllMembers(OnPingDocument());
+            List<CalvaDorPointLoadDefinition> pointLoads = new List<CalvaDorPointLoadDefinition>();
+            for (int i = 0; i < IdCount; i++)
+            {
+                int member = MemberId(members[i], docMembers, out Member found);
+                pointLoads.Add(new CalvaDorPointLoadDefinition(i + 1, "m", member, Percent(position[i], distanceType, found), x[i], y[i], z[i], loadGroup[i]));
+            }
+            DA.SetDataList(0, pointLoads);
+        }
+
+        /// <summary>
+        /// Member id of an id, of a Member, or of a line or curve between the ends of one of the
+        /// document's members. found is that member when it is in the document, else null.
+        /// </summary>
+        internal static int MemberId(IGH_Goo item, List<Member> members, out Member found)
+        {
+            Curve curve = item.CastTo(out Line line) ? new LineCurve(line) : item.CastTo(out Curve c) ? c : null;
+            found = item.CastTo(out int id) ? members.Find(m => m.Index == id)
+                : item.CastTo(out Member member) ? member
+                : curve != null ? members.Find(m => CompareMemberNodes(m, new Node(curve.PointAtStart.X, curve.PointAtStart.Y, curve.PointAtStart.Z), new Node(curve.PointAtEnd.X, curve.PointAtEnd.Y, curve.PointAtEnd.Z)))
+                : null;
+            return found?.Index ?? id;
+        }
+
+        /// <summary>
+        /// Position in percent of the member length, as the model takes it. An "Absolute" distance
+        /// is converted only when the member is known; for example 2 on a 4 long member gives 50.
+        /// </summary>
+        internal static double Percent(double position, string distanceType, Member member)
+        {
+            if (distanceType != "Absolute" || member == null) return position;
+            return position * 100 / new Point3d(member.CoordA.X, member.CoordA.Y, member.CoordA.Z).DistanceTo(new Point3d(member.CoordB.X, member.CoordB.Y, member.CoordB.Z));
         }
 
         protected override System.Drawing.Bitmap Icon => Properties.Resources.member_PL;

@@ -1,4 +1,5 @@
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
 using GH_IO.Serialization;
 using System;
 using System.Collections.Generic;
@@ -6,6 +7,7 @@ using Rhino.Geometry;
 using CalvaDor.Models;
 using ZalviVio.CalvaDor;
 using ZalviVio.Constants;
+using ZalviVio.Util;
 
 namespace ZalviVio.Components.PointLoads
 {
@@ -40,6 +42,36 @@ namespace ZalviVio.Components.PointLoads
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
         {
             pManager.AddGenericParameter(ParamNameConstants.POINT_LOAD, "PL", "Point Load object", GH_ParamAccess.list);
+        }
+
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            List<IGH_Goo> members = new List<IGH_Goo>();
+            string distanceType = "Percentage";
+            List<double> position = new List<double>();
+            List<Vector3d> forceVector = new List<Vector3d>();
+            List<string> loadGroup = new List<string>();
+
+            if (!DA.GetDataList(0, members)) return;
+            DA.GetData(1, ref distanceType);
+            DA.GetDataList(2, position);
+            DA.GetDataList(3, forceVector);
+            DA.GetDataList(4, loadGroup);
+
+            // One load per member; a single position or vector applies to every member.
+            IdCount = members.Count;
+            position = ProcessListForDefaults(position, 0d);
+            forceVector = ProcessVecListForDefaults(forceVector);
+            loadGroup = ProcessListForDefaults(loadGroup, "LG");
+
+            List<Member> docMembers = BeamUtil.GetAllMembers(OnPingDocument());
+            List<CalvaDorPointLoadDefinition> pointLoads = new List<CalvaDorPointLoadDefinition>();
+            for (int i = 0; i < IdCount; i++)
+            {
+                int member = SkyCivMemberPL.MemberId(members[i], docMembers, out Member found);
+                pointLoads.Add(new CalvaDorPointLoadDefinition(i + 1, "m", member, SkyCivMemberPL.Percent(position[i], distanceType, found), forceVector[i].X, forceVector[i].Y, forceVector[i].Z, loadGroup[i]));
+            }
+            DA.SetDataList(0, pointLoads);
         }
 
         protected override System.Drawing.Bitmap Icon => Properties.Resources.member_PL;

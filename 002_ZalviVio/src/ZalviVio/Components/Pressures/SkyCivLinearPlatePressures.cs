@@ -2,7 +2,9 @@ using System;
 using GH_IO.Serialization;
 using ZalviVio.Constants;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
 using ZalviVio.Properties;
+using ZalviVio.Util;
 using CalvaDor.Models;
 using ParamNameConstants = ZalviVio.Constants.ParamNameConstants;
 
@@ -63,6 +65,37 @@ namespace ZalviVio.Components.Pressures
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
         {
             pManager.AddGenericParameter("Plate Pressure", "PP", "Plate pressure object", GH_ParamAccess.item);
+        }
+
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            IGH_Goo plate = null;
+            double node1 = 0, mag1 = 0, node2 = 0, mag2 = 0, node3 = 0, mag3 = 0;
+            string axes = "Global";
+            string direction = "X";
+            string loadGroup = "LG";
+
+            if (!DA.GetData(0, ref plate)) return;
+            DA.GetData(1, ref node1);
+            DA.GetData(2, ref mag1);
+            DA.GetData(3, ref node2);
+            DA.GetData(4, ref mag2);
+            DA.GetData(5, ref node3);
+            DA.GetData(6, ref mag3);
+            DA.GetData(7, ref axes);
+            DA.GetData(8, ref direction);
+            DA.GetData(9, ref loadGroup);
+
+            // The pressure varies linearly over the plate through the three node magnitudes, along
+            // the one direction.
+            DA.SetData(0, new PlatePressure
+            {
+                PlateId = SkyCivUniformPlatePressures.PlateId(plate, PlateUtil.GetAllPlates(OnPingDocument(), InstanceGuid)),
+                LoadGroup = loadGroup,
+                Axes = axes.ToLower(),
+                Type = "Linear",
+                Attributes = new PlatePressureAttributes { Nodes = new[] { (int)node1, (int)node2, (int)node3 }, Mags = new[] { mag1, mag2, mag3 }, Direction = direction }
+            });
         }
 
         protected override System.Drawing.Bitmap Icon => Resources.plate_pressure;

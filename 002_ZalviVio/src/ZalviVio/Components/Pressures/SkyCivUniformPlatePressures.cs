@@ -1,9 +1,12 @@
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
 using System;
+using System.Collections.Generic;
 using GH_IO.Serialization;
 using ZalviVio.Constants;
 using ZalviVio.Properties;
 using CalvaDor.Models;
+using ZalviVio.Util;
 
 namespace ZalviVio.Components.Pressures
 {
@@ -51,6 +54,53 @@ namespace ZalviVio.Components.Pressures
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
         {
             pManager.AddGenericParameter("Plate Pressures", "PP", "Plate pressure objects", GH_ParamAccess.list);
+        }
+
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            List<IGH_Goo> plates = new List<IGH_Goo>();
+            List<double> x = new List<double>();
+            List<double> y = new List<double>();
+            List<double> z = new List<double>();
+            List<string> loadGroup = new List<string>();
+            string axes = "Global";
+
+            if (!DA.GetDataList(0, plates)) return;
+            DA.GetDataList(1, x);
+            DA.GetDataList(2, y);
+            DA.GetDataList(3, z);
+            DA.GetDataList(4, loadGroup);
+            DA.GetData(5, ref axes);
+
+            if (x.Count == 0 && y.Count == 0 && z.Count == 0)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "At least one of the magnitude needs to be specified.");
+                return;
+            }
+
+            // One pressure per plate; a single magnitude applies to every plate.
+            IdCount = plates.Count;
+            x = ProcessListForDefaults(x, 0d);
+            y = ProcessListForDefaults(y, 0d);
+            z = ProcessListForDefaults(z, 0d);
+            loadGroup = ProcessListForDefaults(loadGroup, "LG");
+
+            List<Plate> docPlates = PlateUtil.GetAllPlates(OnPingDocument(), InstanceGuid);
+            List<PlatePressure> pressures = new List<PlatePressure>();
+            for (int i = 0; i < IdCount; i++)
+            {
+                pressures.Add(new PlatePressure { PlateId = PlateId(plates[i], docPlates), XMag = x[i], YMag = y[i], ZMag = z[i], LoadGroup = loadGroup[i], Axes = axes.ToLower() });
+            }
+            DA.SetDataList(0, pressures);
+        }
+
+        /// <summary>
+        /// Plate id of an id, or of a plate object by its place, from 1, among the document's
+        /// plates; 0 for anything else.
+        /// </summary>
+        internal static int PlateId(IGH_Goo item, List<Plate> plates)
+        {
+            return item.CastTo(out int id) ? id : item.CastTo(out Plate plate) ? plates.IndexOf(plate) + 1 : 0;
         }
 
         protected override System.Drawing.Bitmap Icon => Resources.plate_pressure;

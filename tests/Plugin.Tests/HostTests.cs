@@ -1,0 +1,32 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Plugin.Tests
+{
+    public class HostTests
+    {
+        [Fact]
+        public void HostFindsThePluginAndRegistersItsComponents()
+        {
+            var list = JObject.Parse(Host.Start("--list"));
+            Assert.Equal("GhcSkyCivPlugin.GhcSkyCivPluginInfo", (string)list["assemblyInfo"]["class"]);
+            var classes = list["components"].Select(c => (string)c["class"]).ToList();
+            Assert.Contains("ZalviVio.Components.SkyCivAssemble", classes);
+            Assert.Contains("ZalviVio.Components.Analysis.SkyCivAnalysis", classes);
+            Assert.Equal(classes.Count, list["components"].Select(c => (string)c["guid"]).Distinct().Count());
+        }
+
+        [Fact]
+        public void ExampleDefinitionAssemblesTheFrame()
+        {
+            var model = Host.Model(Host.Run(File.ReadAllText("example.json")));
+            Assert.Equal(4, ((JObject)model["nodes"]).Count);
+            Assert.Equal(3, ((JObject)model["members"]).Count);
+            Assert.Equal("W10x33", (string)model["sections"]["1"]["name"]);
+            Assert.Equal("Structural Steel", (string)model["materials"]["1"]["name"]);
+            Assert.Equal(new[] { 1, 4 }, model["supports"].Values().Select(s => (int)s["node"]));
+        }
+    }
+}
