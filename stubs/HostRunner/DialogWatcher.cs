@@ -1,7 +1,8 @@
 // Part of the host runner: keeps the plug-in's modal dialogs (its forms and message boxes) from
 // blocking a run. A background thread looks at the open forms every 100 ms; on the dialog's own
 // thread it logs the title and text, fills in and clicks the definition's answer if there is one,
-// and closes the dialog (again a second later if it is still open).
+// and closes the dialog (again a second later if it is still open). An answer with no button to
+// click leaves the dialog open for that second, for a form the plug-in closes itself.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,7 +63,7 @@ namespace HostRunner
             Program.Log("dialog '" + f.Text + "': " + entry["text"]);
             var answer = _answers.Count > 0 ? _answers.Dequeue() : null;
             var button = answer == null ? null : controls.OfType<Button>().FirstOrDefault(b => b.Text == (string)answer["click"]);
-            if (button == null) { f.Close(); return; }
+            if (button == null) { if (answer == null) f.Close(); return; }
             var fields = controls.Where(c => c is TextBox || c is ComboBox || c is CheckBox).ToList();
             var values = (answer["fields"] ?? new JArray()).Select(v => (string)v).ToList();
             for (int i = 0; i < Math.Min(fields.Count, values.Count); i++)

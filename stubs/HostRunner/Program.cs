@@ -30,7 +30,8 @@
 //   "dialogs": [ { "fields": ["1", "x"], "click": "Apply" } ]   answers for the dialogs, in the order
 //                                                    they open: texts for the dialog's text boxes, combo
 //                                                    boxes and check boxes (in control order), then the
-//                                                    button to click; without an answer a dialog is closed
+//                                                    button to click; without an answer a dialog is closed;
+//                                                    with {} it is left open for a second
 // }
 // Values: a number (GH_Number), text, true/false, null, [x,y,z] (a point), a list [v, v, ...] (one
 // branch), {"list": [...]}, {"tree": [[...], [...]]}, or {"int": 3}, {"point": [x,y,z]},

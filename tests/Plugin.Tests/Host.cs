@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -12,7 +13,7 @@ namespace Plugin.Tests
     /// </summary>
     public static class Host
     {
-        public static string Start(string arguments, string workingDirectory = null)
+        public static string Start(string arguments, string workingDirectory = null, IDictionary<string, string> environment = null)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             var info = new ProcessStartInfo("mono", Path.Combine(dir, "HostRunner.exe") + " " + Path.Combine(dir, "ZalviVio.dll") + " " + arguments)
@@ -22,6 +23,8 @@ namespace Plugin.Tests
                 UseShellExecute = false
             };
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            foreach (var variable in environment ?? new Dictionary<string, string>())
+                info.EnvironmentVariables[variable.Key] = variable.Value;
             using (var process = Process.Start(info))
             {
                 string output = process.StandardOutput.ReadToEnd();
@@ -30,11 +33,11 @@ namespace Plugin.Tests
             }
         }
 
-        public static JObject Run(string definition)
+        public static JObject Run(string definition, IDictionary<string, string> environment = null)
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
             File.WriteAllText(file, definition);
-            string output = Start("\"" + file + "\"");
+            string output = Start("\"" + file + "\"", null, environment);
             return JObject.Parse(output.Substring(output.IndexOf("--- result ---") + 14));
         }
 

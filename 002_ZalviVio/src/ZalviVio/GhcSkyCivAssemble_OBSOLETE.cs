@@ -91,7 +91,7 @@ namespace ZalviVio
                 var distCounts  = 1;
                 var weightCount = 1;
 
-                var supportList = new List<Support>();
+                var supportList = new List<CalvaDorSupportObj>();
                 var supportsDict = new Dictionary<string, CalvaDorPlateDefinition>();
                 var pointsLoads  = new Dictionary<string, CalvaDorPointLoadDefinition>();
                 var distLoads    = new Dictionary<string, CalvaDorDistLoadDefinition>();
@@ -135,7 +135,7 @@ namespace ZalviVio
                         // while the Support inputs are named Support1, Support2, … in the same
                         // order they appear in Params.Input.
                         string nameSupport         = "Support" + supportCounter;
-                        Support supportFromGH      = new Support();
+                        CalvaDorSupportObj supportFromGH = new CalvaDorSupportObj();
                         if (DA.GetData(nameSupport, ref supportFromGH))
                         {
                             DA.GetData(nameSupport, ref supportFromGH);
@@ -230,23 +230,17 @@ namespace ZalviVio
                                         nodeList.Add(node.Value);
                                         nodeCounts++;
                                     }
-
-
-                                    // One entry is added per plate node, not per plate, keyed by a
-                                    // running number starting at 1. A quad plate therefore adds
-                                    // four entries, and each later receives its own node string
-                                    // and pressure.
-                                    supportsDict.Add(pointCounter.ToString(), pair.Value);
-                                    pointCounter++;
                                 }
 
-
-                                plateCounter++;
+                                // One entry is added per plate, keyed by a running number
+                                // starting at 1; each later receives its node string and pressure.
+                                supportsDict.Add(pointCounter.ToString(), pair.Value);
+                                pointCounter++;
 
                             }
                         }
 
-
+                        plateCounter++;
                         continue;
                     }
 
@@ -306,13 +300,13 @@ namespace ZalviVio
 
                                         tempMember.SectionId = currentMember.Value.SectionId;
 
-                                        // The key is NodeA text followed by NodeB text, so A→B and
+                                        // The key is NodeA text, a comma, then NodeB text, so A→B and
                                         // B→A count as different members. Only an exact repeat in
                                         // the same direction is skipped.
-                                        if (!tempMembers.ContainsKey(tempMember.NodeA.ToString() + tempMember.NodeB.ToString()))
+                                        if (!tempMembers.ContainsKey(tempMember.NodeA.ToString() + "," + tempMember.NodeB.ToString()))
                                         {
 
-                                            tempMembers.Add(tempMember.NodeA.ToString() + tempMember.NodeB.ToString(), tempMember);
+                                            tempMembers.Add(tempMember.NodeA.ToString() + "," + tempMember.NodeB.ToString(), tempMember);
                                         }
 
                                         uniqueCoutner++;
@@ -340,25 +334,25 @@ namespace ZalviVio
                         {
                             DA.GetData(nameBeam, ref ptn);
 
-                            if (ptn != null)
+                            if (ptn?.Value != null)
                             {
                                 NodeCoordinates pointToCheck = new NodeCoordinates(0.0, 0.0, 0.0);
                                 var             listPoint   = (Dictionary<string, CalvaDorPointLoadDefinition>)ptn.Value;
                                 foreach (var pair in listPoint)
                                 {
-                                    // Load positions are rounded to whole units, with halves going
-                                    // away from zero (2.5 becomes 3, -2.5 becomes -3). Only nodes
-                                    // at those rounded coordinates can match.
-                                    pointToCheck.x = Math.Round(pair.Value.XPos, MidpointRounding.AwayFromZero);
-                                    pointToCheck.y = Math.Round(pair.Value.YPos, MidpointRounding.AwayFromZero);
-                                    pointToCheck.z = Math.Round(pair.Value.ZPos, MidpointRounding.AwayFromZero);
+                                    // Load positions are rounded to two decimals, with halves going
+                                    // away from zero, as NodeCoordinates rounds; a node within
+                                    // 0.12 on every axis matches.
+                                    pointToCheck.x = Math.Round(pair.Value.XPos, 2, MidpointRounding.AwayFromZero);
+                                    pointToCheck.y = Math.Round(pair.Value.YPos, 2, MidpointRounding.AwayFromZero);
+                                    pointToCheck.z = Math.Round(pair.Value.ZPos, 2, MidpointRounding.AwayFromZero);
 
                                     //we collect the values of the point Loads
                                     var tempPoint = pair.Value;
                                     // The index is zero-based, which matches the node keys written
                                     // at the end. When no node matches, FindIndex gives -1 and the
                                     // load is stored against node -1.
-                                    int index     = nodeList.FindIndex(x => x != null && x.Equals(pointToCheck));
+                                    int index     = nodeList.FindIndex(x => x != null && pointToCheck.Equals(new NodeCoordinates(x.X, x.Y, x.Z)));
                                     string node  = index.ToString();
                                     tempPoint.Node = Int32.Parse(node);
                                     // pointId runs across all PointLoads inputs, so keys stay
@@ -380,7 +374,7 @@ namespace ZalviVio
                         {
                             DA.GetData(nameBeam, ref ptn);
 
-                            if (ptn != null)
+                            if (ptn?.Value != null)
                             {
                                 var listPoint = (Dictionary<string, CalvaDorDistLoadDefinition>)ptn.Value;
                                 foreach (KeyValuePair<string, CalvaDorDistLoadDefinition> keyValue in listPoint)
@@ -453,6 +447,8 @@ namespace ZalviVio
                     {
                         var sectionObject = new global::CalvaDor.Models.Section
                         {
+                            Name = xSectionName,
+                            LoadSection = new[] { currentXSec[0], currentXSec[1], currentXSec[2], xSectionName },
                             MaterialId = currentMaterial
                         };
                         tempScDict.Add(currentXsecId, sectionObject);
@@ -570,6 +566,15 @@ namespace ZalviVio
                 }
 
                 modelOjects.Members = dicMembers;
+                foreach (var support in supportList)
+                    foreach (var point in support.PointList)
+                        modelOjects.Supports.Add(modelOjects.Supports.Count + 1, new Support(modelOjects.Supports.Count + 1, int.Parse(CheckPointForEquality(point, nodeList)), support.Restraint_code));
+                foreach (var plate in supportsDict)
+                    modelOjects.Plates.Add(int.Parse(plate.Key), new global::CalvaDor.Models.Plate { nodes = plate.Value.Nodes.Split(',').Select(int.Parse).ToArray(), MaterialId = plate.Value.MaterialId, Thickness = plate.Value.Thickness, is_meshed = plate.Value.Meshed, rotZ = plate.Value.RotZ, Type = plate.Value.Type, Offset = plate.Value.Offset, State = plate.Value.State });
+                modelOjects.PointLoads = pointsLoads.ToDictionary(p => int.Parse(p.Key), p => new global::CalvaDor.Models.PL { type = p.Value.Type, Node = p.Value.Node, Member = p.Value.Member, position = p.Value.Position, X_mag = p.Value.XMag, Y_mag = p.Value.YMag, Z_mag = p.Value.ZMag, load_group = p.Value.LoadGroup });
+                modelOjects.DistributedLoads = JsonConvert.DeserializeObject<Dictionary<int, global::CalvaDor.Models.DL>>(JsonConvert.SerializeObject(dic));
+                modelOjects.PlatePressures = JsonConvert.DeserializeObject<Dictionary<int, global::CalvaDor.Models.PlatePressure>>(JsonConvert.SerializeObject(currentPlateDef));
+                modelOjects.SelfWeight = JsonConvert.DeserializeObject<Dictionary<int, global::CalvaDor.Models.SelfWeight>>(JsonConvert.SerializeObject(supportJsonDic));
 
 
                 // Node keys are zero-based list positions. This keeps them consistent with the
@@ -696,6 +701,7 @@ namespace ZalviVio
             // becomes 0 rather than failing the cast.
             var materials = jsonObj.Where(y => y != null && y.HasValues).Select(x => new Material
             {
+                Index               = (int) x["id"],
                 Name                = (string) x["name"],
                 Density             = (double) (x["density"] != null && !String.IsNullOrWhiteSpace(x["density"].ToString()) ? x["density"] : 0),
                 Elasticity_modulus  =

@@ -100,7 +100,7 @@ namespace ZalviVio
 
             JsonFileName = fileName + ".json";
             // Creates the folder if needed; an existing one is left alone.
-            Directory.CreateDirectory(customPath);
+            Directory.CreateDirectory(customPath.Replace('\\', Path.DirectorySeparatorChar));
             var outputPath = Path.Combine(customPath, JsonFileName);
             // Overwrites any earlier file; a null model writes an empty file.
             File.WriteAllText(outputPath, model);

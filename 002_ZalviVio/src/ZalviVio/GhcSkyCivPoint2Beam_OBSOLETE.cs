@@ -109,7 +109,7 @@ namespace ZalviVio
         
 
                 // Beam end nodes are numbered by their index in this document-wide node list;
-                // index 0 and "not found" (-1) both leave the node out of the beam's node
+                // "not found" (-1) leaves the node out of the beam's node
                 // dictionary.
                 var nodesForPoint2Beam = NodeUtil.GetAllNodesForPoint2Beam(OnPingDocument());
                 var nodesList = nodesForPoint2Beam;
@@ -175,14 +175,14 @@ namespace ZalviVio
                     // stored as the member node.
                     int.TryParse(indexOfStartNode, out startNode);
 
-                    if (!nodeDictBeam.ContainsValue(startNodeCoordinates) && startNode != 0)
+                    if (!nodeDictBeam.ContainsValue(startNodeCoordinates) && startNode != -1)
                     {
                         nodeDictBeam.Add(startNode.ToString(), startNodeCoordinates);
                     }
 
                     string indexOfEndNode = nodesList.FindIndex(x => x != null && x.Equals(endNodeCoordinates)).ToString();
                     int.TryParse(indexOfEndNode, out endNodeR);
-                    if (!nodeDictBeam.ContainsValue(endNodeCoordinates) && endNodeR != 0)
+                    if (!nodeDictBeam.ContainsValue(endNodeCoordinates) && endNodeR != -1)
                     {
                         nodeDictBeam.Add(endNodeR.ToString(), endNodeCoordinates);
                     }

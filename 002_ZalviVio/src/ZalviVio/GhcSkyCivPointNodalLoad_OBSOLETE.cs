@@ -333,7 +333,7 @@ namespace ZalviVio
                 pointLoad.XMag = (double.Parse(fxBox.Text) / applyLoadsCount);
                 pointLoad.YMag = (double.Parse(fyBox.Text) / applyLoadsCount);
                 pointLoad.ZMag = (double.Parse(fzBox.Text) / applyLoadsCount);
-                pointLoad.Type = "N";
+                pointLoad.Type = "n";
                 pointLoad.LoadGroup = loadGroupBox.Text;
                 // Position is parsed back from the displayed coordinate text, so it depends on
                 // ToString and Parse using the same culture.

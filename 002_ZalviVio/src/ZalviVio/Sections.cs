@@ -354,9 +354,9 @@ namespace ZalviVio
 
             codeBox.BeginUpdate();
             var jObject = JObject.Parse(jsonContent);
-            // Code names are the property names three levels down in the first child; the shape
+            // Code names are the property names of the object under "response"."data"; the shape
             // lists further on rely on the same nesting.
-            var codeNames = jObject.Children().Children().Children().First().ToArray();
+            var codeNames = jObject.Children().Children().Children().Children().First().ToArray();
             foreach (JProperty codeName in codeNames)
             {
                 codeBox.Items.Add(codeName.Name);
@@ -392,7 +392,7 @@ namespace ZalviVio
             shapeBox.BeginUpdate();
             var jObject = JObject.Parse(jsonContent);
 
-            var codeName = jObject.Children().Children().Children().First().ToArray();
+            var codeName = jObject.Children().Children().Children().Children().First().ToArray();
 
             foreach (JProperty code in codeName)
             {

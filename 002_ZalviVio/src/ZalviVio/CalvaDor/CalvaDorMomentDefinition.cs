@@ -66,6 +66,8 @@ namespace ZalviVio.CalvaDor
         public int Node { get; set; }
         [JsonProperty("member")]
         public int Member { get; set; }
+        [JsonProperty("position")]
+        public double Position { get; set; }
 
         [JsonIgnore]
         public bool SelectAll { get; set; }

@@ -140,6 +140,9 @@ namespace ZalviVio.Components
                 DA.GetDataTree<IGH_Goo>(5, out moment_tree);
                 DA.GetDataTree<IGH_Goo>(6, out area_load_tree);
                 DA.GetDataTree<IGH_Goo>(7, out platePress_tree);
+                SelfWeight selfWeightInput = null;
+                if (DA.GetData(8, ref selfWeightInput)) selfweight_rhino.Add(selfWeightInput);
+                skyPointLoads.AddRange(point_load_tree.AllData(true).Select(goo => (CalvaDorPointLoadDefinition)((GH_ObjectWrapper)goo).Value));
 
 
                 ski = new SkyCivModelObject();
@@ -307,6 +310,8 @@ namespace ZalviVio.Components
                     }
                     else
                         pointLoad.Node = loadDefinition.Node;
+                    pointLoad.Member = loadDefinition.Member;
+                    pointLoad.position = loadDefinition.Position;
                     pointLoad.X_mag = loadDefinition.XMag;
                     pointLoad.Y_mag = loadDefinition.YMag;
                     pointLoad.Z_mag = loadDefinition.ZMag;
@@ -345,6 +350,8 @@ namespace ZalviVio.Components
                     }
                     else
                         moment.Node = momentDefinition.Node;
+                    moment.Member = momentDefinition.Member;
+                    moment.position = momentDefinition.Position;
 
                     moment.XMag = momentDefinition.XMag;
                     moment.YMag = momentDefinition.YMag;
@@ -432,6 +439,7 @@ namespace ZalviVio.Components
                     ++num1;
                 }
                 ski.Materials = (IDictionary<int, Material>)materials;
+                ski.LoadCombinations = LCUtil.GetAllLoadCombinations(this.OnPingDocument());
                 Dictionary<int, Node> dictionary1 = new Dictionary<int, Node>();
                 // Nodes are keyed by their Index. When several nodes share an Index, only the
                 // first in list order is written to the model.

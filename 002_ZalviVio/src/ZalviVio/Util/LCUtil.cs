@@ -1,4 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
+using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
+using ZalviVio.Components.LC;
 
 namespace ZalviVio.Util
 {
@@ -43,6 +47,22 @@ namespace ZalviVio.Util
                 data = lc_json_content;
             }
             return data;
+        }
+
+        /// <summary>
+        /// Collects the combinations that the load combination components in the document output,
+        /// numbered from 1 in document order.
+        /// </summary>
+        public static Dictionary<int, dynamic> GetAllLoadCombinations(GH_Document document)
+        {
+            Dictionary<int, dynamic> combinations = new Dictionary<int, dynamic>();
+            foreach (var obj in document.Objects)
+                if (obj is SkyCivLoadCombos || obj is SkyCivLoadComboJSON)
+                    foreach (var goo in ((IGH_Component)obj).Params.Output[0].VolatileData.AllData(true))
+                        if (goo is GH_ObjectWrapper wrapper && wrapper.Value is Dictionary<int, dynamic> found)
+                            foreach (var combination in found.Values)
+                                combinations.Add(combinations.Count + 1, combination);
+            return combinations;
         }
     }
 }

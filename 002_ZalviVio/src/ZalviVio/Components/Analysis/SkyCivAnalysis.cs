@@ -32,7 +32,7 @@ namespace ZalviVio.Components.Analysis
     public class SkyCivAnalysis : BaseComponent
     {
         // API url
-        public const string apiUrl = "https://api.skyciv.com:8085/v3";
+        public static readonly string apiUrl = Environment.GetEnvironmentVariable("CALVADOR_API_URL") ?? "https://api.skyciv.com:8085/v3";
 
 
         private BackgroundWorker worker;
@@ -189,11 +189,12 @@ namespace ZalviVio.Components.Analysis
                 // TimeSpan.FromMinutes.
                 calvaDorResponse = PostForAnalysis(generatedRequestBody, 5);
                 // Completed is set once the response has been parsed, even when the server reports
-                // an error. Success is therefore decided inside PerformAnalysis by the status
-                // value.
+                // an error. Success is therefore decided by the status value: any other than ZERO
+                // shows the reply's message.
                 if (calvaDorResponse.Completed)
                 {
                     PerformAnalysis(calvaDorResponse);
+                    if (!GlobalConstants.ZERO.Equals(calvaDorResponse.Status)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Error, calvaDorResponse.Msg); return; }
                     // Read json from path as string
                     string json = File.ReadAllText(analysisFileName);
                     List<string> loadCases = new List<string>();
@@ -279,9 +280,8 @@ namespace ZalviVio.Components.Analysis
                     }
 
                     Console.WriteLine("Completed  the Analysis");
-                    // The grid is shown only when the progress form reference has already been
-                    // assigned. That reference is set on a background task and may still be null
-                    // at this point.
+                    // The progress form reference is set on a background task before the request
+                    // is sent (DisplayProgressBar waits until the form is shown).
                     if (_progressBarForm != null)
                     {
                         if (_progressBarForm.InvokeRequired)
@@ -571,17 +571,19 @@ namespace ZalviVio.Components.Analysis
         /// <summary>
         /// The form is created and shown modally on a thread-pool task so it runs its own message
         /// loop without blocking SolveInstance. _progressBarForm is assigned on that task, not
-        /// here.
+        /// here; this returns once the form is shown.
         /// </summary>
         private void DisplayProgressBar()
         {
-
+            var shown = new ManualResetEventSlim();
             Task.Run(() =>
             {
                 _progressBarForm = new ProgressBarForm();
+                _progressBarForm.Shown += (s, e) => shown.Set();
                 _progressBarForm.ShowDialog();
 
             });
+            shown.Wait();
         }
 
         ProgressBarForm _progressBarForm;

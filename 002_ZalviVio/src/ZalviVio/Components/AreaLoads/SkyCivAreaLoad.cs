@@ -51,6 +51,7 @@ namespace ZalviVio.Components.AreaLoads
         Dictionary<string, string> TypeDict = new Dictionary<string, string>()
         {
             { ONE_WAY_AL, "one_way" },
+            { GENERAL_ONE_WAY_AL, "general_one_way" },
             { TWO_WAY_AL, "two_way" },
             { COLUMN_WIND_LOAD_AL, "column_wind_load" },
             { OPEN_STRUCTURE_AL, "open_structure" },
@@ -191,10 +192,11 @@ namespace ZalviVio.Components.AreaLoads
                         if (Elevations != null && Elevations != "")
                         {
                             string[] elevationsArr = Elevations.Split(',');
-                            string mag_str = area_loadObj.Mags;
+                            string mag_str = "";
+                            DA.GetData(PRESSURE_MAGS, ref mag_str);
                             string[] magsArr = mag_str.Split(',');
 
-                            if (elevationsArr.Length == (magsArr.Length + 1))
+                            if (elevationsArr.Length != (magsArr.Length + 1))
                             {
 
                             }

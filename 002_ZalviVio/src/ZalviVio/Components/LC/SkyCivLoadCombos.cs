@@ -133,11 +133,11 @@ namespace ZalviVio.Components.LC
                 foreach (var item in userInput)
                 {
                     var itemType = item.Value.GetType();
-                    // Only raw doubles and GH_String values are read; factors of any other type
-                    // are dropped without a message, which shifts the pairing of later factors.
-                    if (itemType == typeof(double))
+                    // Only numbers and GH_String values are read; factors of any other type are
+                    // dropped without a message, which shifts the pairing of later factors.
+                    if (itemType == typeof(GH_Number))
                     {
-                        factorList.Add((double)item.Value);
+                        factorList.Add(((GH_Number)item.Value).Value);
                     }
                     else if (itemType == typeof(GH_String))
                     {

@@ -77,16 +77,17 @@ namespace ZalviVio.Components.Mat
             // above act as fallbacks.
             DA.GetData(0, ref Class);
             DA.GetData(1, ref Name);
-            DA.GetData(2, ref Density);
-            DA.GetData(3, ref Young_Modulus);
+            DA.GetData(2, ref Young_Modulus);
+            DA.GetData(3, ref Density);
             DA.GetData(4, ref Poisson);
             DA.GetData(5, ref YieldStrength);
             DA.GetData(6, ref Fu);
 
-            // The id is always 1, so every material from this component carries the same id.
             Material myMaterial = new Material(1, Name, Young_Modulus, Density, Poisson, YieldStrength, Fu, Class);
 
             DA.SetData(0, myMaterial);
+            // Numbers it among the document's materials, as SkyCivMaterialDB's lookup does.
+            Util.MaterialUtil.GetAllMaterials(OnPingDocument());
         }
 
         protected override Bitmap Icon => Properties.Resources.mat_thick_family;

@@ -94,10 +94,9 @@ namespace ZalviVio.Components.Members
             if (!DA.GetData(0, ref rot)) return;
             if (!DA.GetData(1, ref fixityA)) return;
             if (!DA.GetData(2, ref fixityB)) return;
-            // Offsets are marked optional, yet an unread offset still ends the solve here, so no
-            // attributes are output.
-            if (!DA.GetData(3, ref offsetA)) return;
-            if (!DA.GetData(4, ref offsetB)) return;
+            // Offsets are optional; an unread offset stays zero.
+            DA.GetData(3, ref offsetA);
+            DA.GetData(4, ref offsetB);
             if (!DA.GetData(5, ref mirrorLeft)) return;
             string[] Mirror = { "No", "y-axis", "z-axis", "y-axis and z-axis" };
             // Replaces the text inputs with dropdowns of their allowed values; the values used
@@ -113,8 +112,8 @@ namespace ZalviVio.Components.Members
             double[] offsetAList = new double[3] { 0, 0, 0 };
             if (offsetA != null)
             {
-                // This tests the wrapper's own type, not the type of the value it wraps.
-                Type tp = offsetA.GetType();
+                // This tests the type of the value the wrapper holds.
+                Type tp = offsetA.Value?.GetType();
                 if (tp == typeof(GH_String))
                 {
                     string strList = ((GH_String)offsetA.Value).ToString();
@@ -124,9 +123,9 @@ namespace ZalviVio.Components.Members
                         {
                             string[] offsetAStr = strList.Split(',');
                             int index = 0;
-                            foreach (var o in offsetAList)
+                            foreach (var o in offsetAStr)
                             {
-                                offsetAList[index] = o;
+                                offsetAList[index] = Double.Parse(o);
                                 index++;
                             }
                         }
@@ -149,7 +148,7 @@ namespace ZalviVio.Components.Members
             double[] offsetBList = new double[3] { 0, 0, 0 };
             if (offsetB != null)
             {
-                Type tp = offsetB.GetType();
+                Type tp = offsetB.Value?.GetType();
                 if (tp == typeof(GH_String))
                 {
                     string strList = ((GH_String)offsetB.Value).ToString();
@@ -159,9 +158,9 @@ namespace ZalviVio.Components.Members
                         {
                             string[] offsetBStr = strList.Split(',');
                             int index = 0;
-                            foreach (var o in offsetBList)
+                            foreach (var o in offsetBStr)
                             {
-                                offsetBList[index] = o;
+                                offsetBList[index] = Double.Parse(o);
                                 index++;
                             }
                         }

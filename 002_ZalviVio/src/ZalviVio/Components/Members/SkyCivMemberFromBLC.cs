@@ -245,7 +245,7 @@ namespace ZalviVio.Components.Members
                 Node endNodeCoordinates = new Node(currentLine.ToX, currentLine.ToY, currentLine.ToZ);
 
                 // A segment matches in either direction, so A-B and B-A count as the same member.
-                int nodeExists = allMembers.FindIndex(em => (em.CoordA == startNodeCoordinates && em.CoordB == endNodeCoordinates) || (em.CoordB == startNodeCoordinates && em.CoordA == endNodeCoordinates));
+                int nodeExists = allMembers.FindIndex(em => CompareMemberNodes(em, startNodeCoordinates, endNodeCoordinates));
                 if (nodeExists == -1)
                 {
                     Member m = new Member();
@@ -272,7 +272,7 @@ namespace ZalviVio.Components.Members
                     // Also drops duplicates within this solve, such as an edge shared by two brep
                     // faces. The index was already incremented, so a skipped duplicate leaves a
                     // gap in numbering.
-                    nodeExists = members.FindIndex(em => (em.CoordA == startNodeCoordinates && em.CoordB == endNodeCoordinates) || (em.CoordB == startNodeCoordinates && em.CoordA == endNodeCoordinates));
+                    nodeExists = members.FindIndex(em => CompareMemberNodes(em, startNodeCoordinates, endNodeCoordinates));
                     if (nodeExists == -1)
                     {
                         members.Add(m);

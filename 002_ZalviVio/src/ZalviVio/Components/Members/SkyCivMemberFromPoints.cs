@@ -140,8 +140,8 @@ namespace ZalviVio.Components.Members
                 }
 
                 List<Member> members = new List<Member>();
-                // Pre-incremented below, so the first member gets index 2, then 3 and so on.
-                int index = 1;
+                // Numbered on from the members other components output, as SkyCivMemberFromBLC does.
+                int index = BeamUtil.GetAllMembers(OnPingDocument(), InstanceGuid.ToString()).Count;
                 foreach (var currentLine in lines)
                 {
                     // Both node numbers stay 1; members are told apart by their end coordinates,

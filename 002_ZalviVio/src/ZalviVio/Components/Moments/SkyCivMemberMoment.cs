@@ -62,15 +62,14 @@ namespace ZalviVio.Components.Moments
             // or member objects only work if they convert to ids.
             if (!DA.GetDataList(0, members))
                 return;
-            // Distance type defaults to "%" but is never used below, and neither is the global
-            // reference type.
+            // The global reference type is never used below.
             DA.GetData<string>(1, ref unitType);
-            // GetData with a list fetches a single item and does not fill the position list, so
-            // positions stay empty and are padded to 0 below.
-            DA.GetData(2, ref positionList);
+            DA.GetDataList(2, positionList);
             DA.GetDataList(3, xAxisMag);
             DA.GetDataList(4, yAxisMag);
             DA.GetDataList(5, zAxisMag);
+            List<string> loadGroup = new List<string>();
+            DA.GetDataList(6, loadGroup);
 
 
             if (xAxisMag.Count == 0 &&
@@ -90,6 +89,8 @@ namespace ZalviVio.Components.Moments
                 xAxisMag = ProcessListForDefaults(xAxisMag, 0);
                 yAxisMag = ProcessListForDefaults(yAxisMag, 0);
                 zAxisMag = ProcessListForDefaults(zAxisMag, 0);
+                loadGroup = ProcessListForDefaults(loadGroup, "LG");
+                List<Member> docMembers = Util.BeamUtil.GetAllMembers(OnPingDocument());
                 List<CalvaDor.CalvaDorMomentDefinition> momentList = new List<CalvaDor.CalvaDorMomentDefinition>();
                 // Starts at 0, so moment ids are numbered from 1.
                 int idmemb = momentList.Count;
@@ -98,7 +99,11 @@ namespace ZalviVio.Components.Moments
                 {
                     // The id is incremented before the duplicate check, so a skipped duplicate
                     // still uses up an id and leaves a gap.
-                    var moment = new CalvaDor.CalvaDorMomentDefinition(++idmemb, "m", members[i], xAxisMag[i], yAxisMag[i], zAxisMag[i], "");
+                    var moment = new CalvaDor.CalvaDorMomentDefinition(++idmemb, "m", 0, xAxisMag[i], yAxisMag[i], zAxisMag[i], loadGroup[i])
+                    {
+                        Member = members[i],
+                        Position = PointLoads.SkyCivMemberPL.Percent(positionList[i], unitType, docMembers.Find(m => m.Index == members[i]))
+                    };
                     // Only the first moment for each member id is kept; later entries for the same
                     // member are dropped.
                     var endResult = momentList.Where(x => x.Member == moment.Member).ToList();

@@ -67,6 +67,8 @@ namespace ZalviVio.Components.Moments
             // An empty or missing node list ends the solve with no output.
             if (!DA.GetDataList(0, inputNodes))
                 return;
+            // Grasshopper hands the items over as goo; their values decide the kind of input.
+            inputNodes = inputNodes.Select(goo => goo.Value).ToList();
 
             DA.GetDataList(1, momI);
             DA.GetDataList(2, momJ);
@@ -152,9 +154,7 @@ namespace ZalviVio.Components.Moments
                 // so the output is an empty list.
                 if (nodeType == "NodeId")
                 {
-                    // In the node-id path the load group is always passed as "", and the LG input
-                    // is not used.
-                    CalvaDorMomentDefinition moment = new CalvaDorMomentDefinition(++count, "n", inputNodeIDs[i], momI[i], momJ[i], momK[i], "");
+                    CalvaDorMomentDefinition moment = new CalvaDorMomentDefinition(++count, "n", inputNodeIDs[i], momI[i], momJ[i], momK[i], loadGroup[i]);
 
                     moment.SubType = nodeType;
                     moment.Type = "n";

@@ -44,6 +44,8 @@ namespace ZalviVio.Components.Moments
 
             if (!DA.GetDataList(0, nodalIds))
                 return;
+            // Grasshopper hands the items over as goo; their values decide the kind of input.
+            nodalIds = nodalIds.Select(goo => goo.Value).ToList();
 
             DA.GetDataList(1, nodalMoments);
 
@@ -116,8 +118,7 @@ namespace ZalviVio.Components.Moments
                 {
                     if (subType == "NodeId")
                     {
-                        // Node-id moments get an empty load group instead of loadGroup[i].
-                        CalvaDorMomentDefinition moment = new CalvaDorMomentDefinition(++momentId, "n", nodeIds[i], nodalMoments[i].X, nodalMoments[i].Y, nodalMoments[i].Z, "");
+                        CalvaDorMomentDefinition moment = new CalvaDorMomentDefinition(++momentId, "n", nodeIds[i], nodalMoments[i].X, nodalMoments[i].Y, nodalMoments[i].Z, loadGroup[i]);
                         moment.SubType = subType;
                         moment.Type = "n";
                         // Duplicates are judged by node id; the first occurrence wins and later

@@ -62,6 +62,8 @@ namespace ZalviVio.Components.PointLoads
             // Without node input the component returns before reading anything else, so no message
             // and no output are produced.
             if (!DA.GetDataList(0, nodeObject)) { return; }
+            // Grasshopper hands the items over as goo; their values decide the kind of input.
+            nodeObject = nodeObject.Select(goo => goo.Value).ToList();
             DA.GetDataList(1, x);
             DA.GetDataList(2, y);
             DA.GetDataList(3, z);
@@ -163,7 +165,7 @@ namespace ZalviVio.Components.PointLoads
                     {
                         CalvaDorPointLoadDefinition pointLoad = new CalvaDorPointLoadDefinition(++loadId, "n", nodeCoordinates[i].X, nodeCoordinates[i].Y, nodeCoordinates[i].Z, x[i], y[i], z[i], loadGroup[i]);
                         pointLoad.SubType = nodeInputType;
-                        var containFilter = pointLoads.Where(pl => pl.Node == pointLoad.Node).ToList();
+                        var containFilter = pointLoads.Where(pl => pl.XPos == pointLoad.XPos && pl.YPos == pointLoad.YPos && pl.ZPos == pointLoad.ZPos).ToList();
                         if (containFilter.Count == 0)
                         {
                             pointLoads.Add(pointLoad);
@@ -173,7 +175,7 @@ namespace ZalviVio.Components.PointLoads
                     {
                         CalvaDorPointLoadDefinition pointLoad = new CalvaDorPointLoadDefinition(++loadId, "n", nodeCoordinates[i].X, nodeCoordinates[i].Y, nodeCoordinates[i].Z, x[i], y[i], z[i], loadGroup[i]);
                         pointLoad.SubType = nodeInputType;
-                        var containFilter = pointLoads.Where(pl => pl.Node == pointLoad.Node).ToList();
+                        var containFilter = pointLoads.Where(pl => pl.XPos == pointLoad.XPos && pl.YPos == pointLoad.YPos && pl.ZPos == pointLoad.ZPos).ToList();
                         if (containFilter.Count == 0)
                         {
                             pointLoads.Add(pointLoad);

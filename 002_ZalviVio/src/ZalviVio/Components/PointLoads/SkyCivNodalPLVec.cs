@@ -44,6 +44,8 @@ namespace ZalviVio.Components.PointLoads
 
             // Without node input the component returns early and its output stays unset.
             if (!DA.GetDataList(0, nodes)) return;
+            // Grasshopper hands the items over as goo; their values decide the kind of input.
+            nodes = nodes.Select(goo => ((dynamic)goo).Value).ToList<object>();
             DA.GetDataList(1, forceVector);
             var loadGroup = new List<string>();
             DA.GetDataList(2, loadGroup);
@@ -158,10 +160,8 @@ namespace ZalviVio.Components.PointLoads
                         );
                         pointLoad.SubType = pointType;
 
-                        // For coordinate input, the duplicate check compares pl.Node, which this
-                        // constructor may leave unset, so whether repeated points are caught
-                        // depends on how CalvaDorPointLoadDefinition fills Node.
-                        var pointLoadsInList = pointLoads.Where(pl => pl.Node == pointLoad.Node).ToList();
+                        // For coordinate input, the duplicate check compares the coordinates.
+                        var pointLoadsInList = pointLoads.Where(pl => pl.XPos == pointLoad.XPos && pl.YPos == pointLoad.YPos && pl.ZPos == pointLoad.ZPos).ToList();
                         if (pointLoadsInList.Count == 0)
                         {
                             pointLoads.Add(pointLoad);

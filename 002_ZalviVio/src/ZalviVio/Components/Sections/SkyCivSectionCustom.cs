@@ -329,6 +329,7 @@ namespace ZalviVio.Components.Sections
                 sectionFin.Name = sectionName;
                 sectionFin.Index = ++index;
                 sectionFin.SectionSubItem = subItem;
+                if (material != null) sectionFin.MaterialId = material.Index;
                 int indexFound = sectionList.FindIndex(x => x.Name == sectionName);
                 // The section is only added when no existing section has the same name.
                 if (indexFound == -1)

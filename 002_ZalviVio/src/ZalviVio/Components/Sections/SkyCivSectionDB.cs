@@ -157,7 +157,8 @@ namespace ZalviVio.Components.Sections
                 string s3 = shape;
                 string s4 = size;
                 string[] s = new string[] { s1, s2, s3, s4 };
-                DA.GetData(4, ref material);
+                // Material is optional: without one the section carries material id 0.
+                if (!DA.GetData(4, ref material)) material = new Material();
                 if (material != null)
                 {
                     // The index is one past the count of sections already in the document. For
