@@ -28,5 +28,14 @@ namespace Plugin.Tests
             Assert.Equal("Structural Steel", (string)model["materials"]["1"]["name"]);
             Assert.Equal(new[] { 1, 4 }, model["supports"].Values().Select(s => (int)s["node"]));
         }
+
+
+        [Fact]
+        public void LibrarySectionPickedFromTheCascadingLists()
+        {
+            var section = Host.Output(Host.Run(File.ReadAllText("defs/sections.json")), "w", "Section").Single();
+            Assert.Equal(new[] { "American", "AISC", "Square HSS", "HSS6x6x1/4" }, section["load_section"].Values<string>());
+            Assert.Equal(0, (int)section["material_id"]);
+        }
     }
 }

@@ -83,17 +83,23 @@ namespace ZalviVio.Components.Moments {
             List<IGH_Goo> members = new List<IGH_Goo>();
             Vector3d momentVector = Vector3d.Zero;
             string loadGroup = "LG";
+            string distanceType = "Percentage";
+            List<double> position = new List<double>();
 
             if (!DA.GetDataList(0, members) || !DA.GetData(3, ref momentVector)) return;
+            DA.GetData(1, ref distanceType);
+            DA.GetDataList(2, position);
             DA.GetData(4, ref loadGroup);
+            IdCount = members.Count;
+            position = ProcessListForDefaults(position, 0d);
 
-            // The one vector and load group of this solve apply to every member. DistanceType and
-            // Position (inputs 1, 2) are not read: the moment definition has no position to carry.
+            // The one vector and load group of this solve apply to every member.
             List<Member> docMembers = BeamUtil.GetAllMembers(OnPingDocument());
             List<CalvaDorMomentDefinition> momentList = new List<CalvaDorMomentDefinition>();
             for (int i = 0; i < members.Count; i++) {
                 momentList.Add(new CalvaDorMomentDefinition {
-                    Index = i + 1, Type = "m", Member = SkyCivMemberPL.MemberId(members[i], docMembers, out _),
+                    Index = i + 1, Type = "m", Member = SkyCivMemberPL.MemberId(members[i], docMembers, out Member found),
+                    Position = SkyCivMemberPL.Percent(position[i], distanceType, found),
                     XMag = momentVector.X, YMag = momentVector.Y, ZMag = momentVector.Z, LoadGroup = loadGroup
                 });
             }

@@ -1,0 +1,127 @@
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Plugin.Tests
+{
+    /// <summary>Runs defs/frame.json once: every model component feeding one SkyCivAssemble.</summary>
+    public class FrameFixture
+    {
+        public readonly JObject Result = Host.Run(File.ReadAllText("defs/frame.json"));
+        public JObject Model => Host.Model(Result);
+    }
+
+    public class ModelTests : IClassFixture<FrameFixture>
+    {
+        private readonly JObject result;
+        private readonly JObject model;
+
+        public ModelTests(FrameFixture frame)
+        {
+            result = frame.Result;
+            model = frame.Model;
+        }
+
+        private static double[] Xyz(JToken node) => new[] { (double)node["x"], (double)node["y"], (double)node["z"] };
+
+        [Fact]
+        public void NodesFromPointsAndText()
+        {
+            Assert.Equal(new[] { 4.0, 5.0, 6.0 }, Xyz(Host.Output(result, "txt", "Nodes")[1]));
+            Assert.Equal(new[] { 0.0, 0.0, 3.0 }, Xyz(model["nodes"]["2"]));
+        }
+
+        [Fact]
+        public void NodesFromXyzListsBroadcastASingleValue()
+        {
+            var nodes = Host.Output(result, "xyz", "Nodes");
+            Assert.Equal(new[] { 4.0, 0.0, 0.0 }, Xyz(nodes[1]));
+        }
+
+        [Fact]
+        public void MembersFromPointsAreNumberedFromOneWithTheirSection()
+        {
+            Assert.Equal(new[] { "1", "2", "3" }, ((JObject)model["members"]).Properties().Select(p => p.Name));
+            Assert.Equal(1, (int)model["members"]["2"]["section_id"]);
+            Assert.Equal(new[] { 3, 4 }, new[] { (int)model["members"]["2"]["node_A"], (int)model["members"]["2"]["node_B"] });
+        }
+
+        [Fact]
+        public void MemberFromLineTakesTheCustomSectionAndAttributes()
+        {
+            var beam = model["members"]["3"];
+            Assert.Equal(new[] { 2, 4, 2 }, new[] { (int)beam["node_A"], (int)beam["node_B"], (int)beam["section_id"] });
+            Assert.Equal(90, (double)beam["rotation_angle"]);
+            Assert.Equal("0.1", (string)beam["offset_Az"]);
+        }
+
+        [Fact]
+        public void SectionsCarryTheirMaterials()
+        {
+            Assert.Equal(new[] { "American", "AISC", "W shapes", "W10x33" }, model["sections"]["1"]["load_section"].Values<string>());
+            Assert.Equal(1, (int)model["sections"]["1"]["material_id"]);
+            Assert.Equal("rectangle", (string)model["sections"]["2"]["custom_shape"]["shape"]);
+            Assert.Equal(400, (double)model["sections"]["2"]["custom_shape"]["dimensions"]["h"]);
+            Assert.Equal(2, (int)model["sections"]["2"]["material_id"]);
+        }
+
+        [Fact]
+        public void MaterialsFromTheListAndCustom()
+        {
+            Assert.Equal(200000, (double)model["materials"]["1"]["elasticity_modulus"]);
+            Assert.Equal(30000, (double)model["materials"]["2"]["elasticity_modulus"]);
+            Assert.Equal(2400, (double)model["materials"]["2"]["density"]);
+        }
+
+        [Fact]
+        public void SupportsOnNodesWithTheRestraintCode()
+        {
+            Assert.Equal(new[] { 1, 3 }, model["supports"].Values().Select(s => (int)s["node"]));
+            Assert.Equal("FFFFRR", (string)model["supports"]["1"]["restraint_code"]);
+            Assert.Equal("FFFFRR", (string)Host.Output(result, "rest", "Restraint Code").Single());
+        }
+
+        [Fact]
+        public void PlateWithAttributes()
+        {
+            var plate = model["plates"]["1"];
+            Assert.Equal(new[] { 2, 4, 5, 6 }, plate["nodes"].Values<int>());
+            Assert.Equal(new[] { 30, 0.05 }, new[] { (double)plate["rotZ"], (double)plate["offset"] });
+            Assert.Equal("yes", (string)plate["diaphragm"]);
+        }
+
+        [Fact]
+        public void NodalPointLoadsByPointAndByIdWithVector()
+        {
+            Assert.Equal(new[] { 2, 3 }, model["point_loads"].Values().Select(l => (int)l["node"]));
+            Assert.Equal(10, (double)model["point_loads"]["1"]["x_mag"]);
+            Assert.Equal(-20, (double)model["point_loads"]["2"]["z_mag"]);
+        }
+
+        [Fact]
+        public void MomentsOnNodesAndOnAMember()
+        {
+            var moments = model["moments"].Values().ToList();
+            Assert.Equal(new[] { 4, 2, 0 }, moments.Select(m => (int)m["node"]));
+            Assert.Equal("W", (string)moments[1]["load_group"]);
+            Assert.Equal(new[] { 3, 25.0 }, new[] { (double)moments[2]["member"], (double)moments[2]["position"] });
+        }
+
+        [Fact]
+        public void AreaLoadOfColumnWindType()
+        {
+            var load = model["area_loads"]["1"];
+            Assert.Equal("column_wind_load", (string)load["type"]);
+            Assert.Equal("0,1.5,3", (string)load["elevations"]);
+        }
+
+        [Fact]
+        public void SelfWeightAndLoadCombinations()
+        {
+            Assert.Equal(-1, (double)model["self_weight"]["1"]["z"]);
+            Assert.Equal(1.35, (double)model["load_combinations"]["1"]["SW1"]);
+            Assert.Equal("SLS", (string)model["load_combinations"]["2"]["name"]);
+        }
+    }
+}
