@@ -75,9 +75,10 @@ namespace Plugin.Tests
         }
 
         [Fact]
-        public void SupportsOnNodesWithTheRestraintCode()
+        public void SupportsOnNodesAndALine()
         {
-            Assert.Equal(new[] { 1, 3 }, model["supports"].Values().Select(s => (int)s["node"]));
+            Assert.Equal(new[] { 1, 3, 0 }, model["supports"].Values().Select(s => (int)s["node"]));
+            Assert.Equal("2,4", (string)model["supports"]["3"]["nodes"]);
             Assert.Equal("FFFFRR", (string)model["supports"]["1"]["restraint_code"]);
             Assert.Equal("FFFFRR", (string)Host.Output(result, "rest", "Restraint Code").Single());
         }
