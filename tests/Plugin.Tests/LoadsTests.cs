@@ -74,7 +74,7 @@ namespace Plugin.Tests
         }
 
         [Fact]
-        public void UniformPressuresOnPlateIds()
+        public void UniformPressuresOnWiredPlates()
         {
             Assert.Equal(new[] { 1, 2 }, new[] { (int)model["pressures"]["1"]["plate_id"], (int)model["pressures"]["2"]["plate_id"] });
             Assert.Equal(-5, (double)model["pressures"]["2"]["z_mag"]);

@@ -36,9 +36,7 @@ namespace ZalviVio.Util
                     SkyCivNodePlates component = obj as SkyCivNodePlates;
                     if (component != null)
                     {
-                        // Output 0 is never read; only outputs from index 1 upward are scanned for
-                        // plates.
-                        for (int i = 1; i <= component.Params.Output.Count - 1; i++)
+                        for (int i = 0; i <= component.Params.Output.Count - 1; i++)
                         {
                             // Check output param
                             var res = component.Params.Output[i] as Param_GenericObject;
@@ -60,12 +58,8 @@ namespace ZalviVio.Util
                                             var resultData = (List<IGH_Goo>)res.VolatileData.get_Branch(b);
                                             for (var h = 0; h <= resultData.Count - 1; h++)
                                             {
-                                                // Items are matched by their TypeName string and
-                                                // then cast directly, so anything reporting "Plate"
-                                                // must actually be a Plate or the cast throws.
-                                                if (resultData[h].TypeName == "Plate")
+                                                if (resultData[h].CastTo(out Plate plate))
                                                 {
-                                                    var plate = (Plate)resultData[h];
                                                     allPlates.Add(plate);
                                                 }
                                             }
@@ -82,8 +76,7 @@ namespace ZalviVio.Util
                     SkyCivSurfacePlates component = obj as SkyCivSurfacePlates;
                     if (component != null)
                     {
-                        // As above, output 0 is skipped and scanning starts at index 1.
-                        for (int i = 1; i <= component.Params.Output.Count - 1; i++)
+                        for (int i = 0; i <= component.Params.Output.Count - 1; i++)
                         {
                             // Check output param
                             var res = component.Params.Output[i] as Param_GenericObject;
@@ -100,9 +93,8 @@ namespace ZalviVio.Util
                                             var resultData = (List<IGH_Goo>)res.VolatileData.get_Branch(b);
                                             for (var h = 0; h <= resultData.Count - 1; h++)
                                             {
-                                                if (resultData[h].TypeName == "Plate")
+                                                if (resultData[h].CastTo(out Plate plate))
                                                 {
-                                                    var plate = (Plate)resultData[h];
                                                     allPlates.Add(plate);
                                                 }
                                             }
