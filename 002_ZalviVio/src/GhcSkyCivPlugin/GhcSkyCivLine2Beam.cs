@@ -95,7 +95,7 @@ namespace GhcSkyCivPlugin
                 List<Line> lines = new List<Line>();
                 // Node ids are positions in this list, so every endpoint must be found in it;
                 // FindIndex gives -1 for a missing point.
-                List<Node> ar = NodeUtil.GetAllNodes(OnPingDocument(),this.InstanceGuid.ToString());
+                List<Node> ar = NodeUtil.GetAllNodes(OnPingDocument(), null);
                 List<Node> masterNodeList = ar;
 
                 List<CalvaDorBeam> beamList = new List<CalvaDorBeam>();

@@ -524,7 +524,7 @@ namespace ZalviVio
                         tempDef.Axes     = pressureDef.Axes;
                         tempDef.LoadGroup = pressureDef.LoadGroup;
                         // PlateId is the key of the plate entry from supportsDict, which counts
-                        // plate nodes rather than whole plates.
+                        // whole plates.
                         tempDef.PlateId   = Int32.Parse(item);
 
                         currentPlateDef.Add(counter.ToString(), tempDef);

@@ -196,6 +196,20 @@ namespace Grasshopper.Kernel
 
         public override void CreateAttributes() => m_attributes = new GH_ComponentAttributes(this);
 
+        // Restores each output's name and saved data from the chunk "param_output" + index, as the
+        // host's own Read does for a saved file.
+        public override bool Read(GH_IReader reader)
+        {
+            for (int i = 0; i < Params.Output.Count; i++)
+            {
+                var chunk = reader.FindChunk("param_output" + i);
+                if (chunk == null) continue;
+                Params.Output[i].Name = Params.Output[i].NickName = chunk.GetString("Name");
+                if (chunk.ItemExists("Data")) (Params.Output[i] as Param_GenericObject)?.SetPersistentData(chunk.GetString("Data"));
+            }
+            return true;
+        }
+
         protected abstract void RegisterInputParams(GH_InputParamManager pManager);
         protected abstract void RegisterOutputParams(GH_OutputParamManager pManager);
         protected abstract void SolveInstance(IGH_DataAccess DA);

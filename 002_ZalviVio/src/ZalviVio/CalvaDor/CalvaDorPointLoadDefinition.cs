@@ -40,8 +40,7 @@ namespace ZalviVio.CalvaDor
             this.LoadGroup = loadGroup;
         }
         /// <summary>
-        /// The coordinates are ignored in JSON and have to be mapped to a node or member before the
-        /// load is sent.
+        /// The coordinates have to be mapped to a node or member before the load is sent.
         /// </summary>
         public CalvaDorPointLoadDefinition(int index, string type, double xPos, double yPos, double zPos, double xMag, double yMag, double zMag, string loadGroup) : base()
         {
@@ -82,13 +81,10 @@ namespace ZalviVio.CalvaDor
         public double Position { get; set; }
         [JsonIgnore]
         public bool SelectAll { get; set; }
-        [JsonIgnore]
         public double XPos { get; set; }
 
-        [JsonIgnore]
         public double YPos { get; set; }
 
-        [JsonIgnore]
         public double ZPos { get; set; }
 
         [JsonIgnore]

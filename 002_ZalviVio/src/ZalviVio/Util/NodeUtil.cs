@@ -45,11 +45,12 @@ namespace ZalviVio.Util
 
             var allNodes = new List<Node>();
 
-            // The order of these AddRange calls sets numbering priority: beam ends come first,
-            // then the obsolete point-to-beam points, then plate vertices, then free points.
-            // Reordering them renumbers every node.
-            allNodes.AddRange(allNodesForLine);
+            // The order of these AddRange calls sets numbering priority: the obsolete
+            // point-to-beam points come first (it numbers its nodes by their place in its own
+            // list), then beam ends, then plate vertices, then free points. Reordering them
+            // renumbers every node.
             allNodes.AddRange(allNodesForPoint);
+            allNodes.AddRange(allNodesForLine);
             allNodes.AddRange(allNodesForPlates);
             allNodes.AddRange(allNodesFromPoint);
 
@@ -88,105 +89,109 @@ namespace ZalviVio.Util
 
                 var name = obj.Name;
 
-                if (obj is SkyCivMemberFromBLC || obj is SkyCivMemberFromPoints)
+                if (obj is SkyCivMemberFromBLC || obj is SkyCivMemberFromPoints || obj is GhcSkyCivPlugin.GhcSkyCivLine2Beam_OBSOLETE)
                 {
                     dynamic member = obj;
 
                     if (member != null)
                     {
-                        Param_GenericObject input = member.Params.Input[0] as Param_GenericObject;
-
-                        // This is generic object.
-                        // Can be an array of points, curve or a line
-                        if (input != null && !input.VolatileData.IsEmpty)
+                        // The hidden Line2Beam holds its lines in every input after the cross section.
+                        foreach (IGH_Param lineInput in obj is GhcSkyCivPlugin.GhcSkyCivLine2Beam_OBSOLETE ? member.Params.Input.GetRange(1, member.Params.Input.Count - 1) : member.Params.Input.GetRange(0, 1))
                         {
-                            // The outer loop repeats the full branch scan once per volatile item.
-                            // The repeated ends this produces are collapsed by the Distinct call
-                            // at the end of the method.
-                            for (int i = 0; i < input.VolatileDataCount; i++)
+                            Param_GenericObject input = lineInput as Param_GenericObject;
+
+                            // This is generic object.
+                            // Can be an array of points, curve or a line
+                            if (input != null && !input.VolatileData.IsEmpty)
                             {
-                                int pathCount = input.VolatileData.PathCount;
-
-                                for (int p = 0; p < pathCount; p++)
+                                // The outer loop repeats the full branch scan once per volatile item.
+                                // The repeated ends this produces are collapsed by the Distinct call
+                                // at the end of the method.
+                                for (int i = 0; i < input.VolatileDataCount; i++)
                                 {
-                                    var dataList = (List<IGH_Goo>)input.VolatileData.get_Branch(p);
+                                    int pathCount = input.VolatileData.PathCount;
 
-                                    for (int j = 0; j <= dataList.Count - 1; j++)
+                                    for (int p = 0; p < pathCount; p++)
                                     {
-                                        // TypeName is compared as a string, so goo types that
-                                        // report a different name fall through to the unsupported
-                                        // branch.
-                                        if (dataList[j] != null && dataList[j].TypeName == "Curve")
-                                        {
-                                            GH_Curve crv = (GH_Curve)dataList[j];
+                                        var dataList = (List<IGH_Goo>)input.VolatileData.get_Branch(p);
 
-                                            if (crv.Value is LineCurve)
+                                        for (int j = 0; j <= dataList.Count - 1; j++)
+                                        {
+                                            // TypeName is compared as a string, so goo types that
+                                            // report a different name fall through to the unsupported
+                                            // branch.
+                                            if (dataList[j] != null && dataList[j].TypeName == "Curve")
+                                            {
+                                                GH_Curve crv = (GH_Curve)dataList[j];
+
+                                                if (crv.Value is LineCurve)
+                                                {
+
+                                                    var gLine = ((LineCurve)crv.Value).Line;
+
+                                                    var node1 = new Node(gLine.FromX, gLine.FromY, gLine.FromZ);
+                                                    var node2 = new Node(gLine.ToX, gLine.ToY, gLine.ToZ);
+
+                                                    allNodes.Add(node1);
+                                                    allNodes.Add(node2);
+
+                                                }
+                                                else if (crv.Value is NurbsCurve curve)
+                                                {
+
+                                                    // NOTE: The start and end points are the control points when we merge lines, hence this is that's being used.
+                                                    // Else its represented as control points
+
+                                                    if (curve != null)
+                                                    {
+                                                        var startPoint = curve.PointAtStart;
+                                                        var endPoint = curve.PointAtEnd;
+
+                                                        allNodes.Add(new Node(
+                                                            startPoint.X,
+                                                            startPoint.Y,
+                                                            startPoint.Z));
+
+                                                        allNodes.Add(new Node(
+                                                            endPoint.X,
+                                                            endPoint.Y,
+                                                            endPoint.Z));
+                                                    }
+                                                }
+                                            }
+                                            else if (dataList[j] != null && dataList[j].TypeName == "Line")
                                             {
 
-                                                var gLine = ((LineCurve)crv.Value).Line;
-
-                                                var node1 = new Node(gLine.FromX, gLine.FromY, gLine.FromZ);
-                                                var node2 = new Node(gLine.ToX, gLine.ToY, gLine.ToZ);
+                                                GH_Line line = (GH_Line)dataList[j];
+                                                var node1 = new Node(line.Value.FromX, line.Value.FromY, line.Value.FromZ);
+                                                var node2 = new Node(line.Value.ToX, line.Value.ToY, line.Value.ToZ);
 
                                                 allNodes.Add(node1);
                                                 allNodes.Add(node2);
-
                                             }
-                                            else if (crv.Value is NurbsCurve curve)
+
+                                            // For point, make sure that the next one is available as well
+                                            else if (dataList[j] != null && dataList[j].TypeName == "Point" && j + 1 <= dataList.Count - 1)
                                             {
 
-                                                // NOTE: The start and end points are the control points when we merge lines, hence this is that's being used.
-                                                // Else its represented as control points
+                                                GH_Point point = (GH_Point)dataList[j];
+                                                GH_Point nextPoint = (GH_Point)dataList[j + 1];
 
-                                                if (curve != null)
+                                                var node1 = new Node(point.Value.X, point.Value.Y, point.Value.Z);
+                                                var node2 = new Node(nextPoint.Value.X, nextPoint.Value.Y, nextPoint.Value.Z);
+
+                                                allNodes.Add(node1);
+                                                allNodes.Add(node2);
+                                            }
+
+                                            else
+                                            {
+                                                Debug.Print("If we are here, then means we don't support this type of data");
+
+                                                if (dataList[j] != null)
                                                 {
-                                                    var startPoint = curve.PointAtStart;
-                                                    var endPoint = curve.PointAtEnd;
-
-                                                    allNodes.Add(new Node(
-                                                        startPoint.X,
-                                                        startPoint.Y,
-                                                        startPoint.Z));
-
-                                                    allNodes.Add(new Node(
-                                                        endPoint.X,
-                                                        endPoint.Y,
-                                                        endPoint.Z));
+                                                    Debug.Print("TypeName is " + dataList[j].TypeName);
                                                 }
-                                            }
-                                        }
-                                        else if (dataList[j] != null && dataList[j].TypeName == "Line")
-                                        {
-
-                                            GH_Line line = (GH_Line)dataList[j];
-                                            var node1 = new Node(line.Value.FromX, line.Value.FromY, line.Value.FromZ);
-                                            var node2 = new Node(line.Value.ToX, line.Value.ToY, line.Value.ToZ);
-
-                                            allNodes.Add(node1);
-                                            allNodes.Add(node2);
-                                        }
-
-                                        // For point, make sure that the next one is available as well
-                                        else if (dataList[j] != null && dataList[j].TypeName == "Point" && j + 1 <= dataList.Count - 1)
-                                        {
-
-                                            GH_Point point = (GH_Point)dataList[j];
-                                            GH_Point nextPoint = (GH_Point)dataList[j + 1];
-
-                                            var node1 = new Node(point.Value.X, point.Value.Y, point.Value.Z);
-                                            var node2 = new Node(nextPoint.Value.X, nextPoint.Value.Y, nextPoint.Value.Z);
-
-                                            allNodes.Add(node1);
-                                            allNodes.Add(node2);
-                                        }
-
-                                        else
-                                        {
-                                            Debug.Print("If we are here, then means we don't support this type of data");
-
-                                            if (dataList[j] != null)
-                                            {
-                                                Debug.Print("TypeName is " + dataList[j].TypeName);
                                             }
                                         }
                                     }
@@ -337,12 +342,10 @@ namespace ZalviVio.Util
                             {
                                 // This is generic object.
                                 // Can be an array of points, curve or a line
-                                for (int i = 0; i < input.VolatileDataCount; i++)
+                                for (int i = 0; i < input.VolatileData.PathCount; i++)
                                 {
-                                    int pathCount = input.VolatileData.PathCount;
-                                    // Only the last branch of each input is read. Nodes in earlier
-                                    // branches of a multi-branch tree are not collected.
-                                    var dataList = (List<IGH_Goo>)input.VolatileData.get_Branch(pathCount - 1);
+                                    // Every branch of each input is read.
+                                    var dataList = (List<IGH_Goo>)input.VolatileData.get_Branch(i);
 
                                     for (int j = 0; j <= dataList.Count - 1; j++)
                                     {

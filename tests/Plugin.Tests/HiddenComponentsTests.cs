@@ -1,0 +1,173 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Plugin.Tests
+{
+    /// <summary>
+    /// The hidden components that load old definitions, run by the host runner; each test reads
+    /// what reaches the hidden assemble's model JSON (or the model writer's file).
+    /// </summary>
+    public class HiddenComponentsTests
+    {
+        private const string Steel = "Structural Steel(1)::American::AISC::W shapes::W10x33(1)";
+        private const string Mesh = "{'mesh':{'vertices':[[0,5,0],[2,5,0],[2,7,0],[0,7,0],[4,5,0]],'faces':[[0,1,2,3],[1,4,2]]}}";
+
+        /// <summary>
+        /// A Point2Beam portal frame (or the given points), fixed at the origin, wired into the
+        /// hidden assemble "model" along with the given components, wires and definition entries.
+        /// </summary>
+        private static JObject Frame(string components = "", string wires = "", string more = "", string model = "",
+            string points = "[[0,0,0],[0,0,3],[2.5,0,3],[2.5,0,0]]") => Host.Model(Host.Run(
+            "{'components':[{'id':'pb','type':'GhcSkyCivPoint2Beam_OBSOLETE','inputs':{'CrossSection':'" + Steel + "','Points':" + points + "}}," +
+            "{'id':'fx','type':'GhcSkyCivFixedSupport_OBSOLETE','inputs':{'Point':[[0,0,0]]}}," + components +
+            "{'id':'model','type':'GhcSkyCivAssemble_OBSOLETE'" + model + "}],'wires':[{'from':'pb.Beam','to':'model.Beam1'}," +
+            "{'from':'fx.0','to':'model.Support1'}" + wires + "]" + more + "}"));
+
+        private static int[][] Ends(JObject model) =>
+            model["members"].Values().Select(m => new[] { (int)m["node_A"], (int)m["node_B"] }).ToArray();
+
+        [Fact]
+        public void ModelWriterWritesTheModelToItsDefaultFolderWhenNoPathIsGiven()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()), definition = dir + ".json";
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(definition, "{'filePath':'/tmp/x/frame.gh','components':[{'id':'m','param':'Text','value':'{}'}," +
+                "{'id':'w','type':'GhcSkyCivModelWriter'}],'wires':[{'from':'m','to':'w.JsonModel'}]}");
+            string output = Host.Start("\"" + definition + "\"", dir);
+            var result = JObject.Parse(output.Substring(output.IndexOf("--- result ---") + 14));
+            Assert.StartsWith(@"File is written at C:\Users\", (string)Host.Output(result, "w", "Output").Single());
+            string file = Directory.GetFiles(dir, "frame.json", SearchOption.AllDirectories).Single();
+            Assert.EndsWith(Path.Combine("skyciv_localhost", "grasshopper", "frame.json"), file);
+            Assert.Equal("{}", File.ReadAllText(file));
+        }
+
+        [Fact]
+        public void AssembleRestoresItsBeamInputsAndKeepsMembersWhoseNodeIdsRunTogether()
+        {
+            // Members 1-12 and 11-2 read alike when their node ids are joined without a separator.
+            var model = Frame("{'id':'lb','type':'GhcSkyCivLine2Beam_OBSOLETE','inputs':{'CrossSection':'" + Steel +
+                "','Line1':[{'line':[[1,0,0],[12,0,0]]},{'line':[[11,0,0],[2,0,0]]}]}},", ",{'from':'lb.Beam','to':'model.Beam2'}",
+                model: ",'read':{'beamCount':2}", points: "[" + string.Join(",", Enumerable.Range(0, 13).Select(i => "[" + i + ",0,0]")) + "]");
+            Assert.Equal(14, Ends(model).Length);
+            Assert.Equal(new[] { 11, 2 }, Ends(model).Last());
+        }
+
+        [Fact]
+        public void Line2BeamMakesMembersOfTheLinesInEachOfItsLineInputs()
+        {
+            var model = Frame("{'id':'lb','type':'GhcSkyCivLine2Beam_OBSOLETE','press':['LineAddBounds'],'inputs':{'CrossSection':" +
+                "'Aluminium(2)::American::AISC::Square HSS::HSS4x4x1/4(2)','Line1':[{'line':[[0,0,0],[2.5,0,3]]}]," +
+                "'Line2':[{'linecurve':[[0,0,3],[5,0,0]]}]}},", ",{'from':'lb.Beam','to':'model.Beam2'}", model: ",'press':['BeamAddBounds']");
+            Assert.Equal(new[] { new[] { 0, 2 }, new[] { 1, 4 } }, Ends(model).Skip(3));
+            Assert.Equal(new[] { 2, 2 }, model["members"].Values().Skip(3).Select(m => (int)m["section_id"]));
+            Assert.Equal("HSS4x4x1/4", (string)model["sections"]["2"]["load_section"][3]);
+            Assert.Equal("Aluminium", (string)model["materials"]["2"]["name"]);
+        }
+
+        [Fact]
+        public void Point2BeamJoinsThePointsAndLinesOfEveryBranch()
+        {
+            var model = Frame(points: "{'tree':[[[0,0,0],[0,0,3]],[{'linecurve':[[0,0,3],[2,0,3]]},{'linecurve':[[2,0,3],[2,0,0]]}]]}");
+            Assert.Equal(new[] { new[] { 0, 1 }, new[] { 1, 2 }, new[] { 2, 3 } }, Ends(model));
+            Assert.Equal(0, (int)model["supports"]["1"]["node"]);
+        }
+
+        [Fact]
+        public void PointNodalLoadDialogPutsTheLoadOnEveryBeamNode()
+        {
+            var model = Frame("{'id':'pl','type':'GhcSkyCivPointNodalLoad_OBSOLETE'},",
+                ",{'from':'pb.Beam','to':'pl.Beams'},{'from':'pl.0','to':'model.PointLoads1'}",
+                ",'after':[{'menu':'pl','item':'Apply Load'}],'dialogs':[{'fields':['10','0','-5','Wind','true','false'],'click':'Apply Loads '}]");
+            var loads = model["point_loads"].Values().ToList();
+            Assert.Equal(new[] { 0, 1, 2, 3 }, loads.Select(l => (int)l["node"]).OrderBy(n => n));
+            Assert.All(loads, l => Assert.Equal("n|10|-5|Wind", l["type"] + "|" + l["x_mag"] + "|" + l["z_mag"] + "|" + l["load_group"]));
+        }
+
+        [Fact]
+        public void DistributedLoadRestoredFromAnOldFileReachesTheModel()
+        {
+            var model = Frame("{'id':'dl','type':'GhcSkyCivDistributedLoad_OBSOLETE','read':{'CustomDistLoadData':{'DistributedLoad':" +
+                "'{\"1\":{\"member\":2,\"z_mag_A\":-4,\"z_mag_B\":-4,\"position_B\":100,\"load_group\":\"Dead\",\"axes\":\"global\"}}'}}},",
+                ",{'from':'pb.Beam','to':'dl.Beams'},{'from':'dl.0','to':'model.DistLoads1'}");
+            var load = model["distributed_loads"]["1"];
+            Assert.Equal("2|-4|-4|100|Dead", load["member"] + "|" + load["z_mag_A"] + "|" + load["z_mag_B"] + "|" + load["position_B"] + "|" + load["load_group"]);
+        }
+
+        [Fact]
+        public void PlatePressureDialogLoadsEveryPlate()
+        {
+            var model = Frame("{'id':'pl','type':'GhcSkyCivPlates_OBSOLETE','inputs':{'Mesh':" + Mesh + ",'M&T':'Concrete(4)::0.2(1)'}}," +
+                "{'id':'pp','type':'GhcSkyCivPlatePressure_OBSOLETE','menu':['Apply Pressure']},",
+                ",{'from':'pl.0','to':'model.Plate1'},{'from':'pp.0','to':'model.PlatePressures'}",
+                ",'dialogs':[{'fields':['0','0','-3','Snow','Local'],'click':'Apply Pressures '}]");
+            Assert.Equal(new[] { "1|-3|Snow|local", "2|-3|Snow|local" },
+                model["pressures"].Values().Select(p => p["plate_id"] + "|" + p["z_mag"] + "|" + p["load_group"] + "|" + p["axes"]));
+        }
+
+        [Fact]
+        public void PlatesMakeOnePlatePerMeshFaceFromEveryPlateInput()
+        {
+            var model = Frame("{'id':'p1','type':'GhcSkyCivPlates_OBSOLETE','inputs':{'Mesh':" + Mesh + ",'M&T':'Concrete(4)::0.2(1)'}}," +
+                "{'id':'p2','type':'GhcSkyCivPlates_OBSOLETE','inputs':{'Mesh':{'mesh':{'vertices':[[0,9,0],[2,9,0],[2,9,2]],'faces':[[0,1,2]]}},'M&T':'Concrete(4)::0.3(1)'}},",
+                ",{'from':'p1.0','to':'model.Plate1'},{'from':'p2.0','to':'model.Plate2'}", model: ",'read':{'plateCount':2}");
+            Assert.Equal(new[] { "4,5,6,7|0.2", "5,8,6|0.2", "9,10,11|0.3" },
+                model["plates"].Values().Select(p => string.Join(",", p["nodes"]) + "|" + p["thickness"]));
+            Assert.Equal("Concrete", (string)model["materials"]["4"]["name"]);
+        }
+
+        [Fact]
+        public void SelfWeightDialogReachesTheModel()
+        {
+            var model = Frame("{'id':'sw','type':'GhcSkyCivSelfWeight_OBSOLETE','menu':['Apply Self Weight']},", ",{'from':'sw.0','to':'model.SelfWeight'}",
+                ",'dialogs':[{'fields':['0.5','0','-1','SW1'],'click':'Apply Self  Weight '}]");
+            var weight = model["self_weight"]["1"];
+            Assert.Equal("0.5|0|-1|SW1", weight["x"] + "|" + weight["y"] + "|" + weight["z"] + "|" + weight["LG"]);
+        }
+
+        [Fact]
+        public void MaterialAndThicknessDialogGivesThePlatesTheirMaterialAndThickness()
+        {
+            var model = Frame("{'id':'mt','type':'GhcSkyCivMatThickFamily_OBSOLETE','menu':['Select Material & Set Thickness']}," +
+                "{'id':'pl','type':'GhcSkyCivPlates_OBSOLETE','inputs':{'Mesh':" + Mesh + "}},",
+                ",{'from':'mt.0','to':'pl.M&T'},{'from':'pl.0','to':'model.Plate1'}",
+                ",'dialogs':[{'fields':['Aluminium(2)','0.15'],'click':'Select '}]");
+            Assert.All(model["plates"].Values(), p => Assert.Equal("2|0.15", p["material_id"] + "|" + p["thickness"]));
+            Assert.Equal("Aluminium", (string)model["materials"]["2"]["name"]);
+        }
+
+        [Fact]
+        public void CrossSectionDialogGivesTheBeamsTheirSectionAndMaterial()
+        {
+            var model = Frame("{'id':'cs','type':'GhcSeldeZaCrossSecFamily_OBSOLETE','menu':['Select Section & Material']},",
+                ",{'from':'cs.0','to':'pb.CrossSection'}",
+                ",'dialogs':[{'fields':['British','BS','Universal beams','254x146x31','Aluminium(2)'],'click':'Select '}]");
+            Assert.Equal("British|BS|Universal beams|254x146x31", string.Join("|", model["sections"]["1"]["load_section"]));
+            Assert.Equal(2, (int)model["sections"]["1"]["material_id"]);
+            Assert.Equal("Aluminium", (string)model["materials"]["2"]["name"]);
+        }
+
+        [Fact]
+        public void CrossSectionRestoredFromAnOldFileFeedsTheBeams()
+        {
+            var model = Frame("{'id':'cs','type':'GhcSeldeZaCrossSecFamily_OBSOLETE','read':{'CrossSecFamOutputCount':1," +
+                "'param_output0':{'Name':'Aluminium(2)::203x133x25(1)','Data':'Aluminium(2)::British::BS::Universal beams::203x133x25(1)'}}},",
+                ",{'from':'cs.0','to':'pb.CrossSection'}");
+            Assert.Equal("British|BS|Universal beams|203x133x25", string.Join("|", model["sections"]["1"]["load_section"]));
+            Assert.Equal(2, (int)model["sections"]["1"]["material_id"]);
+        }
+
+        [Fact]
+        public void FixedCodeSupportsGiveTheirNodesTheirRestraintCodes()
+        {
+            string[] types = { "3DPinSuppport", "PinnedXYSupport", "RollerXSupport", "RollerYSupport", "SpringXYSupport", "SpringYSupport" };
+            var model = Frame(string.Concat(types.Select((t, i) => "{'id':'s" + i + "','type':'GhcSkyCiv" + t + "_OBSOLETE','inputs':{'Point':[[" + (i + 1) + ",0,0]]}},")),
+                string.Concat(types.Select((t, i) => ",{'from':'s" + i + ".0','to':'model.Support" + (i + 2) + "'}")),
+                model: ",'read':{'supportCount':7}", points: "[[0,0,0],[1,0,0],[2,0,0],[3,0,0],[4,0,0],[5,0,0],[6,0,0]]");
+            Assert.Equal(new[] { "0 FFFFFF", "1 FFFRRR", "2 FFFFRR", "3 RFFRRR", "4 FRFRRR", "5 FFFFRS", "6 FSFRRR" },
+                model["supports"].Values().Select(s => s["node"] + " " + s["restraint_code"]));
+        }
+    }
+}
