@@ -49,7 +49,13 @@ namespace AnalysisService
             return Reply(failed == null ? 0 : 1, failed == null ? "" : (string)failed["msg"], entries);
         }
 
-        static JObject Entry(string function, int status, string msg) => new JObject { ["function"] = function, ["status"] = status, ["msg"] = msg };
+        /// <summary>An entry always carries data (null unless set) and, for session start, session_id: the plug-in reads them whatever the status.</summary>
+        static JObject Entry(string function, int status, string msg)
+        {
+            var entry = new JObject { ["function"] = function, ["status"] = status, ["msg"] = msg, ["data"] = null };
+            if (function == "S3D.session.start") entry["session_id"] = null;
+            return entry;
+        }
 
         static JObject Run(string name, JObject args, Session session)
         {

@@ -134,7 +134,7 @@ namespace ZalviVio
         {
             string us = (string)unitSysBox.SelectedItem;
             unitSystem = us;
-            CalvaDorUnits unitsObj = new CalvaDorUnits(us);
+            unitsObj = new CalvaDorUnits(us);
             WriteSettingsJson(unitsObj);
             (sender as Control).FindForm().DialogResult = DialogResult.OK;
 

@@ -571,17 +571,20 @@ namespace ZalviVio.Components.Analysis
         /// <summary>
         /// The form is created and shown modally on a thread-pool task so it runs its own message
         /// loop without blocking SolveInstance. _progressBarForm is assigned on that task, not
-        /// here; this returns once the form is shown.
+        /// here; this returns once the form is shown (or could not be).
         /// </summary>
         private void DisplayProgressBar()
         {
             var shown = new ManualResetEventSlim();
             Task.Run(() =>
             {
-                _progressBarForm = new ProgressBarForm();
-                _progressBarForm.Shown += (s, e) => shown.Set();
-                _progressBarForm.ShowDialog();
-
+                try
+                {
+                    _progressBarForm = new ProgressBarForm();
+                    _progressBarForm.Shown += (s, e) => shown.Set();
+                    _progressBarForm.ShowDialog();
+                }
+                finally { shown.Set(); }
             });
             shown.Wait();
         }

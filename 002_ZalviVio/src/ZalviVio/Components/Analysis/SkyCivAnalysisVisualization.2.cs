@@ -384,7 +384,7 @@ namespace ZalviVio.Components.Analysis
                                             List<Point3d> displacedPoints = new List<Point3d>();
 
                                             // Compute scale factor for the displaced points
-                                            var maxForce = maxForceVal;
+                                            var maxForce = Math.Abs(maxForceVal);
                                             // The peak shear is drawn at a tenth of the member
                                             // length, e.g. a 4 m member with a peak of 20 gives
                                             // 0.1 * 4 / 20 = 0.02 per unit of force.

@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using CalvaDor.Client;
+using CalvaDor.Extensions;
+using CalvaDor.Models;
+using ClosedXML.Excel;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using File = System.IO.File;
+
+namespace Plugin.Tests
+{
+    public class AnalysisTests
+    {
+        /// <summary>Starts the analysis service stand-in on a free port; the result points the runner at it.</summary>
+        internal static Dictionary<string, string> StartService()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            AnalysisService.Program.Start(port);
+            return new Dictionary<string, string> { ["CALVADOR_API_URL"] = $"http://127.0.0.1:{port}/v3" };
+        }
+
+        internal static string Temp() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+
+        /// <summary>
+        /// A portal frame (columns 3 high at x = 0 and 4, fixed feet) with 5 kN/m down on the beam in
+        /// case "Dead", assembled and analysed after the settings form took a user name and key.
+        /// </summary>
+        internal static string Frame(string dir, string components = "", string wires = "", string dialogs = "") => @"{
+            'filePath': '" + dir + @"/frame.gh',
+            'components': [
+                { 'id': 'set', 'type': 'GhcSkyCivSettings', 'menu': ['Apply Settings'] },
+                { 'id': 'feet', 'type': 'SkyCivCreateNodes', 'inputs': { 'Points': [[0,0,0], [4,0,0]] } },
+                { 'id': 'steel', 'type': 'SkyCivMaterialDB', 'menu': ['Structural Steel'] },
+                { 'id': 'w10', 'type': 'SkyCivSectionDB', 'inputs': { 'Country': 'American', 'Family': 'AISC', 'Shape': 'W shapes', 'Size': 'W10x33' } },
+                { 'id': 'frame', 'type': 'SkyCivMemberFromPoints', 'inputs': { 'Points': [[0,0,0], [0,0,3], [4,0,3], [4,0,0]] } },
+                { 'id': 'bases', 'type': 'SkyCivSupport', 'inputs': { 'Type': 'Node', 'Restraint': 'FFFFFF' } },
+                { 'id': 'udl', 'type': 'SkyCivDistributedLoad', 'inputs': { 'M': [{'int': 2}], 'Zs': [-5], 'Ze': [-5], 'LG': ['Dead'] } },
+                { 'id': 'model', 'type': 'SkyCivAssemble' },
+                { 'id': 'an', 'type': 'SkyCivAnalysis' }" + components + @" ],
+            'wires': [
+                { 'from': 'steel.0', 'to': 'w10.Material' }, { 'from': 'w10.Section', 'to': 'frame.Section' },
+                { 'from': 'feet.Nodes', 'to': 'bases.1' }, { 'from': 'frame.Members', 'to': 'model.Members' },
+                { 'from': 'bases.Support', 'to': 'model.Supports' }, { 'from': 'udl.0', 'to': 'model.DistLoads' },
+                { 'from': 'model.Model', 'to': 'an.JsonModel' }" + wires + @" ],
+            'after': [ { 'press': 'an', 'button': '_buttonBounds' } ],
+            'dialogs': [ { 'fields': ['me', 'k1'], 'click': 'Apply' }, {}" + dialogs + @" ] }";
+
+        /// <summary>A model the service refuses or cannot take, analysed without the settings form.</summary>
+        static string Bare(string dir) => @"{ 'filePath': '" + dir + @"/bare.gh',
+            'components': [ { 'id': 'm', 'panel': '{}' }, { 'id': 'an', 'type': 'SkyCivAnalysis' } ],
+            'wires': [ { 'from': 'm', 'to': 'an.JsonModel' } ], 'after': [ { 'press': 'an', 'button': '_buttonBounds' } ] }";
+
+        [Fact]
+        public void RunAnalysisWritesResultFilesSetsOutputsShowsTheGridAndExports()
+        {
+            string dir = Temp(), xlsx = Path.Combine(dir, "results.xlsx");
+            var result = Host.Run(Frame(dir, dialogs: ", { 'click': 'Export to Excel' }, { 'fields': ['Excel Files', '" + xlsx + "'], 'click': 'Save' }"), StartService());
+            foreach (string suffix in new[] { "_analysis", "_mod_input", "_result_output" })
+                Assert.True(File.Exists(Path.Combine(dir, "frame" + suffix + ".json")), suffix);
+            var analysis = JObject.Parse((string)Host.Output(result, "an", "AnalysisJSON").Single());
+            Assert.Equal(10, (double)analysis["0"]["reactions"]["1"]["Fz"], 6);   // half of 5 kN/m x 4
+            Assert.Equal(new[] { "Dead" }, Host.Output(result, "an", "LoadCombinations").Select(t => (string)t));
+            Assert.Equal(15, Host.Output(result, "an", "ResultTypes").Length);
+            var grid = result["dialogs"].Single(d => (string)d["title"] == "Analysis Results");
+            Assert.Contains("TabPage: Member Forces", grid["controls"].Select(c => (string)c));
+            using (var book = new XLWorkbook(xlsx))
+                Assert.Equal(10, book.Worksheet("Reactions").Cell(2, 4).GetDouble());
+        }
+
+        [Fact]
+        public void SettingsFormAppliesTheUnitSystem()
+        {
+            var result = Host.Run(@"{ 'components': [ { 'id': 'set', 'type': 'GhcSkyCivSettings', 'menu': ['Apply Settings'] } ],
+                'dialogs': [ { 'fields': ['me', 'k1', 'Imperial', 'Y'], 'click': 'Apply' } ] }");
+            var units = Host.Output(result, "set", "Settings").Single();
+            Assert.Equal("ft", (string)units["length"]);
+            Assert.Equal("kip", (string)units["force"]);
+        }
+
+        [Fact]
+        public void RefusalShowsTheServiceMessage()
+        {
+            // Without the settings form the shipped config file is read; it holds no key.
+            string dir = Temp();
+            var result = Host.Run(Bare(dir), StartService());
+            var an = result["objects"].Single(o => (string)o["id"] == "an");
+            Assert.Equal("Request refused: auth.username and auth.key are required.", (string)an["messages"].Single()["text"]);
+            Assert.Empty(Directory.GetFiles(dir));
+        }
+
+        [Fact]
+        public void WithoutSettingsTheAnalysisAsksForThem()
+        {
+            string dir = Temp(), file = Path.Combine(dir, "bare.json");   // no db folder, so no config file
+            File.WriteAllText(file, Bare(dir));
+            Assert.Contains("Please set the settings using SkyCivSettings component and come back.", Host.Start("\"" + file + "\"", dir));
+        }
+
+        // A 4 m member along X, EIz = 2e4 kN m2, in the model's own units unless the changes say otherwise.
+        const string Beam = @"{ 'nodes': { '1': { 'x': 0, 'y': 0, 'z': 0 }, '2': { 'x': 4, 'y': 0, 'z': 0 } },
+            'members': { '1': { 'node_A': 1, 'node_B': 2, 'section_id': 1 } },
+            'sections': { '1': { 'area': 5000, 'Iy': 5e7, 'Iz': 1e8, 'J': 1e6, 'material_id': 1 } },
+            'materials': { '1': { 'elasticity_modulus': 200000, 'poissons_ratio': 0.3, 'density': 7850 } },
+            'supports': { '1': { 'node': 1, 'restraint_code': 'FFFFRR' }, '2': { 'node': 2, 'restraint_code': 'RFFRRR' } } }";
+
+        static JObject Model(string changes)
+        {
+            var model = JObject.Parse(Beam);
+            model.Merge(JObject.Parse(changes));
+            return model;
+        }
+
+        static AnalysisService.ResultSet Solve(string changes) => new AnalysisService.Solver(Model(changes)).Solve().Single();
+
+        [Fact]
+        public void ClientRequestGoesThroughTheService()
+        {
+            Environment.SetEnvironmentVariable("CALVADOR_API_URL", StartService()["CALVADOR_API_URL"]);
+            var request = new SkyCivRequestObject();
+            request.Auth.Username = "me";
+            request.Auth.Key = "k1";
+            request.Functions.Add("S3D.session.start", new Dictionary<string, string>());
+            request.Functions.Add("S3D.model.set", new Dictionary<string, string> { ["s3d_model"] = Model("{ 'point_loads': { '1': { 'type': 'm', 'member': 1, 'position': 50, 'z_mag': -8 } } }").ToString() });
+            request.Functions.Add("S3D.model.solve", new Dictionary<string, string>());
+            var response = new CalvaDorObject().Request(request);
+            Assert.Equal("0", response.Status);
+            Assert.Equal("Linear static analysis done.", Task.FromResult(response).GetResponseMessage("S3D.model.solve"));
+            Assert.Equal(4, (double)response.RespJsonObject["functions"][2]["data"]["0"]["reactions"]["2"]["Fz"], 6);   // half of 8
+        }
+
+        [Fact]
+        public void SelfWeightIsDensityTimesAreaAlongGravity()
+        {
+            var r = Solve("{ 'self_weight': { '1': { 'x': 0, 'y': 0, 'z': -1, 'LG': 'SW' } } }");
+            Assert.Equal(7850 * 9.80665e-3 * 0.005 * 4 / 2, r.Reactions["1"][2], 6);   // kN/m3 x m2 x m, halved
+        }
+
+        [Fact]
+        public void ImperialUnitsAreConvertedBothWays()
+        {
+            var r = Solve(@"{ 'settings': { 'units': { 'length': 'ft', 'section_length': 'in', 'material_strength': 'ksi', 'density': 'lb/ft3',
+                'force': 'kip', 'moment': 'kip-ft', 'translation': 'in' } }, 'nodes': { '2': { 'x': 10 } },
+                'sections': { '1': { 'area': 10, 'Iy': 50, 'Iz': 100, 'J': 1 } }, 'materials': { '1': { 'elasticity_modulus': 29000, 'density': 0 } },
+                'distributed_loads': { '1': { 'member': 1, 'z_mag_A': -1, 'z_mag_B': -1, 'load_group': 'D' } } }");
+            Assert.Equal(5, r.Reactions["1"][2], 6);                                            // kip
+            Assert.Equal(12.5, r.Forces["1"][50][5], 6);                                        // wL^2/8 in kip-ft
+            Assert.Equal(-5 * (1.0 / 12) * Math.Pow(120, 4) / (384 * 29000 * 100), r.Displacements["1"][50][2], 4);   // in
+        }
+
+        [Fact]
+        public void VerticalAxisYBendsTheBeamInXY()
+        {
+            var r = Solve("{ 'settings': { 'vertical_axis': 'Y' }, 'distributed_loads': { '1': { 'member': 1, 'y_mag_A': -5, 'y_mag_B': -5, 'load_group': 'D' } } }");
+            Assert.Equal(10, r.Forces["1"][50][5], 6);                                          // major axis wL^2/8
+            Assert.Equal(-5 * 5.0 * 256 / (384 * 2e4) * 1000, r.Displacements["1"][50][1], 6);  // along Y, mm
+        }
+
+        [Fact]
+        public void SpringSupportSharesTheLoadWithTheMember()
+        {
+            // Cantilever (3EI/L^3 = 937.5 kN/m) with a 1000 kN/m spring under its 10 kN tip load.
+            var r = Solve("{ 'supports': { '1': { 'restraint_code': 'FFFFFF' }, '2': { 'restraint_code': 'RRSRRR', 'tz': 1000 } }, 'point_loads': { '1': { 'node': 2, 'z_mag': -10, 'load_group': 'P' } } }");
+            Assert.Equal(-10 / 1937.5 * 1000, r.Displacements["1"][100][2], 6);
+            Assert.Equal(10 * 1000 / 1937.5, r.Reactions["2"][2], 6);
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Plugin.Tests
+{
+    public class VisualizationTests
+    {
+        // One analysis of the frame in AnalysisTests (beam at z = 3 from x = 0 to 4), drawn four ways
+        // at scale 0.1 in case "Dead"; each drawing goes to its own layer, in component order.
+        static readonly string[] Types = { "reactions_fz", "member_displacements_z", "member_shear_force_y", "member_bending_moment_z" };
+        static readonly Lazy<JObject> Run = new Lazy<JObject>(() => Host.Run(AnalysisTests.Frame(AnalysisTests.Temp(),
+            string.Concat(Types.Select((t, i) => $", {{ 'id': 'v{i}', 'type': 'SkyCivAnalysisVisualization', 'inputs': {{ 'LC': 'Dead', 'RT': '{t}', 'S': 0.1 }} }}")),
+            string.Concat(Types.Select((t, i) => $", {{ 'from': 'an.AnalysisJSON', 'to': 'v{i}.AJ' }}"))), AnalysisTests.StartService()));
+
+        static JToken[] Drawn(int layer, string kind) => Run.Value["rhino"].Where(o => (int)o["layer"] == layer && (string)o["kind"] == kind).ToArray();
+
+        static double[][] Points(JToken polyline) => polyline["geometry"].Select(p => new[] { (double)p["X"], (double)p["Y"], (double)p["Z"] }).ToArray();
+
+        [Fact]
+        public void ReactionsArePointsAndVectorsAtTheSupports()
+        {
+            Assert.Equal(new[] { "[0.0,0.0,0.0]", "[4.0,0.0,0.0]" }, Host.Output(Run.Value, "v0", "Points").Select(p => p.ToString(Newtonsoft.Json.Formatting.None)));
+            Assert.Equal(new[] { "[0.0,0.0,10.0]", "[0.0,0.0,10.0]" }, Host.Output(Run.Value, "v0", "Vectors").Select(p => p.ToString(Newtonsoft.Json.Formatting.None)));
+            Assert.Equal(new[] { "Fz: 10.00", "Fz: 10.00" }, Drawn(0, "Text").Select(t => (string)t["geometry"]));
+        }
+
+        [Fact]
+        public void DisplacementsMoveTheMemberEnds()
+        {
+            // Both beam ends sink 0.024 mm (column shortening): the larger end moves a tenth of the 4 m beam.
+            var ends = Drawn(1, "Point").Select(p => ((double)p["geometry"]["X"], (double)p["geometry"]["Z"])).ToList();
+            Assert.Contains((0.0, 2.6), ends);
+            Assert.Contains((4.0, 2.6), ends);
+            Assert.Contains("Δz: -0.02 mm", Drawn(1, "Text").Select(t => (string)t["geometry"]));
+        }
+
+        [Fact]
+        public void ForceDiagramsFollowTheMemberForces()
+        {
+            // Beam shear runs from -10 to 10 kN, drawn a tenth of the beam (0.4) to each side along Y.
+            var shear = Points(Drawn(2, "Polyline")[1]);
+            Assert.Equal(-0.4, shear[0][1], 6);
+            Assert.Equal(0.4, shear[10][1], 6);
+            // Beam moment: -4.84 at the ends, +5.16 at midspan (wL^2/8 = 10 between them), times the scale.
+            var moment = Points(Drawn(3, "Polyline")[1]);
+            Assert.Equal(3 + 0.1 * 5.161485, moment[5][2], 6);
+            Assert.Equal(3 - 0.1 * 4.838515, moment[0][2], 6);
+            Assert.Contains("+5.16 ", Drawn(3, "Text").Select(t => (string)t["geometry"]));
+        }
+    }
+}
