@@ -79,11 +79,12 @@ namespace Plugin.Tests
         [Fact]
         public void SettingsFormAppliesTheUnitSystem()
         {
-            var result = Host.Run(@"{ 'components': [ { 'id': 'set', 'type': 'GhcSkyCivSettings', 'menu': ['Apply Settings'] } ],
+            var result = Host.Run(@"{ 'components': [ { 'id': 'set', 'type': 'GhcSkyCivSettings', 'menu': ['Apply Settings'] }, { 'id': 'model', 'type': 'SkyCivAssemble' } ],
                 'dialogs': [ { 'fields': ['me', 'k1', 'Imperial', 'Y'], 'click': 'Apply' } ] }");
             var units = Host.Output(result, "set", "Settings").Single();
             Assert.Equal("ft", (string)units["length"]);
             Assert.Equal("kip", (string)units["force"]);
+            Assert.Equal("ft", (string)Host.Model(result)["settings"]["units"]["length"]);
         }
 
         [Fact]

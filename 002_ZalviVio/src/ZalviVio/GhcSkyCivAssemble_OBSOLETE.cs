@@ -588,6 +588,7 @@ namespace ZalviVio
                 if (units != null)
                 {
                     settingsObject.Units = units;
+                    modelOjects.Settings.Units = new global::CalvaDor.Models.APIUnits(units.Name);
                 }
 
 

@@ -461,6 +461,7 @@ namespace ZalviVio.Components
                 Vector3d zAxis = RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ConstructionPlane().ZAxis;
                 String checkAxis = Math.Abs(zAxis.Z) > Math.Abs(zAxis.Y) ? "Z" : "Y";
                 setting.VerticalAxis = checkAxis;
+                setting.Units = new APIUnits(new SettingsUtil().GetUnitSystemObject(this.OnPingDocument()).Name);
                 ski.Settings = setting;
 
                 // The model goes out as one indented JSON string on the Model output.
