@@ -95,9 +95,10 @@ namespace Plugin.Tests
         [Fact]
         public void NodalPointLoadsByPointAndByIdWithVector()
         {
-            Assert.Equal(new[] { 2, 3 }, model["point_loads"].Values().Select(l => (int)l["node"]));
-            Assert.Equal(10, (double)model["point_loads"]["1"]["x_mag"]);
-            Assert.Equal(-20, (double)model["point_loads"]["2"]["z_mag"]);
+            // Two points, each its own load; a single magnitude applies to both.
+            Assert.Equal(new[] { 2, 4, 3 }, model["point_loads"].Values().Select(l => (int)l["node"]));
+            Assert.Equal(10, (double)model["point_loads"]["2"]["x_mag"]);
+            Assert.Equal(-20, (double)model["point_loads"]["3"]["z_mag"]);
         }
 
         [Fact]
