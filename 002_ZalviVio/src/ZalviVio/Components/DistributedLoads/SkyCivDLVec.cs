@@ -138,15 +138,15 @@ namespace ZalviVio.Components.DistributedLoads
             List<DL> loads = new List<DL>();
             for (int i = 0; i < IdCount; i++)
             {
-                int member = SkyCivMemberPL.MemberId(members[i], docMembers, out Member found);
+                int member = BeamUtil.MemberId(members[i], docMembers, out Member found);
                 loads.Add(new DL
                 {
                     Member = member,
                     X_mag_A = startVector[i].X, X_mag_B = endVector[i].X,
                     Y_mag_A = startVector[i].Y, Y_mag_B = endVector[i].Y,
                     Z_mag_A = startVector[i].Z, Z_mag_B = endVector[i].Z,
-                    Position_A = SkyCivMemberPL.Percent(startPosition[i], distanceType, found),
-                    Position_B = i < endPosition.Count ? SkyCivMemberPL.Percent(endPosition[i], distanceType, found) : 100,
+                    Position_A = BeamUtil.Percent(startPosition[i], distanceType, found),
+                    Position_B = i < endPosition.Count ? BeamUtil.Percent(endPosition[i], distanceType, found) : 100,
                     load_group = i < loadGroup.Count ? loadGroup[i] : "LG",
                     Axes = axes.ToLower()
                 });

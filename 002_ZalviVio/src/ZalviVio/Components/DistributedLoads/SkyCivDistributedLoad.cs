@@ -153,15 +153,15 @@ namespace ZalviVio.Components.DistributedLoads
             List<DL> loads = new List<DL>();
             for (int i = 0; i < IdCount; i++)
             {
-                int member = SkyCivMemberPL.MemberId(members[i], docMembers, out Member found);
+                int member = BeamUtil.MemberId(members[i], docMembers, out Member found);
                 loads.Add(new DL
                 {
                     Member = member,
                     X_mag_A = XStart[i], X_mag_B = XEnd[i],
                     Y_mag_A = YStart[i], Y_mag_B = YEnd[i],
                     Z_mag_A = ZStart[i], Z_mag_B = ZEnd[i],
-                    Position_A = SkyCivMemberPL.Percent(startPosition[i], distanceType, found),
-                    Position_B = SkyCivMemberPL.Percent(endPosition[i], distanceType, found),
+                    Position_A = BeamUtil.Percent(startPosition[i], distanceType, found),
+                    Position_B = BeamUtil.Percent(endPosition[i], distanceType, found),
                     load_group = loadGroup[i],
                     Axes = axes.ToLower()
                 });

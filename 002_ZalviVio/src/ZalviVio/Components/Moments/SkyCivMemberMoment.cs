@@ -102,7 +102,7 @@ namespace ZalviVio.Components.Moments
                     var moment = new CalvaDor.CalvaDorMomentDefinition(++idmemb, "m", 0, xAxisMag[i], yAxisMag[i], zAxisMag[i], loadGroup[i])
                     {
                         Member = members[i],
-                        Position = PointLoads.SkyCivMemberPL.Percent(positionList[i], unitType, docMembers.Find(m => m.Index == members[i]))
+                        Position = Util.BeamUtil.Percent(positionList[i], unitType, docMembers.Find(m => m.Index == members[i]))
                     };
                     // Only the first moment for each member id is kept; later entries for the same
                     // member are dropped.

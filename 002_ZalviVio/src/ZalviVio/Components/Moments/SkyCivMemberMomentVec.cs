@@ -98,8 +98,8 @@ namespace ZalviVio.Components.Moments {
             List<CalvaDorMomentDefinition> momentList = new List<CalvaDorMomentDefinition>();
             for (int i = 0; i < members.Count; i++) {
                 momentList.Add(new CalvaDorMomentDefinition {
-                    Index = i + 1, Type = "m", Member = SkyCivMemberPL.MemberId(members[i], docMembers, out Member found),
-                    Position = SkyCivMemberPL.Percent(position[i], distanceType, found),
+                    Index = i + 1, Type = "m", Member = BeamUtil.MemberId(members[i], docMembers, out Member found),
+                    Position = BeamUtil.Percent(position[i], distanceType, found),
                     XMag = momentVector.X, YMag = momentVector.Y, ZMag = momentVector.Z, LoadGroup = loadGroup
                 });
             }

@@ -89,34 +89,10 @@ namespace ZalviVio.Components.PointLoads
             List<CalvaDorPointLoadDefinition> pointLoads = new List<CalvaDorPointLoadDefinition>();
             for (int i = 0; i < IdCount; i++)
             {
-                int member = MemberId(members[i], docMembers, out Member found);
-                pointLoads.Add(new CalvaDorPointLoadDefinition(i + 1, "m", member, Percent(position[i], distanceType, found), x[i], y[i], z[i], loadGroup[i]));
+                int member = BeamUtil.MemberId(members[i], docMembers, out Member found);
+                pointLoads.Add(new CalvaDorPointLoadDefinition(i + 1, "m", member, BeamUtil.Percent(position[i], distanceType, found), x[i], y[i], z[i], loadGroup[i]));
             }
             DA.SetDataList(0, pointLoads);
-        }
-
-        /// <summary>
-        /// Member id of an id, of a Member, or of a line or curve between the ends of one of the
-        /// document's members. found is that member when it is in the document, else null.
-        /// </summary>
-        internal static int MemberId(IGH_Goo item, List<Member> members, out Member found)
-        {
-            Curve curve = item.CastTo(out Line line) ? new LineCurve(line) : item.CastTo(out Curve c) ? c : null;
-            found = item.CastTo(out int id) ? members.Find(m => m.Index == id)
-                : item.CastTo(out Member member) ? member
-                : curve != null ? members.Find(m => CompareMemberNodes(m, new Node(curve.PointAtStart.X, curve.PointAtStart.Y, curve.PointAtStart.Z), new Node(curve.PointAtEnd.X, curve.PointAtEnd.Y, curve.PointAtEnd.Z)))
-                : null;
-            return found?.Index ?? id;
-        }
-
-        /// <summary>
-        /// Position in percent of the member length, as the model takes it. An "Absolute" distance
-        /// is converted only when the member is known; for example 2 on a 4 long member gives 50.
-        /// </summary>
-        internal static double Percent(double position, string distanceType, Member member)
-        {
-            if (distanceType != "Absolute" || member == null) return position;
-            return position * 100 / new Point3d(member.CoordA.X, member.CoordA.Y, member.CoordA.Z).DistanceTo(new Point3d(member.CoordB.X, member.CoordB.Y, member.CoordB.Z));
         }
 
         protected override System.Drawing.Bitmap Icon => Properties.Resources.member_PL;

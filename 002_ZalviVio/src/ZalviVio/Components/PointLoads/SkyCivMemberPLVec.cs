@@ -68,8 +68,8 @@ namespace ZalviVio.Components.PointLoads
             List<CalvaDorPointLoadDefinition> pointLoads = new List<CalvaDorPointLoadDefinition>();
             for (int i = 0; i < IdCount; i++)
             {
-                int member = SkyCivMemberPL.MemberId(members[i], docMembers, out Member found);
-                pointLoads.Add(new CalvaDorPointLoadDefinition(i + 1, "m", member, SkyCivMemberPL.Percent(position[i], distanceType, found), forceVector[i].X, forceVector[i].Y, forceVector[i].Z, loadGroup[i]));
+                int member = BeamUtil.MemberId(members[i], docMembers, out Member found);
+                pointLoads.Add(new CalvaDorPointLoadDefinition(i + 1, "m", member, BeamUtil.Percent(position[i], distanceType, found), forceVector[i].X, forceVector[i].Y, forceVector[i].Z, loadGroup[i]));
             }
             DA.SetDataList(0, pointLoads);
         }
