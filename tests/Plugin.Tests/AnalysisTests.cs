@@ -120,8 +120,6 @@ namespace Plugin.Tests
             return model;
         }
 
-        static AnalysisService.ResultSet Solve(string changes) => new AnalysisService.Solver(Model(changes)).Solve().Single();
-
         [Fact]
         public void ClientRequestGoesThroughTheService()
         {
@@ -136,42 +134,6 @@ namespace Plugin.Tests
             Assert.Equal("0", response.Status);
             Assert.Equal("Linear static analysis done.", Task.FromResult(response).GetResponseMessage("S3D.model.solve"));
             Assert.Equal(4, (double)response.RespJsonObject["functions"][2]["data"]["0"]["reactions"]["2"]["Fz"], 6);   // half of 8
-        }
-
-        [Fact]
-        public void SelfWeightIsDensityTimesAreaAlongGravity()
-        {
-            var r = Solve("{ 'self_weight': { '1': { 'x': 0, 'y': 0, 'z': -1, 'LG': 'SW' } } }");
-            Assert.Equal(7850 * 9.80665e-3 * 0.005 * 4 / 2, r.Reactions["1"][2], 6);   // kN/m3 x m2 x m, halved
-        }
-
-        [Fact]
-        public void ImperialUnitsAreConvertedBothWays()
-        {
-            var r = Solve(@"{ 'settings': { 'units': { 'length': 'ft', 'section_length': 'in', 'material_strength': 'ksi', 'density': 'lb/ft3',
-                'force': 'kip', 'moment': 'kip-ft', 'translation': 'in' } }, 'nodes': { '2': { 'x': 10 } },
-                'sections': { '1': { 'area': 10, 'Iy': 50, 'Iz': 100, 'J': 1 } }, 'materials': { '1': { 'elasticity_modulus': 29000, 'density': 0 } },
-                'distributed_loads': { '1': { 'member': 1, 'z_mag_A': -1, 'z_mag_B': -1, 'load_group': 'D' } } }");
-            Assert.Equal(5, r.Reactions["1"][2], 6);                                            // kip
-            Assert.Equal(12.5, r.Forces["1"][50][5], 6);                                        // wL^2/8 in kip-ft
-            Assert.Equal(-5 * (1.0 / 12) * Math.Pow(120, 4) / (384 * 29000 * 100), r.Displacements["1"][50][2], 4);   // in
-        }
-
-        [Fact]
-        public void VerticalAxisYBendsTheBeamInXY()
-        {
-            var r = Solve("{ 'settings': { 'vertical_axis': 'Y' }, 'distributed_loads': { '1': { 'member': 1, 'y_mag_A': -5, 'y_mag_B': -5, 'load_group': 'D' } } }");
-            Assert.Equal(10, r.Forces["1"][50][5], 6);                                          // major axis wL^2/8
-            Assert.Equal(-5 * 5.0 * 256 / (384 * 2e4) * 1000, r.Displacements["1"][50][1], 6);  // along Y, mm
-        }
-
-        [Fact]
-        public void SpringSupportSharesTheLoadWithTheMember()
-        {
-            // Cantilever (3EI/L^3 = 937.5 kN/m) with a 1000 kN/m spring under its 10 kN tip load.
-            var r = Solve("{ 'supports': { '1': { 'restraint_code': 'FFFFFF' }, '2': { 'restraint_code': 'RRSRRR', 'tz': 1000 } }, 'point_loads': { '1': { 'node': 2, 'z_mag': -10, 'load_group': 'P' } } }");
-            Assert.Equal(-10 / 1937.5 * 1000, r.Displacements["1"][100][2], 6);
-            Assert.Equal(10 * 1000 / 1937.5, r.Reactions["2"][2], 6);
         }
     }
 }

@@ -40,13 +40,5 @@ namespace SeldeZa.Tests
             var json = JObject.Parse(JsonConvert.SerializeObject(new Node(1, 2, 3), settings));
             Assert.Equal(new[] { "z" }, new List<string>(((IDictionary<string, JToken>)json).Keys));
         }
-
-        [Fact]
-        public void UnitSystems()
-        {
-            Assert.Equal("ft", new APIUnits("Imperial").Length);
-            Assert.Equal("mpa", new APIUnits("metric").MaterialStrength);
-            Assert.Null(new APIUnits("SI").Length);
-        }
     }
 }

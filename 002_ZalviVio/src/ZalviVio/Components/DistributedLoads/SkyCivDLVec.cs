@@ -6,7 +6,6 @@ using Grasshopper.Kernel.Types;
 using System.Collections.Generic;
 using ZalviVio.CalvaDor;
 using ZalviVio;
-using ZalviVio.Components.PointLoads;
 using ZalviVio.Util;
 using ZalviVio.Constants;
 using GH_IO.Serialization;

@@ -5,7 +5,6 @@ using GH_IO.Serialization;
 using ZalviVio.Constants;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using ZalviVio.Components.PointLoads;
 using ZalviVio.Properties;
 using ZalviVio.Util;
 using CalvaDor.Models;

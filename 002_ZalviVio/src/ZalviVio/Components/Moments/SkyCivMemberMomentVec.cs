@@ -6,7 +6,6 @@ using Rhino.Geometry;
 using CalvaDor;
 using CalvaDor.Models;
 using ZalviVio.CalvaDor;
-using ZalviVio.Components.PointLoads;
 using ZalviVio.Util;
 
 
