@@ -106,16 +106,19 @@ namespace Plugin.Tests
         {
             var moments = model["moments"].Values().ToList();
             Assert.Equal(new[] { 4, 2, 0 }, moments.Select(m => (int)m["node"]));
-            Assert.Equal("W", (string)moments[1]["load_group"]);
+            Assert.Equal(new[] { "W", "LG" }, moments.Take(2).Select(m => (string)m["load_group"]));
             Assert.Equal(new[] { 3, 25.0 }, new[] { (double)moments[2]["member"], (double)moments[2]["position"] });
         }
 
         [Fact]
-        public void AreaLoadOfColumnWindType()
+        public void AreaLoadsOfThreeTypes()
         {
             var load = model["area_loads"]["1"];
             Assert.Equal("column_wind_load", (string)load["type"]);
             Assert.Equal("0,1.5,3", (string)load["elevations"]);
+            Assert.Equal(new[] { 1, 3 }, model["area_loads"]["2"]["nodes"].Values<int>());
+            Assert.Equal(30, (double)model["area_loads"]["2"]["distribution_angle"]);
+            Assert.Equal(new[] { 1, 3, 2 }, model["area_loads"]["3"]["members"].Values<int>());
         }
 
         [Fact]

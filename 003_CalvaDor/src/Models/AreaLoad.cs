@@ -11,6 +11,8 @@ namespace CalvaDor.Models
         public string Type { get; set; }
         [JsonProperty("nodes")]
         public int[] Nodes { get; set; }
+        [JsonProperty("members", NullValueHandling = NullValueHandling.Ignore)]
+        public int[] Members { get; set; }
         [JsonProperty("mag")]
         public double Mag { get; set; }
         [JsonProperty("mags", NullValueHandling = NullValueHandling.Ignore)]
@@ -23,6 +25,8 @@ namespace CalvaDor.Models
         public string ColumnDirection { get; set; }
         [JsonProperty("loaded_members_axis", NullValueHandling = NullValueHandling.Ignore)]
         public string LoadedMemberAxis { get; set; }
+        [JsonProperty("distribution_angle", NullValueHandling = NullValueHandling.Ignore)]
+        public double? DistributionAngle { get; set; }
         [JsonProperty("LG")]
         public string LG { get; set; } = "LL";
     }

@@ -138,9 +138,7 @@ namespace ZalviVio.Components.AreaLoads
                         else if (type == typeof(global::CalvaDor.Models.Node))
                         {
                             global::CalvaDor.Models.Node temp = (global::CalvaDor.Models.Node)node_gh_object.Value;
-                            // A Node object brings its own Index, so no lookup in the document
-                            // nodes is needed.
-                            int node_id = temp.Index;
+                            int node_id = NodeUtil.GetNodeId(nodes, temp);
                             all_corner_nodes.Add(node_id);
                         }
                     }
@@ -155,6 +153,21 @@ namespace ZalviVio.Components.AreaLoads
 
                     DA.GetData(param.NickName, ref Mag);
                     area_loadObj.Mag = Mag;
+                }
+                else if (param.NickName.ToLower().Equals(DISTRIBUTION_ANGLE.ToLower()))
+                {
+                    double Angle = 0;
+                    DA.GetData(param.NickName, ref Angle);
+                    area_loadObj.DistributionAngle = Angle;
+                }
+                else if (param.NickName.ToLower().Equals(MEMBER_IDS.ToLower()))
+                {
+                    string member_ids = "";
+                    DA.GetData(param.NickName, ref member_ids);
+                    if (member_ids != null && member_ids != "")
+                    {
+                        area_loadObj.Members = ProcessCornerNodes(member_ids);
+                    }
                 }
                 else if (param.NickName.ToLower().Equals(PRESSURE_MAGS.ToLower()))
                 {
@@ -443,7 +456,7 @@ namespace ZalviVio.Components.AreaLoads
                 {
                     param = new Param_GenericObject();
                 }
-                else if (new string[] { LOAD_DIRECTION, COLUMN_BEAM_DIR, PRESSURE_MAGS, ELEVATIONS, LOADED_MEMBER_AXIS, LOAD_GROUP }.Contains(param_name))
+                else if (new string[] { LOAD_DIRECTION, COLUMN_BEAM_DIR, PRESSURE_MAGS, ELEVATIONS, LOADED_MEMBER_AXIS, LOAD_GROUP, MEMBER_IDS }.Contains(param_name))
                 {
                     param = new Param_String();
                 }

@@ -32,6 +32,7 @@ namespace ZalviVio.Components.LC
         {
             // Input 0 is never read by SolveInstance; only the JSON list affects the output.
             pManager.AddGenericParameter("LoadCases", "LoadCases", "Load Cases Assigned to Load Groups", GH_ParamAccess.list);
+            pManager[0].Optional = true;
             pManager.AddGenericParameter("LoadComboJson", "LCJSON", "Load combinations in a JSON format {'name':LC1,'criteria':Serviceability, {'LG1':0.9, 'LG2':1.2,'LG3':1.1}} where \n LG1 , LG2 etc are the Load Groups present in the model and 0.9,1.2 etc. are the Load Factors." +
                 "One can also give multiple load combinations by separating each one by comma.", GH_ParamAccess.list);
         }

@@ -50,7 +50,7 @@ namespace ZalviVio.Components.Moments
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             
-            List<int> members = new List<int>();
+            List<IGH_Goo> members = new List<IGH_Goo>();
             List<double> xAxisMag = new List<double>();
             List<double> yAxisMag = new List<double>();
             List<double> zAxisMag = new List<double>();
@@ -58,8 +58,7 @@ namespace ZalviVio.Components.Moments
             string unitType = "%";
             List<double> positionList=new List<double>();
 
-            // Stops with no output when no members arrive. The input is read as integers, so lines
-            // or member objects only work if they convert to ids.
+            // Stops with no output when no members arrive.
             if (!DA.GetDataList(0, members))
                 return;
             // The global reference type is never used below.
@@ -101,8 +100,8 @@ namespace ZalviVio.Components.Moments
                     // still uses up an id and leaves a gap.
                     var moment = new CalvaDor.CalvaDorMomentDefinition(++idmemb, "m", 0, xAxisMag[i], yAxisMag[i], zAxisMag[i], loadGroup[i])
                     {
-                        Member = members[i],
-                        Position = Util.BeamUtil.Percent(positionList[i], unitType, docMembers.Find(m => m.Index == members[i]))
+                        Member = Util.BeamUtil.MemberId(members[i], docMembers, out Member found),
+                        Position = Util.BeamUtil.Percent(positionList[i], unitType, found)
                     };
                     // Only the first moment for each member id is kept; later entries for the same
                     // member are dropped.

@@ -51,7 +51,6 @@ namespace ZalviVio.Components.Moments
 
             List<string> loadGroup = new List<string>();
             DA.GetDataList(2, loadGroup);
-            loadGroup = ProcessListForDefaults(loadGroup, "LG");
 
             List<int> nodeIds = null;
             List<Node> nodeList = null;
@@ -103,6 +102,7 @@ namespace ZalviVio.Components.Moments
 
             // Done after IdCount is set because the defaulting helper may pad to that count.
             nodalMoments = ProcessVecListForDefaults(nodalMoments);
+            loadGroup = ProcessListForDefaults(loadGroup, "LG");
 
             List<CalvaDorMomentDefinition> moments = new List<CalvaDorMomentDefinition>();
             // Always 0 here, so moment ids start at 1 and increase even for skipped duplicates,
