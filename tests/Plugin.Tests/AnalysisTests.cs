@@ -85,6 +85,10 @@ namespace Plugin.Tests
             Assert.Equal("ft", (string)units["length"]);
             Assert.Equal("kip", (string)units["force"]);
             Assert.Equal("ft", (string)Host.Model(result)["settings"]["units"]["length"]);
+            Assert.Equal("Y", (string)Host.Model(result)["settings"]["vertical_axis"]);
+            // A settings component read back from a saved file gives the model its unit system.
+            var restored = Host.Run(@"{ 'components': [ { 'id': 'set', 'type': 'GhcSkyCivSettings', 'read': { 'UnitSystem': 'Imperial' } }, { 'id': 'model', 'type': 'SkyCivAssemble' } ] }");
+            Assert.Equal("ft", (string)Host.Model(restored)["settings"]["units"]["length"]);
         }
 
         [Fact]

@@ -62,15 +62,18 @@ namespace ZalviVio
 
         public override bool Read(GH_IO.Serialization.GH_IReader reader)
         {
-            // Files saved without the key keep the "Metric" default.
+            // Files saved without the key keep the "Metric" default. The restored units are put on
+            // the output after the base restore, as Apply does, where the model reads them.
+            bool read = base.Read(reader);
             if (reader.ItemExists("UnitSystem"))
             {
                 string us = reader.GetString("UnitSystem");
                 unitSystem = us;
                 unitsObj = new CalvaDorUnits(us);
+                WriteSettingsJson(unitsObj);
             }
 
-            return base.Read(reader);
+            return read;
         }
 
         private ComboBox unitSysBox = null;

@@ -11,6 +11,7 @@ using Rhino.Geometry;
 using CalvaDor.Models;
 using CalvaDor;
 using ZalviVio.CalvaDor;
+using ZalviVio.Models;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -454,13 +455,14 @@ namespace ZalviVio.Components
                 }
                 ski.Nodes = (IDictionary<int, Node>)dictionary1;
                 Settings setting = new Settings();
-                // The vertical axis follows the active view's construction plane. A plane normal
+                // The vertical axis applied in the settings form is used; without applied settings
+                // it follows the active view's construction plane. A plane normal
                 // of (0,0,1) gives "Z", (0,1,0) gives "Y", and an exact tie in magnitude also
                 // gives "Y". This needs an active document with an active view; without one the
                 // call throws and the outer catch wraps the error.
                 Vector3d zAxis = RhinoDoc.ActiveDoc.Views.ActiveView.ActiveViewport.ConstructionPlane().ZAxis;
                 String checkAxis = Math.Abs(zAxis.Z) > Math.Abs(zAxis.Y) ? "Z" : "Y";
-                setting.VerticalAxis = checkAxis;
+                setting.VerticalAxis = ((SettingsFormData)DataStorage.Retrieve("settingsFormData"))?.VerticalAxis ?? checkAxis;
                 setting.Units = new APIUnits(new SettingsUtil().GetUnitSystemObject(this.OnPingDocument()).Name);
                 ski.Settings = setting;
 
