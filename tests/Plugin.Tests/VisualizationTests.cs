@@ -7,9 +7,9 @@ namespace Plugin.Tests
 {
     public class VisualizationTests
     {
-        // One analysis of the frame in AnalysisTests (beam at z = 3 from x = 0 to 4), drawn four ways
+        // One analysis of the frame in AnalysisTests (beam at z = 3 from x = 0 to 4), drawn six ways
         // at scale 0.1 in case "Dead"; each drawing goes to its own layer, in component order.
-        static readonly string[] Types = { "reactions_fz", "member_displacements_z", "member_shear_force_y", "member_bending_moment_z" };
+        static readonly string[] Types = { "reactions_fz", "member_displacements_z", "member_shear_force_y", "member_bending_moment_z", "member_displacements_y", "member_shear_force_z" };
         static readonly Lazy<JObject> Run = new Lazy<JObject>(() => Host.Run(AnalysisTests.Frame(AnalysisTests.Temp(),
             string.Concat(Types.Select((t, i) => $", {{ 'id': 'v{i}', 'type': 'SkyCivAnalysisVisualization', 'inputs': {{ 'LC': 'Dead', 'RT': '{t}', 'S': 0.1 }} }}")),
             string.Concat(Types.Select((t, i) => $", {{ 'from': 'an.AnalysisJSON', 'to': 'v{i}.AJ' }}"))), AnalysisTests.StartService()));
@@ -24,6 +24,7 @@ namespace Plugin.Tests
             Assert.Equal(new[] { "[0.0,0.0,0.0]", "[4.0,0.0,0.0]" }, Host.Output(Run.Value, "v0", "Points").Select(p => p.ToString(Newtonsoft.Json.Formatting.None)));
             Assert.Equal(new[] { "[0.0,0.0,10.0]", "[0.0,0.0,10.0]" }, Host.Output(Run.Value, "v0", "Vectors").Select(p => p.ToString(Newtonsoft.Json.Formatting.None)));
             Assert.Equal(new[] { "Fz: 10.00", "Fz: 10.00" }, Drawn(0, "Text").Select(t => (string)t["geometry"]));
+            Assert.Equal(1, (double)Drawn(0, "Line")[0]["geometry"]["ToZ"], 6);   // the arrow: 10 kN times the scale
         }
 
         [Fact]
@@ -34,6 +35,8 @@ namespace Plugin.Tests
             Assert.Contains((0.0, 2.6), ends);
             Assert.Contains((4.0, 2.6), ends);
             Assert.Contains("Δz: -0.02 mm", Drawn(1, "Text").Select(t => (string)t["geometry"]));
+            // The planar frame does not move along Y: the members are drawn where they are.
+            Assert.Equal(new double[6], Drawn(4, "Point").Select(p => (double)p["geometry"]["Y"]));
         }
 
         [Fact]
@@ -48,6 +51,8 @@ namespace Plugin.Tests
             Assert.Equal(3 + 0.1 * 5.161485, moment[5][2], 6);
             Assert.Equal(3 - 0.1 * 4.838515, moment[0][2], 6);
             Assert.Contains("+5.16 ", Drawn(3, "Text").Select(t => (string)t["geometry"]));
+            // The planar frame has no shear along Z: the beam's diagram lies flat on the beam.
+            Assert.All(Points(Drawn(5, "Polyline")[1]), p => Assert.Equal(3, p[2], 6));
         }
     }
 }

@@ -271,7 +271,7 @@ namespace ZalviVio.Components.Analysis
                                         // line by a tenth of the member length, e.g. a 5 m member
                                         // with ends at 2 and 4 gets 0.1 * 5 / 4 = 0.125, giving a
                                         // largest shift of 0.5.
-                                        double displacementFactor = 0.1 * (memberLength / Math.Max(Math.Abs(displacement0), Math.Abs(displacement100)));
+                                        double displacementFactor = displacement0 == 0 && displacement100 == 0 ? 0 : 0.1 * (memberLength / Math.Max(Math.Abs(displacement0), Math.Abs(displacement100)));
 
                                         // Determine transformed point positions
                                         var displacedPosition0 = nodePosition0;
@@ -388,7 +388,7 @@ namespace ZalviVio.Components.Analysis
                                             // The peak shear is drawn at a tenth of the member
                                             // length, e.g. a 4 m member with a peak of 20 gives
                                             // 0.1 * 4 / 20 = 0.02 per unit of force.
-                                            double displacementFactor = 0.1 * memberLength / maxForce;
+                                            double displacementFactor = maxForce == 0 ? 0 : 0.1 * memberLength / maxForce;
 
 
                                             // Add displaced points
@@ -467,7 +467,7 @@ namespace ZalviVio.Components.Analysis
                                             var maxMoment = Math.Max(Math.Abs(force0), Math.Abs(force100));
 
                                             // Determine transformed point positions
-                                            double displacementFactor = 0.1 * memberLength / maxMoment;
+                                            double displacementFactor = maxMoment == 0 ? 0 : 0.1 * memberLength / maxMoment;
 
                                             List<Point3d> displacedPoints = new List<Point3d>();
 
@@ -548,7 +548,7 @@ namespace ZalviVio.Components.Analysis
                                         {
                                             // Compute scale factor from the end values
                                             var maxTorsion = Math.Max(Math.Abs(force0), Math.Abs(force100));
-                                            var displacementFactor = 0.1 * memberLength / maxTorsion;
+                                            var displacementFactor = maxTorsion == 0 ? 0 : 0.1 * memberLength / maxTorsion;
 
                                             midPoint = new Point3d(
                                                         (nodePosition0.X + nodePosition100.X) / 2,

@@ -225,8 +225,8 @@ namespace ZalviVio.Components.Analysis
             // place a label.
             if (direction.Length == 0) return;
 
-            // Draw the main line of the arrow
-            var line = new Line(start, start + direction);
+            // Draw the main line of the arrow, scaled by the Scale Factor input
+            var line = new Line(start, start + direction * scaleFactor);
             var attributes = new ObjectAttributes
             {
                 ColorSource = ObjectColorSource.ColorFromObject,
@@ -236,7 +236,7 @@ namespace ZalviVio.Components.Analysis
             RhinoDoc.ActiveDoc.Objects.AddLine(line, LayerAttributes(layerName, color));
 
             // Draw the arrowhead
-            AddArrowHead(line.To, direction, color, scaleFactor, layerName);
+            AddArrowHead(line.To, direction * scaleFactor, color, scaleFactor, layerName);
 
             // Add label for clarity
             AddTextAtPoint(line.To, label, color, scaleFactor, layerName);
