@@ -2,7 +2,7 @@
 // blocking a run. A background thread looks at the open forms every 100 ms; on the dialog's own
 // thread it logs the title and text, fills in and clicks the definition's answer if there is one,
 // and closes the dialog (again a second later if it is still open). An answer with no button to
-// click leaves the dialog open for that second, for a form the plug-in closes itself.
+// click leaves the dialog open for ten seconds, for a form the plug-in closes itself.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,9 +38,13 @@ namespace HostRunner
                 catch (Exception) { continue; }
                 foreach (var f in forms.Where(f => f.IsHandleCreated && f.Visible))
                 {
-                    bool first = !Handled.TryGetValue(f, out var when);
-                    if (!first && DateTime.Now - when < TimeSpan.FromSeconds(1)) continue;
-                    Handled[f] = DateTime.Now;
+                    bool first;
+                    lock (Handled)
+                    {
+                        first = !Handled.TryGetValue(f, out var closeAt);
+                        if (!first && DateTime.Now < closeAt) continue;
+                        Handled[f] = DateTime.Now.AddSeconds(1);
+                    }
                     try { f.BeginInvoke((Action)(() => Answer(f, first))); }
                     catch (Exception) { }
                 }
@@ -63,7 +67,12 @@ namespace HostRunner
             Program.Log("dialog '" + f.Text + "': " + entry["text"]);
             var answer = _answers.Count > 0 ? _answers.Dequeue() : null;
             var button = answer == null ? null : controls.OfType<Button>().FirstOrDefault(b => b.Text == (string)answer["click"]);
-            if (button == null) { if (answer == null) f.Close(); return; }
+            if (button == null)
+            {
+                if (answer == null) f.Close();
+                else lock (Handled) Handled[f] = DateTime.Now.AddSeconds(10);
+                return;
+            }
             var fields = controls.Where(c => c is TextBox || c is ComboBox || c is CheckBox).ToList();
             var values = (answer["fields"] ?? new JArray()).Select(v => (string)v).ToList();
             for (int i = 0; i < Math.Min(fields.Count, values.Count); i++)

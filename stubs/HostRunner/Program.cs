@@ -31,7 +31,7 @@
 //                                                    they open: texts for the dialog's text boxes, combo
 //                                                    boxes and check boxes (in control order), then the
 //                                                    button to click; without an answer a dialog is closed;
-//                                                    with {} it is left open for a second
+//                                                    with {} it is left open for ten seconds
 // }
 // Values: a number (GH_Number), text, true/false, null, [x,y,z] (a point), a list [v, v, ...] (one
 // branch), {"list": [...]}, {"tree": [[...], [...]]}, or {"int": 3}, {"point": [x,y,z]},
