@@ -248,7 +248,7 @@ public class CustomAssembleAttributes : GH_ComponentAttributes
                 int beamNo = Owner.Params.Input.Count(p => p.Name.Contains("Beam"));
                 param.Name = string.Format("Beam{0}", beamNo + 1);
                 param.NickName = string.Format("Beam{0}", beamNo + 1);
-                // Beams and plates take lists, while supports and loads below take single items.
+                // Beams take lists, while plates, supports and loads below take single items.
                 param.Access = GH_ParamAccess.list;
                 Owner.Params.RegisterInputParam(param);
                 // OnParametersChanged must follow the registration so the canvas redraws the new
@@ -295,7 +295,7 @@ public class CustomAssembleAttributes : GH_ComponentAttributes
                 int PlateNo = Owner.Params.Input.Count(p => p.Name.Contains("Plate") && !p.Name.Contains("PlatePressure"));
                 param.Name = string.Format("Plate{0}", PlateNo + 1);
                 param.NickName = string.Format("Plate{0}", PlateNo + 1);
-                param.Access = GH_ParamAccess.list;
+                param.Access = GH_ParamAccess.item;
                 Owner.Params.RegisterInputParam(param);
                 Owner.Params.OnParametersChanged();
                 Owner.ExpireSolution(true);

@@ -70,7 +70,7 @@ namespace Plugin.Tests
         [Fact]
         public void Point2BeamJoinsThePointsAndLinesOfEveryBranch()
         {
-            var model = Frame(points: "{'tree':[[[0,0,0],[0,0,3]],[{'linecurve':[[0,0,3],[2,0,3]]},{'linecurve':[[2,0,3],[2,0,0]]}]]}");
+            var model = Frame(points: "{'tree':[[[0,0,0],[0,0,3.125]],[{'linecurve':[[0,0,3.125],[2,0,3]]},{'linecurve':[[2,0,3],[2,0,0]]}]]}");
             Assert.Equal(new[] { new[] { 0, 1 }, new[] { 1, 2 }, new[] { 2, 3 } }, Ends(model));
             Assert.Equal(0, (int)model["supports"]["1"]["node"]);
         }
@@ -78,11 +78,14 @@ namespace Plugin.Tests
         [Fact]
         public void PointNodalLoadDialogPutsTheLoadOnEveryBeamNode()
         {
-            var model = Frame("{'id':'pl','type':'GhcSkyCivPointNodalLoad_OBSOLETE'},",
-                ",{'from':'pb.Beam','to':'pl.Beams'},{'from':'pl.0','to':'model.PointLoads1'}",
-                ",'after':[{'menu':'pl','item':'Apply Load'}],'dialogs':[{'fields':['10','0','-5','Wind','true','false'],'click':'Apply Loads '}]");
+            // "ps" holds loads saved on the points of nodes 1 and 2; its reopened dialog keeps them.
+            var model = Frame("{'id':'pl','type':'GhcSkyCivPointNodalLoad_OBSOLETE'},{'id':'ps','type':'GhcSkyCivPointNodalLoad_OBSOLETE','read':{'CustomLoadData':{'PointLoad':" +
+                "'{\"1\":{\"x_mag\":10,\"z_mag\":-5,\"load_group\":\"Wind\",\"XPos\":0,\"ZPos\":3},\"2\":{\"XPos\":2.5,\"ZPos\":3}}'}}},",
+                ",{'from':'pb.Beam','to':'pl.Beams'},{'from':'pl.0','to':'model.PointLoads1'},{'from':'pb.Beam','to':'ps.Beams'},{'from':'ps.0','to':'model.PointLoads2'}",
+                ",'after':[{'menu':'pl','item':'Apply Load'},{'menu':'ps','item':'Apply Load'}],'dialogs':[{'fields':['10','0','-5','Wind','true','false']," +
+                "'click':'Apply Loads '},{'click':'Apply Loads '}]", model: ",'read':{'pointLoadsCount':2}");
             var loads = model["point_loads"].Values().ToList();
-            Assert.Equal(new[] { 0, 1, 2, 3 }, loads.Select(l => (int)l["node"]).OrderBy(n => n));
+            Assert.Equal(new[] { 0, 1, 1, 2, 2, 3 }, loads.Select(l => (int)l["node"]).OrderBy(n => n));
             Assert.All(loads, l => Assert.Equal("n|10|-5|Wind", l["type"] + "|" + l["x_mag"] + "|" + l["z_mag"] + "|" + l["load_group"]));
         }
 
@@ -110,19 +113,25 @@ namespace Plugin.Tests
         [Fact]
         public void PlatesMakeOnePlatePerMeshFaceFromEveryPlateInput()
         {
+            // Plate2 is restored by Read, Plate3 added by the button; p2's two meshes share face
+            // indices and lie on existing nodes only.
             var model = Frame("{'id':'p1','type':'GhcSkyCivPlates_OBSOLETE','inputs':{'Mesh':" + Mesh + ",'M&T':'Concrete(4)::0.2(1)'}}," +
-                "{'id':'p2','type':'GhcSkyCivPlates_OBSOLETE','inputs':{'Mesh':{'mesh':{'vertices':[[0,9,0],[2,9,0],[2,9,2]],'faces':[[0,1,2]]}},'M&T':'Concrete(4)::0.3(1)'}},",
-                ",{'from':'p1.0','to':'model.Plate1'},{'from':'p2.0','to':'model.Plate2'}", model: ",'read':{'plateCount':2}");
-            Assert.Equal(new[] { "4,5,6,7|0.2", "5,8,6|0.2", "9,10,11|0.3" },
+                "{'id':'p2','type':'GhcSkyCivPlates_OBSOLETE','inputs':{'Mesh':[{'mesh':{'vertices':[[0,0,0],[0,0,3],[2.5,0,3]],'faces':[[0,1,2]]}}," +
+                "{'mesh':{'vertices':[[0,5,0],[2,5,0],[2,7,0]],'faces':[[0,1,2]]}}],'M&T':'Aluminium(2)::0.3(1)'}},",
+                ",{'from':'p1.0','to':'model.Plate2'},{'from':'p2.0','to':'model.Plate3'}", model: ",'read':{'plateCount':2},'press':['PlateAddBounds']");
+            Assert.Equal(new[] { "4,5,6,7|0.2", "5,8,6|0.2", "0,1,2|0.3", "4,5,6|0.3" },
                 model["plates"].Values().Select(p => string.Join(",", p["nodes"]) + "|" + p["thickness"]));
             Assert.Equal("Concrete", (string)model["materials"]["4"]["name"]);
+            Assert.Equal("Aluminium", (string)model["materials"]["2"]["name"]);
         }
 
         [Fact]
         public void SelfWeightDialogReachesTheModel()
         {
-            var model = Frame("{'id':'sw','type':'GhcSkyCivSelfWeight_OBSOLETE','menu':['Apply Self Weight']},", ",{'from':'sw.0','to':'model.SelfWeight'}",
-                ",'dialogs':[{'fields':['0.5','0','-1','SW1'],'click':'Apply Self  Weight '}]");
+            // The dialog opens on the saved self weight; only X is typed.
+            var model = Frame("{'id':'sw','type':'GhcSkyCivSelfWeight_OBSOLETE','menu':['Apply Self Weight'],'read':{'CustomSelfWeightData':{'SelfWeight':" +
+                "'{\"x\":0,\"y\":0,\"z\":-1,\"LG\":\"SW1\"}'}}},", ",{'from':'sw.0','to':'model.SelfWeight'}",
+                ",'dialogs':[{'fields':['0.5'],'click':'Apply Self  Weight '}]");
             var weight = model["self_weight"]["1"];
             Assert.Equal("0.5|0|-1|SW1", weight["x"] + "|" + weight["y"] + "|" + weight["z"] + "|" + weight["LG"]);
         }

@@ -210,18 +210,17 @@ namespace ZalviVio
 
                             foreach (var pair in plateFromGH.PlateDict)
                             {
+                                if (!materialList.Contains(pair.Value.MaterialId))
+                                {
+                                    materialList.Add(pair.Value.MaterialId);
+                                }
+
                                 foreach (var node in pair.Value.NodeDict)
                                 {
                                     // A plate node is appended to nodeList only if an equal node
-                                    // is not already present. Its material is recorded only in
-                                    // that case too.
+                                    // is not already present.
                                     if (!nodeList.Contains(node.Value))
                                     {
-                                        if (!materialList.Contains(pair.Value.MaterialId))
-                                        {
-                                            materialList.Add(pair.Value.MaterialId);
-                                        }
-
                                         if (!allNodesBeam.ContainsKey(node.Value))
                                         {
                                             allNodesBeam.Add(node.Value, nodeCounts.ToString());

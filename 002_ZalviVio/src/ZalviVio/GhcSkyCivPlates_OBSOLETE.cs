@@ -17,7 +17,7 @@ namespace ZalviVio
 
     /// <summary>
     /// Turns the faces of input meshes into plate definitions sharing one material and thickness,
-    /// dropping faces whose vertex index list repeats.
+    /// dropping faces whose vertex positions repeat.
     /// </summary>
     public class GhcSkyCivPlates_OBSOLETE : GH_Component
     {
@@ -225,11 +225,12 @@ namespace ZalviVio
 
 
 
-                    // Duplicate check compares index strings such as "0,1,2", so identical faces
-                    // in different meshes count as duplicates and only the first is kept.
-                    if (nodeLists.FindIndex(x => x.Equals(nodesBuilder.ToString())) == -1)
+                    // Duplicate check compares the faces' vertex positions, so only a face on the
+                    // same points as an earlier one is dropped.
+                    string pointsKey = string.Join(";", nodes.Values.Select(n => n.X + " " + n.Y + " " + n.Z));
+                    if (nodeLists.FindIndex(x => x.Equals(pointsKey)) == -1)
                     {
-                        nodeLists.Add(nodesBuilder.ToString());
+                        nodeLists.Add(pointsKey);
                         skcPlate.Nodes = nodesBuilder.ToString();
                         skcPlate.NodeDict = nodes;
                         skcPlate.Thickness = thickness;

@@ -166,10 +166,8 @@ namespace ZalviVio
                     CalvaDorBeam calvaDorBeam = new CalvaDorBeam();
                     Dictionary<string, Node> nodeDictBeam = new Dictionary<string, Node>();
                     CalvaDorNodes calvaDorNodes = new CalvaDorNodes();
-                    // Rounded to two decimals away from zero so the coordinates can match nodes in
-                    // the list by equality, e.g. 1.005 becomes 1.01.
-                    Node startNodeCoordinates = new Node(Math.Round(line.FromX, 2, MidpointRounding.AwayFromZero), Math.Round(line.FromY, 2, MidpointRounding.AwayFromZero), Math.Round(line.FromZ, 2, MidpointRounding.AwayFromZero));
-                    Node endNodeCoordinates = new Node(Math.Round(line.ToX, 2, MidpointRounding.AwayFromZero), Math.Round(line.ToY, 2, MidpointRounding.AwayFromZero), Math.Round(line.ToZ, 2, MidpointRounding.AwayFromZero));
+                    Node startNodeCoordinates = new Node(line.FromX, line.FromY, line.FromZ);
+                    Node endNodeCoordinates = new Node(line.ToX, line.ToY, line.ToZ);
                     string indexOfStartNode = nodesList.FindIndex(x => x != null && x.Equals(startNodeCoordinates)).ToString();
                     // FindIndex returns -1 when there is no match, which parses to -1 and is
                     // stored as the member node.

@@ -229,9 +229,9 @@ namespace ZalviVio
                 loadGroupBox.Text = item.LoadGroup != null ? item.LoadGroup.ToString() : "";
                 foreach (ListViewItem lvl in nodalListBox.Items)
                 {
-                    // Only the X column is compared with each load's Node text, so a row is
-                    // reselected when its X string matches.
-                    if (checkForEquality(lvl.SubItems[0].Text, items))
+                    // The row's X, Y and Z texts are compared with each load's position, so a row
+                    // is reselected when it is the point of a saved load.
+                    if (checkForEquality(lvl.SubItems[0].Text + ";" + lvl.SubItems[1].Text + ";" + lvl.SubItems[2].Text, items))
                     {
                         lvl.Selected = true;
                         lvl.ListView.FullRowSelect = true;
@@ -287,8 +287,8 @@ namespace ZalviVio
         }
 
         /// <summary>
-        /// Returns true as soon as any load's Node text equals the given text; a null text never
-        /// matches.
+        /// Returns true as soon as any load's "X;Y;Z" position text equals the given text; a null
+        /// text never matches.
         /// </summary>
         private bool checkForEquality(string text, CalvaDorPointLoadDefinition[] allItems)
         {
@@ -297,7 +297,7 @@ namespace ZalviVio
             {
                 if(text != null)
                 {
-                    if (text.Equals(allItems[i].Node.ToString())) 
+                    if (text.Equals(allItems[i].XPos + ";" + allItems[i].YPos + ";" + allItems[i].ZPos)) 
                     {
                         isEqual = true;
                         return isEqual;

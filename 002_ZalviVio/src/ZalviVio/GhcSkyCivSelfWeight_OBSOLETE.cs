@@ -171,10 +171,9 @@ namespace ZalviVio
             loadGroupBox.Left = 290;
             loadGroupBox.Top = 60;
 
-            if (SelfWeights != null && SelfWeights.Count > 0)
+            if (SelfWeightObj != null)
             {
-                CalvaDorSelfWeight[] sw = SelfWeights.Values.ToList().ToArray();
-                var selfW = sw[0];
+                var selfW = SelfWeightObj;
                 loadGroupBox.Text = selfW.LoadGroup;
                 fxBox.Text = selfW.XMag.ToString();
                 fyBox.Text = selfW.YMag.ToString();
