@@ -33,9 +33,13 @@ namespace Plugin.Tests
         [Fact]
         public void LibrarySectionPickedFromTheCascadingLists()
         {
-            var section = Host.Output(Host.Run(File.ReadAllText("defs/sections.json")), "w", "Section").Single();
+            var result = Host.Run(File.ReadAllText("defs/sections.json"));
+            var section = Host.Output(result, "w", "Section").Single();
             Assert.Equal(new[] { "American", "AISC", "Square HSS", "HSS6x6x1/4" }, section["load_section"].Values<string>());
             Assert.Equal(0, (int)section["material_id"]);
+            // A country without a catalogue: its message, and the solve stops without an error.
+            Assert.Contains(result["dialogs"], d => (string)d["text"] == "-.json is not found. ");
+            Assert.Empty(result["objects"].First(o => (string)o["id"] == "x")["messages"]);
         }
     }
 }

@@ -42,7 +42,7 @@ namespace Plugin.Tests
         [Fact]
         public void MembersFromPointsAreNumberedFromOneWithTheirSection()
         {
-            Assert.Equal(new[] { "1", "2", "3" }, ((JObject)model["members"]).Properties().Select(p => p.Name));
+            Assert.Equal(new[] { "1", "2", "3", "4", "5", "6", "7" }, ((JObject)model["members"]).Properties().Select(p => p.Name));
             Assert.Equal(1, (int)model["members"]["2"]["section_id"]);
             Assert.Equal(new[] { 3, 4 }, new[] { (int)model["members"]["2"]["node_A"], (int)model["members"]["2"]["node_B"] });
         }
@@ -54,6 +54,10 @@ namespace Plugin.Tests
             Assert.Equal(new[] { 2, 4, 2 }, new[] { (int)beam["node_A"], (int)beam["node_B"], (int)beam["section_id"] });
             Assert.Equal(90, (double)beam["rotation_angle"]);
             Assert.Equal("0.1", (string)beam["offset_Az"]);
+            // Arc and polyline members (4-7) name new nodes at their vertices; the model holds every node named.
+            Assert.All(model["members"].Values().SelectMany(m => new[] { m["node_A"], m["node_B"] }), id => Assert.NotNull(model["nodes"][(string)id]));
+            Assert.Equal(new[] { 2.0, 0, -2 }, Xyz(model["nodes"][(string)model["members"]["4"]["node_B"]]));
+            Assert.Null(model["nodes"]["0"]);
         }
 
         [Fact]
@@ -64,6 +68,8 @@ namespace Plugin.Tests
             Assert.Equal("rectangle", (string)model["sections"]["2"]["custom_shape"]["shape"]);
             Assert.Equal(400, (double)model["sections"]["2"]["custom_shape"]["dimensions"]["h"]);
             Assert.Equal(2, (int)model["sections"]["2"]["material_id"]);
+            // The I-shape's unset fillet radius is 0, not the web thickness before it.
+            Assert.Equal(0, (double)model["sections"]["3"]["custom_shape"]["dimensions"]["r"]);
         }
 
         [Fact]
@@ -72,6 +78,8 @@ namespace Plugin.Tests
             Assert.Equal(200000, (double)model["materials"]["1"]["elasticity_modulus"]);
             Assert.Equal(30000, (double)model["materials"]["2"]["elasticity_modulus"]);
             Assert.Equal(2400, (double)model["materials"]["2"]["density"]);
+            // Read from its saved state, the custom material keeps its one output.
+            Assert.Single(result["objects"].First(o => (string)o["id"] == "conc")["outputs"]);
         }
 
         [Fact]
@@ -79,8 +87,10 @@ namespace Plugin.Tests
         {
             Assert.Equal(new[] { 1, 3, 0 }, model["supports"].Values().Select(s => (int)s["node"]));
             Assert.Equal("2,4", (string)model["supports"]["3"]["nodes"]);
-            Assert.Equal("FFFFRR", (string)model["supports"]["1"]["restraint_code"]);
-            Assert.Equal("FFFFRR", (string)Host.Output(result, "rest", "Restraint Code").Single());
+            Assert.Equal("FFFFSR", (string)model["supports"]["1"]["restraint_code"]);
+            Assert.Equal("FFFFSR", (string)Host.Output(result, "rest", "Restraint Code").Single());
+            // The spring's stiffness goes in the field of its 'S'.
+            Assert.Equal(new[] { 0, 500.0, 0 }, new[] { (double)model["supports"]["1"]["rx"], (double)model["supports"]["1"]["ry"], (double)model["supports"]["1"]["rz"] });
         }
 
         [Fact]

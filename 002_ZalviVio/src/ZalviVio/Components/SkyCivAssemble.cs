@@ -176,6 +176,7 @@ namespace ZalviVio.Components
                         if (!nodeIndexMap.ContainsKey(((Member)member).CoordA))
                         {
                             nodeIndexMap.Add(((Member)member).CoordA, startPointIndex);
+                            ((Member)member).CoordA.Index = startPointIndex;
                             nodes.Add(((Member)member).CoordA);
                             ((Member)member).NodeA = startPointIndex;
                             ++startPointIndex;
@@ -191,6 +192,7 @@ namespace ZalviVio.Components
                         {
                             nodeIndexMap.Add(((Member)member).CoordB, startPointIndex);
                             ((Member)member).NodeB = startPointIndex;
+                            ((Member)member).CoordB.Index = startPointIndex;
                             nodes.Add(((Member)member).CoordB);
                             ++startPointIndex;
                         }

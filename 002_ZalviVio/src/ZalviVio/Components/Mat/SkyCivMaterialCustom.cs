@@ -99,8 +99,8 @@ namespace ZalviVio.Components.Mat
 
             int OutputCount = this.Params.Output.Count;
             chunk.SetInt32("MatThickOutputCount", OutputCount);
-            // The output count is stored so Read can re-register that many outputs when the file
-            // is loaded.
+            // The output count is stored so Read can add any outputs beyond those
+            // RegisterOutputParams makes when the file is loaded.
             writer.SetInt32("MatThickOutputCount", OutputCount);
 
             return base.Write(writer);
@@ -114,9 +114,10 @@ namespace ZalviVio.Components.Mat
             {
                 OutputCount = reader.GetInt32("MatThickOutputCount");
 
-                // Ids start at 1. When an id has no entry in DataDict, TryGetValue sets nickname
-                // to null, and the new output gets a null name and nickname.
-                for (int OutputId = 1; OutputId <= OutputCount; OutputId++)
+                // Only outputs beyond those RegisterOutputParams made are added. When an id has no
+                // entry in DataDict, TryGetValue sets nickname to null, and the new output gets a
+                // null name and nickname.
+                for (int OutputId = this.Params.Output.Count + 1; OutputId <= OutputCount; OutputId++)
                 {
                     Param_GenericObject mt = new Param_GenericObject();
                     string nickname;

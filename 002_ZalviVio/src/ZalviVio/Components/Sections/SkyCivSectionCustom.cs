@@ -308,6 +308,8 @@ namespace ZalviVio.Components.Sections
                     // shape's map.
                     if (!DimensionNamesDict.ContainsKey(paramName))
                         continue;
+                    // An unset dimension is 0, not the value of the input before it.
+                    dimensionValue = 0;
                     DA.GetData<double>(paramName, ref dimensionValue);
                     string subItemName = "";
                     DimensionNamesDict.TryGetValue(paramName, out subItemName);

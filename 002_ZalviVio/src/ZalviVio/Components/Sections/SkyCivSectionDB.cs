@@ -188,12 +188,10 @@ namespace ZalviVio.Components.Sections
             {
                 string txt_dir = null;
                 txt_dir = SectionUtil.GetSectionFamilyJson(countrySelected);
-                // The message box does not stop execution; parsing a null string on the next line
-                // throws.
                 if (txt_dir == null)
                 {
                     System.Windows.Forms.MessageBox.Show(countrySelected + ".json is not found. ");
-
+                    return;
                 }
                 JObject g1 = JObject.Parse(txt_dir);
                 // Walks first-child three times to reach the object whose property names are the
@@ -225,6 +223,7 @@ namespace ZalviVio.Components.Sections
                 if (txt_dir == null)
                 {
                     System.Windows.Forms.MessageBox.Show(familySelected + ".json is not found. ");
+                    return;
                 }
 
                 JObject g1 = JObject.Parse(txt_dir);
@@ -262,6 +261,7 @@ namespace ZalviVio.Components.Sections
                 if (txt_dir == null)
                 {
                     System.Windows.Forms.MessageBox.Show(family + ".json is not found. ");
+                    return;
                 }
                 JObject jsonData = JObject.Parse(txt_dir);
 
@@ -311,6 +311,7 @@ namespace ZalviVio.Components.Sections
             if (txt_dir == null)
             {
                 System.Windows.Forms.MessageBox.Show(familySelected + ".json is not found. ");
+                return "";
             }
             JObject g1 = JObject.Parse(txt_dir);
             string response = "";

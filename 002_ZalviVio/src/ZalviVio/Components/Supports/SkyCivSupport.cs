@@ -59,6 +59,7 @@ namespace ZalviVio.Components.Supports
 
             GH_ObjectWrapper restraint = new GH_ObjectWrapper();
             String restraintCode = "";
+            double[] stiffness = new double[6];
             DA.GetData(2, ref restraint);
 
             String direction = null;
@@ -107,6 +108,8 @@ namespace ZalviVio.Components.Supports
                 {
                     CalvaDorRestraintObject skyCivRestraintObject = (CalvaDorRestraintObject)restraint.Value;
                     restraintCode = skyCivRestraintObject.RestraintCode;
+                    // Each spring ('S') position carries the stiffness in its own tx..rz field.
+                    stiffness = restraintCode.PadRight(6).Select(c => c == 'S' ? skyCivRestraintObject.StiffnessVal : 0).ToArray();
                 }
             }
 
@@ -258,7 +261,7 @@ namespace ZalviVio.Components.Supports
                     {
                         foreach (int nodeId in allNodeIds)
                         {
-                            Support support = new Support();
+                            Support support = new Support(0, nodeId, restraintCode, stiffness[0], stiffness[1], stiffness[2], stiffness[3], stiffness[4], stiffness[5]);
                             support.Node = nodeId;
                             support.Type = "node";
                             support.RestraintCode = restraintCode;
@@ -272,7 +275,7 @@ namespace ZalviVio.Components.Supports
                         // A line support is built for every input item, whatever its kind, so a
                         // node-id input with type "Line" also produces a line support from those
                         // ids.
-                        Support support = new Support();
+                        Support support = new Support(0, 0, restraintCode, stiffness[0], stiffness[1], stiffness[2], stiffness[3], stiffness[4], stiffness[5]);
                             support.Type = "line";
                             support.RestraintCode = restraintCode;
                             support.DirectionCode = direction;
