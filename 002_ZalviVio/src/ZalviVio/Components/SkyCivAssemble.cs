@@ -177,6 +177,7 @@ namespace ZalviVio.Components
                         if (!nodeIndexMap.ContainsKey(((Member)member).CoordA))
                         {
                             nodeIndexMap.Add(((Member)member).CoordA, startPointIndex);
+                            ((Member)member).CoordA.Index = startPointIndex;
                             nodes.Add(((Member)member).CoordA);
                             ((Member)member).NodeA = startPointIndex;
                             ++startPointIndex;
@@ -192,6 +193,7 @@ namespace ZalviVio.Components
                         {
                             nodeIndexMap.Add(((Member)member).CoordB, startPointIndex);
                             ((Member)member).NodeB = startPointIndex;
+                            ((Member)member).CoordB.Index = startPointIndex;
                             nodes.Add(((Member)member).CoordB);
                             ++startPointIndex;
                         }
