@@ -71,19 +71,24 @@ namespace Plugin.Tests
         {
             Assert.Equal(new[] { 6, 7, 8, 9 }, model["plates"]["3"]["nodes"].Values<int>());
             Assert.Equal(0.25, (double)model["plates"]["3"]["thickness"]);
+            // Every branch of the Point parameter gives a plate; typed points become model nodes.
+            Assert.Equal(new[] { 7, 10, 11 }, model["plates"]["5"]["nodes"].Values<int>());
+            Assert.Equal(new[] { 12, 13, 14 }, model["plates"]["4"]["nodes"].Values<int>());
+            Assert.Equal(2, (double)model["nodes"]["14"]["z"]);
         }
 
         [Fact]
         public void UniformPressuresOnWiredPlates()
         {
-            Assert.Equal(new[] { 1, 2 }, new[] { (int)model["pressures"]["1"]["plate_id"], (int)model["pressures"]["2"]["plate_id"] });
+            // Plate ids as the Plates input numbers them (merged by path), from any plate component.
+            Assert.Equal(new[] { 1, 2, 4 }, model["pressures"].Values().Take(3).Select(p => (int)p["plate_id"]));
             Assert.Equal(-5, (double)model["pressures"]["2"]["z_mag"]);
         }
 
         [Fact]
         public void LinearPressureThroughThreeNodes()
         {
-            var pressure = model["pressures"]["3"];
+            var pressure = model["pressures"]["4"];
             Assert.Equal("Linear", (string)pressure["type"]);
             Assert.Equal(new[] { 3, 2, 4 }, pressure["attributes"]["nodes"].Values<int>());
             Assert.Equal(new[] { 1.0, 3, 0 }, pressure["attributes"]["mags"].Values<double>());
@@ -93,7 +98,8 @@ namespace Plugin.Tests
         public void MesherSplitsEachPlate()
         {
             var meshes = Host.Output(result, "msh", "Mesh");
-            Assert.Equal(new[] { 4, 4 }, meshes.Select(m => m["Faces"].Count()));
+            Assert.Equal(new[] { 4, 4, 4, 4 }, meshes.Select(m => m["Faces"].Count()));
+            Assert.True(meshes[2]["Faces"].All(f => (bool)f["IsQuad"]));
             Assert.True(meshes[0]["Faces"].All(f => (bool)f["IsQuad"]));
         }
     }

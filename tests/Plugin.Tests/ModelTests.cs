@@ -90,6 +90,7 @@ namespace Plugin.Tests
             Assert.Equal(new[] { 2, 4, 5, 6 }, plate["nodes"].Values<int>());
             Assert.Equal(new[] { 30, 0.05 }, new[] { (double)plate["rotZ"], (double)plate["offset"] });
             Assert.Equal("yes", (string)plate["diaphragm"]);
+            Assert.Equal(0.5, (double)plate["drilling_stiffness_factor"]);
         }
 
         [Fact]

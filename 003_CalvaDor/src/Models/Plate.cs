@@ -34,6 +34,8 @@ namespace CalvaDor.Models
         public double? ShearThickness { get; set; }
         [JsonProperty("bending_thickness")]
         public double? BendingThickness { get; set; }
+        [JsonProperty("drilling_stiffness_factor")]
+        public double DrillStiffFact { get; set; } = 1;
         [JsonProperty("state")]
         public string State { get; set; } = "stress";
         [JsonProperty("holes")]

@@ -256,6 +256,13 @@ namespace ZalviVio.Components
                     // Reading the corners needs at least three of them. A shorter array throws,
                     // and the outer catch turns that into the wrapped exception.
                     Node[] nodeCoordArr = plate.NodeCoordArr;
+                    // A corner no node is known at gets the next startPointIndex, as a member end
+                    // does, and a node of that Index is added to the list.
+                    foreach (Node corner in nodeCoordArr.Where(c => !nodeIndexMap.ContainsKey(c)))
+                    {
+                        nodeIndexMap.Add(corner, startPointIndex);
+                        nodes.Add(new Node(startPointIndex++, corner.X, corner.Y, corner.Z));
+                    }
                     nodeS1 = NodeUtil.GetNodeId(nodes, nodeCoordArr[0]);
                     nodeS2 = NodeUtil.GetNodeId(nodes, nodeCoordArr[1]);
                     nodeS3 = NodeUtil.GetNodeId(nodes, nodeCoordArr[2]);

@@ -489,14 +489,11 @@ namespace ZalviVio.Util
 
                     if (element != null && !element.VolatileData.IsEmpty)
                     {
-                        for (int k = 0; k < element.VolatileDataCount; k++)
+                        for (int k = 0; k < element.VolatileData.PathCount; k++)
                         {
-                            int pathCount = element.VolatileData.PathCount;
-
-
-                            // Only the last branch is read, and the cast assumes the branch holds
-                            // GH_Point items.
-                            var dataList = (List<GH_Point>)element.VolatileData.get_Branch(pathCount - 1);
+                            // Every branch is read, and the cast assumes the branch holds GH_Point
+                            // items.
+                            var dataList = (List<GH_Point>)element.VolatileData.get_Branch(k);
 
                             for (int i = 0; i <= dataList.Count - 1; i++)
                             {

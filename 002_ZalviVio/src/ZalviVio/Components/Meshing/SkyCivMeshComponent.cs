@@ -81,11 +81,13 @@ namespace ZalviVio.Components.Meshing
             int n = (int)Math.Ceiling(1 / granularity);
             bool quads = elements.IndexOf("Quad", StringComparison.OrdinalIgnoreCase) >= 0;
             List<Mesh> meshes = new List<Mesh>();
+            List<Plate> docPlates = PlateUtil.GetAllPlates(OnPingDocument(), InstanceGuid);
             foreach (IGH_Goo item in items)
             {
-                // Plates give their corners, surfaces their corner vertices; other items are passed
-                // over.
-                Point3d[] c = item.CastTo(out Plate plate) ? plate.NodeCoordArr.Select(p => new Point3d(p.X, p.Y, p.Z)).ToArray()
+                // Plate ids (from 1, as in the assembled model) and plates give their corners,
+                // surfaces their corner vertices; other items are passed over.
+                Plate plate = item.CastTo(out int plateId) ? docPlates.ElementAtOrDefault(plateId - 1) : item.CastTo(out Plate given) ? given : null;
+                Point3d[] c = plate != null ? plate.NodeCoordArr.Select(p => new Point3d(p.X, p.Y, p.Z)).ToArray()
                     : (item as GH_Surface)?.Value.Vertices.Select(x => x.Location).ToArray();
                 if (c == null) continue;
 

@@ -105,7 +105,8 @@ namespace ZalviVio.Components.Plates
                 Diaphragm = attrs.Diaphragm.ToLower(),
                 MembraneThickness = attrs.MembraneThickness == 0 ? thickness : attrs.MembraneThickness,
                 ShearThickness = attrs.ShearThickness == 0 ? thickness : attrs.ShearThickness,
-                BendingThickness = attrs.BendingThickness == 0 ? thickness : attrs.BendingThickness
+                BendingThickness = attrs.BendingThickness == 0 ? thickness : attrs.BendingThickness,
+                DrillStiffFact = attrs.DrillStiffFact
             };
         }
 

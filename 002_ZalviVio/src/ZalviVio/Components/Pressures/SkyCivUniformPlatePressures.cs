@@ -95,8 +95,8 @@ namespace ZalviVio.Components.Pressures
         }
 
         /// <summary>
-        /// Plate id of an id, or of a plate object by its place, from 1, among the document's
-        /// plates; 0 for anything else.
+        /// Plate id of an id, or of a plate object by its place, from 1, among the plates wired
+        /// into the assembly; 0 for anything else.
         /// </summary>
         internal static int PlateId(IGH_Goo item, List<Plate> plates)
         {
