@@ -1,5 +1,8 @@
+using System.Globalization;
 using System.IO;
+using System.Threading;
 using cs_section_mapper.util;
+using Newtonsoft.Json.Linq;
 using SeldeZa.Sections;
 using SeldeZa.Sections.Country;
 using SeldeZa.Sections.factory;
@@ -71,6 +74,45 @@ namespace Sections.Tests
             string path = Profile("AS", "Al Tube (square)", "2 x 2 x 0.125");
             Assert.Null(SectionTypeFactory.GetSectionHelper("USA", path).GetSectionWiseDims("C8X11.5", "", "C Channel"));
             Assert.Null(SectionTypeFactory.GetSectionHelper("Australia", path).GetSectionWiseDims("2 x 2 x 0.125", "", "Al Tube (square)"));
+        }
+
+        [Fact]
+        public void SectionNamesGiveEachDimension()
+        {
+            Assert.Equal(new[] { 12.0, 30 }, new AmericanSectionHelper().GetDimensionsArray("W shapes", "W12X30"));
+            Assert.Equal(new[] { 12.0, 30 }, new CustomSectionHelper().GetDimensionsArray("W shapes", "W12X30"));
+            Assert.Equal(new[] { 0.25, 2 }, new AmericanSectionHelper().GetDimensionsArray("Equal angles", "1/4x2"));
+            Assert.Equal(new[] { 0.25, 2 }, new CustomSectionHelper().GetDimensionsArray("Equal angles", "1/4x2"));
+        }
+
+        [Fact]
+        public void CommaDecimalCultureReadsDotDecimalNames()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("114.3x6.3", SolidWorks(Profile("BSI", "Circular Hollow Section", "100x5")));
+                Assert.Equal("114.3x6.3", SolidWorks(Profile("BSI", "Circular Hollow Section", "114.5x6")));
+                Assert.Equal(new[] { 203, 152, 9.5 }, new CanadianSecttionHelper().GetDimensionsArray("Rectangular hollow sections", "HSS203x152x9.5"));
+                Assert.Equal(new[] { 48.3, 3.2 }, new AustralianSectionHelper().GetDimensionsArray("CHS (Grade 350)", "48.3x3.2"));
+                Assert.Equal(new[] { 2, 2, 0.25 }, new CustomSectionHelper().GetDimensionsArray("Equal angles", "L2x2x1/4"));
+                Assert.Equal(new[] { 3, 2, 0.375 }, new AmericanSectionHelper().GetDimensionsArray("Equal angles", "L3x2x3/8"));
+                var dims = SectionUtil.GetSectionWiseDims("C8x11.5", "", "C Channel", new[] { "C8x11.5,x,x,203,0,57,9.9,5.6,8" });
+                Assert.Equal(new[] { 9.9, 5.6 }, new[] { dims.DimsDict["TFt"], dims.DimsDict["Wt"] });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void AustralianCircularHollowSectionsFallBackToTheChsTable()
+        {
+            var json = JObject.Parse("{ 'Australian': { 'Steel (300 Grade)': { 'CHS (Grade 350)': ['48.3x3.2', '60.3x4.5'] } } }");
+            var sections = new SolidWorksHelper(Profile("AS", "Circular Hollow Section", "48.3x3.2")).GetSections(("Australian", "Steel (300 Grade)", "Circular hollow sections (350)"), json);
+            Assert.Equal(new[] { "48.3x3.2", "60.3x4.5" }, sections.ToObject<string[]>());
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using SeldeZa.Sections.Country;
@@ -135,7 +136,7 @@ namespace SeldeZa.Sections
         //worth noting ParseMetric and ParseImperial don't seem to be used
         //It's AmericanParser and BritishParser which are used
         internal static double[] ParseImperial(string section)
-            => section.Split('x').Select(d => double.Parse(d)).ToArray();
+            => section.Split('x').Select(d => double.Parse(d, CultureInfo.InvariantCulture)).ToArray();
 
 
         internal const string Canadian = "Canadian";

@@ -8,6 +8,7 @@ namespace SeldeZa.Sections
     using System;
     using System.Collections.Generic;
     using System.Data;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Text.RegularExpressions;
@@ -174,7 +175,7 @@ namespace SeldeZa.Sections
             // Splits on every run of characters other than digits and dots, so "200x100x6" gives
             // [200, 100, 6]. Lone dots and blanks are dropped, and a token such as "1.2.3" makes
             // double.Parse throw.
-            double[] dims = Regex.Split(name, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match => double.Parse(match)).ToArray();
+            double[] dims = Regex.Split(name, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match => double.Parse(match, CultureInfo.InvariantCulture)).ToArray();
             // Names with an underscore must yield at least four numbers, and the fourth is taken
             // as a divisor. For example "4x4_1_4" gives [4, 4, 0.25]. Fewer numbers throw, and a
             // zero divisor gives infinity.
@@ -495,11 +496,11 @@ namespace SeldeZa.Sections
                     {
                         if (path.Item3.Contains("Circular hollow sections (250)"))
                         {
-                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["CHS(Grade 250"];
+                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["CHS (Grade 250)"];
                         }
                         else if (path.Item3.Contains("Circular hollow sections (350)"))
                         {
-                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["CHS(Grade 350"];
+                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["CHS (Grade 350)"];
                         }
                         else if (path.Item3.Contains("CHS (Grade 250)"))
                         {

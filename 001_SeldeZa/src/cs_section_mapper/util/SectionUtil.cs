@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -184,7 +185,7 @@ namespace cs_section_mapper.util
             }
             else
             {
-                return  double.Parse(value);
+                return  double.Parse(value, CultureInfo.InvariantCulture);
             }
         }
 

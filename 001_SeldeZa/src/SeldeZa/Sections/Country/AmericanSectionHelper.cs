@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using cs_section_mapper;
 using cs_section_mapper.util;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -174,20 +175,19 @@ namespace SeldeZa.Sections.Country
         private static double[] ParseHollowSection(string section) => 
             Regex.Split(section, @"[^0-9.]+")
             .Where(c => c != "." && c.Trim() != "")
-            .Select(match => double.Parse(match))
+            .Select(match => double.Parse(match, CultureInfo.InvariantCulture))
             .ToArray();
 
         /// <summary>
-        /// Names with an "x" are rebuilt piece by piece. A piece holding "/" becomes its decimal
-        /// value, with no "x" appended after it; every other piece gets a trailing "x". Names
-        /// without an "x" give an empty array.
+        /// Names with an "x" or "X" are rebuilt piece by piece. A piece holding "/" becomes its
+        /// decimal value; every piece gets a trailing "x". Names without an "x" give an empty array.
         /// </summary>
         private static double[] ParseSection(string section)
         {
             var newName = "";
-            if (section.Contains("x"))
+            if (section.ToLower().Contains("x"))
             {
-                var splittedSections = section.Split('x');
+                var splittedSections = section.Split('x', 'X');
                 foreach (var sectionText in splittedSections)
                 {
                     // "3/4" gives 0.75. A piece like "1 1/2" splits into "1 1" and "2", and
@@ -198,12 +198,9 @@ namespace SeldeZa.Sections.Country
                         var fractions = sectionText.Split('/');
                         System.Console.WriteLine("first" + fractions[0]);
                         System.Console.WriteLine(fractions[1]);
-                        // The quotient is converted with the current culture, so under a culture
-                        // that uses a comma as decimal separator the comma later splits the number
-                        // into two values.
-                        var decimalValue = double.Parse(fractions[0]) / double.Parse(fractions[1]);
-                        var decimalStr = decimalValue.ToString();
-                        newName += decimalStr;
+                        var decimalValue = double.Parse(fractions[0], CultureInfo.InvariantCulture) / double.Parse(fractions[1], CultureInfo.InvariantCulture);
+                        var decimalStr = decimalValue.ToString(CultureInfo.InvariantCulture);
+                        newName += decimalStr + "x";
                     } else
                     {
                         newName += sectionText + "x";
@@ -213,7 +210,7 @@ namespace SeldeZa.Sections.Country
             // With input "C3x4.1" this rebuilds "C3x4.1x" and yields [3, 4.1].
             var numbers = Regex.Split(newName, @"[^0-9.]+")
             .Where(c => c != "." && c.Trim() != "")
-            .Select(match => double.Parse(match))
+            .Select(match => double.Parse(match, CultureInfo.InvariantCulture))
             .ToArray();
             return numbers;
         }

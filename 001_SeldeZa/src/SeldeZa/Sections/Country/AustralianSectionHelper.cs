@@ -2,6 +2,7 @@ namespace SeldeZa.Sections.Country
 {
     using Newtonsoft.Json.Linq;
     using System;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Text.RegularExpressions;
@@ -167,11 +168,11 @@ namespace SeldeZa.Sections.Country
 
         }
 
-        private static double[] ParseAustralianHollowSection(string section) => Regex.Split(section, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match => double.Parse(match)).ToArray();
-        private static double[] ParseAustralianEASection(string section) => Regex.Split(section, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match => double.Parse(match)).ToArray();
-        private static double[] ParseAustralianFCSection(string section) => Regex.Split(section, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match => double.Parse(match)).ToArray();
+        private static double[] ParseAustralianHollowSection(string section) => Regex.Split(section, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match => double.Parse(match, CultureInfo.InvariantCulture)).ToArray();
+        private static double[] ParseAustralianEASection(string section) => Regex.Split(section, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match => double.Parse(match, CultureInfo.InvariantCulture)).ToArray();
+        private static double[] ParseAustralianFCSection(string section) => Regex.Split(section, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match => double.Parse(match, CultureInfo.InvariantCulture)).ToArray();
 
-        private static double[] ParseAustralianSection(string section) => Regex.Split(section, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match => double.Parse(match)).ToArray();
+        private static double[] ParseAustralianSection(string section) => Regex.Split(section, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match => double.Parse(match, CultureInfo.InvariantCulture)).ToArray();
 
     }
 }

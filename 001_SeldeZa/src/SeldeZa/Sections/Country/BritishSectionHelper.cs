@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -161,12 +162,12 @@ namespace SeldeZa.Sections.Country
         private static double[] ParseHollowSection(string section) =>
             Regex.Split(section, @"[^0-9.]+")
             .Where(c => c != "." && c.Trim() != "")
-            .Select(match => double.Parse(match))
+            .Select(match => double.Parse(match, CultureInfo.InvariantCulture))
             .ToArray();
         private static double[] ParseSection(string section) =>
             Regex.Split(section, @"[^0-9.]+")
             .Where(c => c != "." && c.Trim() != "")
-            .Select(match => double.Parse(match))
+            .Select(match => double.Parse(match, CultureInfo.InvariantCulture))
             .ToArray();
 
     }

@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using cs_section_mapper.util;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -178,12 +179,12 @@ namespace SeldeZa.Sections.Country
         private static double[] ParseHollowSection(string section) =>
             Regex.Split(section, @"[^0-9.]+")
             .Where(c => c != "." && c.Trim() != "")
-            .Select(match => double.Parse(match))
+            .Select(match => double.Parse(match, CultureInfo.InvariantCulture))
             .ToArray();
         private static double[] ParseSection(string section) =>
             Regex.Split(section, @"[^0-9.]+")
             .Where(c => c != "." && c.Trim() != "")
-            .Select(match => double.Parse(match))
+            .Select(match => double.Parse(match, CultureInfo.InvariantCulture))
             .ToArray();
     }
 }

@@ -3,6 +3,7 @@ namespace SeldeZa.Sections.Country
     using Newtonsoft.Json.Linq;
     using System;
     using System.Data;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Text.RegularExpressions;
@@ -188,17 +189,16 @@ namespace SeldeZa.Sections.Country
             }
             return dims;
         }
-        private static double[] ParseHollowSection(string section) => Regex.Split(section, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match => double.Parse(match)).ToArray();
+        private static double[] ParseHollowSection(string section) => Regex.Split(section, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match => double.Parse(match, CultureInfo.InvariantCulture)).ToArray();
         /// <summary>
-        /// Fractions are turned into decimals before splitting, so "2x2x1/4" becomes "2x2x0.25" →
-        /// [2, 2, 0.25]. A fraction part adds no trailing "x", so a part after it runs into the
-        /// number. Names with no "x" give an empty array.
+        /// Fractions are turned into decimals before splitting, so "2x2x1/4" becomes "2x2x0.25x" →
+        /// [2, 2, 0.25]. Every part adds a trailing "x". Names with no "x" give an empty array.
         /// </summary>
         private static double[] ParseSection(string section) {
             var str = "";
-            if (section.Contains("x"))
+            if (section.ToLower().Contains("x"))
             {
-                var strs = section.Split('x');
+                var strs = section.Split('x', 'X');
                 foreach (var s in strs)
                 {
                     if (s.Contains("/"))
@@ -206,9 +206,9 @@ namespace SeldeZa.Sections.Country
                         var arr = s.Split('/');
                         Console.WriteLine("first" + arr[0]);
                         Console.WriteLine(arr[1]);
-                        var value = (double.Parse(arr[0]) / double.Parse(arr[1]));
-                        var tostring = value.ToString();
-                        str = str + tostring;
+                        var value = (double.Parse(arr[0], CultureInfo.InvariantCulture) / double.Parse(arr[1], CultureInfo.InvariantCulture));
+                        var tostring = value.ToString(CultureInfo.InvariantCulture);
+                        str = str + tostring + "x";
                     }
                     else
                     {
@@ -218,7 +218,7 @@ namespace SeldeZa.Sections.Country
             }
             double[] dims = Regex.Split(str, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match =>
             {
-                return double.Parse(match);
+                return double.Parse(match, CultureInfo.InvariantCulture);
             }).ToArray();
             return dims;
         }
