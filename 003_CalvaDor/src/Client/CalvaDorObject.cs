@@ -21,7 +21,7 @@ namespace CalvaDor.Client
                 apiResponse = response.Result;
             }else
             {
-                apiResponse.Status = response.Status.ToString();
+                apiResponse.Status = response?.Status.ToString();
             }
 
             return apiResponse;
