@@ -72,6 +72,9 @@ namespace Plugin.Tests
             Assert.Equal(15, Host.Output(result, "an", "ResultTypes").Length);
             var grid = result["dialogs"].Single(d => (string)d["title"] == "Analysis Results");
             Assert.Contains("TabPage: Member Forces", grid["controls"].Select(c => (string)c));
+            var progress = result["dialogs"].Single(d => (string)d["title"] == "SkyCiv Analysis - In Progress");
+            Assert.Contains("Button: Cancel", progress["controls"].Select(c => (string)c));
+            Assert.Equal("kg/m3", (string)Host.Output(result, "set", "Settings").Single()["density"]);   // the metric code the service reads
             using (var book = new XLWorkbook(xlsx))
                 Assert.Equal(10, book.Worksheet("Reactions").Cell(2, 4).GetDouble());
         }
@@ -100,6 +103,34 @@ namespace Plugin.Tests
             var an = result["objects"].Single(o => (string)o["id"] == "an");
             Assert.Equal("Request refused: auth.username and auth.key are required.", (string)an["messages"].Single()["text"]);
             Assert.Empty(Directory.GetFiles(dir));
+        }
+
+        [Fact]
+        public void AnUnsavedDocumentIsAnalysedInTheTempFolderAndDrawn()
+        {
+            foreach (string suffix in new[] { "_analysis", "_mod_input", "_result_output" })
+                File.Delete(Path.Combine(Path.GetTempPath(), "unnamed" + suffix + ".json"));
+            var definition = JObject.Parse(Frame(Temp(), ", { 'id': 'v', 'type': 'SkyCivAnalysisVisualization', 'inputs': { 'LC': 'Dead', 'RT': 'reactions_fz' } }",
+                ", { 'from': 'an.AnalysisJSON', 'to': 'v.AJ' }"));
+            definition.Remove("filePath");
+            var result = Host.Run(definition.ToString(), StartService());
+            Assert.Equal("Done!", (string)result["objects"].Single(o => (string)o["id"] == "an")["message"]);
+            Assert.True(File.Exists(Path.Combine(Path.GetTempPath(), "unnamed_analysis.json")));
+            Assert.Equal(2, Host.Output(result, "v", "Points").Length);
+        }
+
+        [Fact]
+        public void AnUnreachableServiceShowsTheError()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            string dir = Temp();
+            var result = Host.Run(Frame(dir), new Dictionary<string, string> { ["CALVADOR_API_URL"] = $"http://127.0.0.1:{port}/v3" });
+            var an = result["objects"].Single(o => (string)o["id"] == "an");
+            Assert.Equal("Error", (string)an["messages"].Single()["level"]);
+            Assert.Empty(Host.Output(result, "an", "AnalysisJSON"));
         }
 
         [Fact]

@@ -48,7 +48,7 @@ namespace ZalviVio.CalvaDor
                 Length = "m";
                 SectionLength = "mm";
                 MaterialStrength = "mpa";
-                Density = "kg / m3";
+                Density = "kg/m3";
                 Force = "kn";
                 ForceDisplay = "kN";
                 Moment = "kn-m";

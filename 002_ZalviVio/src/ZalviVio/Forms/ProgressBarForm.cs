@@ -69,14 +69,13 @@ namespace ZalviVio.Forms
                 Size = new Size(100, 30),
                 Location = new Point(370, 130)
             };
-            // The Cancel button's handler is attached, but the button itself is never added to
-            // Controls, so it is not displayed.
             _cancelButton.Click += (s, e) => OnCancelRequested();
+            this.Controls.Add(_cancelButton);
 
             // Timer for updating the status
             _timer = new Timer { Interval = 100 };
-            // Every tick resets the status text, so a message from UpdateStatus lasts at most
-            // about 100 ms.
+            // Every tick resets the status text until UpdateStatus stops the timer, so a reported
+            // message stays.
             _timer.Tick += (s, e) =>
             {
                 _statusLabel.Text = "Analysis in progress. Please wait...";
@@ -89,10 +88,11 @@ namespace ZalviVio.Forms
             // Marshals the update onto the UI thread when called from a worker thread.
             if (InvokeRequired)
             {
-                Invoke(new Action(() => _statusLabel.Text = status));
+                Invoke(new Action(() => UpdateStatus(status)));
             }
             else
             {
+                _timer.Stop();
                 _statusLabel.Text = status;
             }
         }

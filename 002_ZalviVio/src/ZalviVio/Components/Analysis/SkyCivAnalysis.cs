@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -129,7 +130,7 @@ namespace ZalviVio.Components.Analysis
                 _isRunning = true;
 
                 // analysisMapping is keyed by the display labels, such as "Linear Static +
-                // Buckling". A plain type string like "buckling" is not a key, so it leaves
+                // Buckling", and by the plain type strings like "buckling". Any other text leaves
                 // DEFAULT_ANALYSIS_TYPE at the linear default.
                 if (analysisType != null && analysisMapping.ContainsKey(analysisType))
                 {
@@ -301,7 +302,7 @@ namespace ZalviVio.Components.Analysis
             }
             catch (Exception ex)
             {
-                var msg = ex.StackTrace;
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, ex.Message);
             }
             finally
             {
@@ -332,6 +333,7 @@ namespace ZalviVio.Components.Analysis
             for (int i = 0; i < analysisValArr.Length; i++)
             {
                 analysisMapping[analysisValArr[i]] = analysisTypeArr[i];
+                analysisMapping[analysisTypeArr[i]] = analysisTypeArr[i];
             }
         }
 
@@ -498,7 +500,6 @@ namespace ZalviVio.Components.Analysis
 
                             if (GlobalConstants.FUNCTION_S3D_REPORT_ANALYSIS.Equals(respJsonObject[GlobalConstants.FUNCTIONS][i][GlobalConstants.FUNCTION].ToString()))
                             {
-                                status = respJsonObject[GlobalConstants.FUNCTIONS][i][GlobalConstants.STATUS].ToString();
                                 reportMsg = respJsonObject[GlobalConstants.FUNCTIONS][i][GlobalConstants.MSG].ToString();  // Error Msg.
                                 reportData = respJsonObject[GlobalConstants.FUNCTIONS][i][GlobalConstants.STATUS].ToString();
                             }
@@ -618,7 +619,8 @@ namespace ZalviVio.Components.Analysis
         int _progress = 0;
 
         /// <summary>
-        /// Writes the analysis, modified input and result output json files next to the document.
+        /// Writes the analysis, modified input and result output json files next to the document
+        /// (in the temp folder while it is unsaved); a failure is thrown to the caller.
         /// </summary>
         /// <param name="calvaDorResponse"></param>
         private void PerformAnalysis(CalvaDorResponse calvaDorResponse)
@@ -638,10 +640,10 @@ namespace ZalviVio.Components.Analysis
                 string sessionId = calvaDorResponse.LastSessionId;
 
 
-                // Output files are named after the open document and placed beside it. For a
-                // document named "Bridge", the files are Bridge_analysis.json,
-                // Bridge_mod_input.json and Bridge_result_output.json.
-                string directory = Path.GetDirectoryName(OnPingDocument().FilePath);
+                // Output files are named after the open document and placed beside it, or in the
+                // temp folder while it is unsaved. For a document named "Bridge", the files are
+                // Bridge_analysis.json, Bridge_mod_input.json and Bridge_result_output.json.
+                string directory = Path.GetDirectoryName(OnPingDocument().FilePath) ?? Path.GetTempPath();
                 string filename = Path.GetFileNameWithoutExtension(OnPingDocument().DisplayName);
                 // The asterisk is removed from the display name so it cannot end up in a file
                 // name.
@@ -706,10 +708,10 @@ namespace ZalviVio.Components.Analysis
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
-                var msg = ex.StackTrace;
+                throw;
             }
         }
 
@@ -895,8 +897,8 @@ namespace ZalviVio.Components.Analysis
                         string memberId = memberProp.Name;
                         foreach (var posProp in memberProp.Value.Children<JProperty>())
                         {
-                            // Position keys are parsed with the current culture's number format.
-                            double pos = double.Parse(posProp.Name);
+                            // Position keys such as "50.0" are parsed with the invariant number format.
+                            double pos = double.Parse(posProp.Name, CultureInfo.InvariantCulture);
                             // When a position holds an array, only its first element is shown.
                             double val = posProp.Value.Type == JTokenType.Array ?
                                          posProp.Value[0].Value<double>() : posProp.Value.Value<double>();
@@ -951,7 +953,7 @@ namespace ZalviVio.Components.Analysis
                         string memberId = member.Name;
                         foreach (var pos in member.Value.Children<JProperty>())
                         {
-                            double position = double.Parse(pos.Name);
+                            double position = double.Parse(pos.Name, CultureInfo.InvariantCulture);
                             double value = pos.Value.Type == JTokenType.Array
                                     ? pos.Value[0].Value<double>()
                                     : pos.Value.Value<double>();
