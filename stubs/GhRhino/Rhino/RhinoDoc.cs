@@ -87,14 +87,15 @@ namespace Rhino.DocObjects.Tables
         public bool Delete(RhinoObject obj) => Remove(obj);
     }
 
+    // As in Rhino, Add copies the layer into the table: the layer handed in keeps Index -1, and the
+    // returned index (or the table's copy) is the one to use.
     public class LayerTable : List<Layer>
     {
         public Layer FindName(string name) => this.FirstOrDefault(l => l.Name == name);
         public new int Add(Layer layer)
         {
-            layer.Index = Count;
-            base.Add(layer);
-            return layer.Index;
+            base.Add(new Layer { Name = layer.Name, Color = layer.Color, Index = Count });
+            return Count - 1;
         }
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using Rhino.Geometry;
 using RhinoRenderMaterial = Rhino.Render.RenderMaterial;
 using Grasshopper.Kernel;
@@ -64,7 +65,7 @@ namespace ZalviVio.Components.Analysis
 
 
                 // Pull mod file for frame and support geometry 
-                string doc = Path.GetDirectoryName(OnPingDocument().FilePath);
+                string doc = Path.GetDirectoryName(OnPingDocument().FilePath) ?? Path.GetTempPath();
                 string modName = Path.GetFileNameWithoutExtension(OnPingDocument().DisplayName);
                 // The display name carries a trailing "*" while the document has unsaved changes,
                 // so it is removed before building the file name; otherwise the saved model file
@@ -74,9 +75,10 @@ namespace ZalviVio.Components.Analysis
                     modName = modName.Replace("*", "");
                 }
                 string folder = doc;
-                // The model file must sit in the same folder as the document and be named after it
-                // with "_mod_input.json" appended, e.g. "Frame.gh" reads "Frame_mod_input.json". A
-                // missing file throws, and the catch below reports it as an error.
+                // The model file must sit in the same folder as the document (the temp folder while
+                // it is unsaved) and be named after it with "_mod_input.json" appended, e.g.
+                // "Frame.gh" reads "Frame_mod_input.json". A missing file throws, and the catch below
+                // reports it as an error.
                 var mod = File.ReadAllText(folder + Path.DirectorySeparatorChar + modName + "_mod_input.json");
                 var modj = JsonConvert.DeserializeObject<dynamic>(mod);
 
@@ -396,8 +398,8 @@ namespace ZalviVio.Components.Analysis
                                             {
                                                 // The property name is the station along the member
                                                 // as a percentage from 0 to 100, parsed with the
-                                                // current culture.
-                                                double xValueInMeters = double.Parse(position.Name); // Position on member as a percentage from 0 to 100
+                                                // invariant culture.
+                                                double xValueInMeters = double.Parse(position.Name, CultureInfo.InvariantCulture); // Position on member as a percentage from 0 to 100
 
                                                 Point3d newPosition = nodePosition0 + (nodePosition100 - nodePosition0) * (xValueInMeters / 100);
                                                 // A station value may be a single number or an
@@ -474,7 +476,7 @@ namespace ZalviVio.Components.Analysis
                                             // Add displaced points
                                             foreach (var position in force.Value)
                                             {
-                                                double xValueInMeters = double.Parse(position.Name); // Position on member as a percentage from 0 to 100
+                                                double xValueInMeters = double.Parse(position.Name, CultureInfo.InvariantCulture); // Position on member as a percentage from 0 to 100
 
                                                 Point3d newPosition = nodePosition0 + (nodePosition100 - nodePosition0) * (xValueInMeters / 100);
                                                 double moment = position.Value.Type == JTokenType.Array ? position.Value[0].Value : position.Value.Value;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Drawing;
+using System.Globalization;
 using System.Dynamic;
 using System.Linq;
 using System.Linq.Expressions;
@@ -138,10 +139,10 @@ namespace ZalviVio.Components.Analysis
 
             foreach (var val in force.Value)
             {
-                double docPosVal = double.Parse(val.Name);
+                double docPosVal = double.Parse(val.Name, CultureInfo.InvariantCulture);
 
                 // Each value is either an array, where only the first element is used, or a plain
-                // scalar. Keys must parse as doubles, otherwise double.Parse throws.
+                // scalar. Keys must parse as invariant doubles, otherwise double.Parse throws.
                 double valnum = (double)(val.Value.Type == JTokenType.Array ? val.Value[0].Value : val.Value.Value);
                 if (valnum > maxVal2)
                 {
@@ -209,7 +210,7 @@ namespace ZalviVio.Components.Analysis
                 // Create a new layer and assign the result color
                 var newLayer = new Layer { Name = layerName, Color = resultColor };
                 layer = newLayer;
-                doc.Layers.Add(layer);
+                layer = doc.Layers[doc.Layers.Add(layer)];
             }
 
             // Create object attributes and assign the layer
@@ -286,7 +287,7 @@ namespace ZalviVio.Components.Analysis
         
         /// <summary>
         /// The cached JSON is looked up beside the Grasshopper file, named as the file name plus
-        /// "_analysis.json". Any exception makes Read return false before base.Read runs.
+        /// "_analysis.json". An exception there is reported, and base.Read still runs.
         /// </summary>
         public override bool Read(GH_IO.Serialization.GH_IReader reader)
         {
@@ -316,7 +317,6 @@ namespace ZalviVio.Components.Analysis
             catch (Exception ex)
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Failed to load previous analysis results: " + ex.Message);
-                return false;
             }
 
             return base.Read(reader);
