@@ -126,8 +126,8 @@ namespace CalvaDor
             calvaDorObject.auth = calvaDorAuth;
             calvaDorObject.functions = functions;
 
-            // The request body is written but no response is read here, and the same JSON is
-            // appended to a local file on every call.
+            // The JSON sent is kept in the user's SC folder, replacing the previous call's; the
+            // response is then requested and released.
             var request = (HttpWebRequest)WebRequest.Create("https://api.skyciv.com/v3");
             request.Method = "POST";
             string API_OBJ =JsonConvert.SerializeObject(calvaDorObject);
@@ -138,8 +138,10 @@ namespace CalvaDor
             var dataStream = request.GetRequestStream();
             dataStream.Write(byteArray, 0, byteArray.Length);
             dataStream.Close();
-            string pathString = @"C:\Users\user\SC\Family.json";
-            File.AppendAllText(pathString,API_OBJ);
+            string pathString = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "SC", "Family.json");
+            Directory.CreateDirectory(Path.GetDirectoryName(pathString));
+            File.WriteAllText(pathString,API_OBJ);
+            request.GetResponse().Close();
            
         }
     }

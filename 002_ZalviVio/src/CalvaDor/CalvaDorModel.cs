@@ -54,14 +54,14 @@ namespace CalvaDor
         }
 
         /// <summary>
-        /// Direction is ignored by Equals but not here: A to B and B to A hash differently, so
-        /// hashed sets and dictionary keys may keep both.
+        /// Direction is ignored here as by Equals: the end hashes are added without order, so A to
+        /// B and B to A hash alike.
         /// </summary>
         public override int GetHashCode()
         {
             var hashCode = -247052026;
             hashCode = hashCode * -1521134295 + startNodeCoordinates.GetHashCode();
-            hashCode = hashCode * -1521134295 + endNodeCoordinates.GetHashCode();
+            hashCode += endNodeCoordinates.GetHashCode();
             hashCode = hashCode * -1521134295 + sectionId.GetHashCode();
             return hashCode;
         }

@@ -23,7 +23,8 @@ namespace GhcSkyCivPlugin
         {
             var other = (NodeCoordinates) obj;
             // Two nodes compare equal when every axis differs by at most 0.12, e.g. x 1.00 and
-            // 1.12; any other pair returns -1, never 1.
+            // 1.12; any other pair is ordered by x, then y, then z, on the first axis that differs
+            // by more.
             bool condition = Math.Abs(other.x - x) <= 0.12 &&
                              Math.Abs( other.y - y) <= 0.12 &&
                              Math.Abs( other.z - z) <= 0.12;
@@ -32,7 +33,7 @@ namespace GhcSkyCivPlugin
                 return 0;
             }
 
-            return -1;
+            return Math.Abs(other.x - x) > 0.12 ? x.CompareTo(other.x) : Math.Abs(other.y - y) > 0.12 ? y.CompareTo(other.y) : z.CompareTo(other.z);
         }
 
         public override bool Equals(object obj)
@@ -47,12 +48,9 @@ namespace GhcSkyCivPlugin
 
         public override int GetHashCode()
         {
-            // Hashes the exact rounded values, so two nodes within tolerance can still produce
-            // different hash codes.
+            // Equals allows a tolerance on every axis, which no hash of the values can follow, so
+            // all nodes hash alike and hashed sets and dictionaries decide by Equals.
             var hashCode = 373119288;
-            hashCode = hashCode * -1521134295 + x.GetHashCode();
-            hashCode = hashCode * -1521134295 + y.GetHashCode();
-            hashCode = hashCode * -1521134295 + z.GetHashCode();
             return hashCode;
         }
     }

@@ -144,7 +144,7 @@ namespace ZalviVio
                                         {
 
                                         }
-                                        // Nodes are merged by exact coordinate equality. The first
+                                        // Nodes are merged by NodeCoordinates equality. The first
                                         // beam to reach a point keeps its number, although
                                         // nodeIndex still advances for each repeat.
                                         NodeCoordinates nodeCoordinates = new NodeCoordinates(item.Value.x, item.Value.y, item.Value.z);
