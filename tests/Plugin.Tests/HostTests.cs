@@ -40,6 +40,8 @@ namespace Plugin.Tests
             // A country without a catalogue: its message, and the solve stops without an error.
             Assert.Contains(result["dialogs"], d => (string)d["text"] == "-.json is not found. ");
             Assert.Empty(result["objects"].First(o => (string)o["id"] == "x")["messages"]);
+            // A country picked after a shape keeps the sizes of that shape, not every shape's of the new country.
+            Assert.Equal(new[] { "Please Select", "W8x31", "W10x33", "W12x26", "W14x22" }, result["objects"].First(o => (string)o["id"] == "z2")["items"].Values<string>());
         }
     }
 }

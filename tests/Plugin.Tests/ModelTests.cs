@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -110,6 +111,8 @@ namespace Plugin.Tests
             Assert.Equal(new[] { 2, 4, 3 }, model["point_loads"].Values().Select(l => (int)l["node"]));
             Assert.Equal(10, (double)model["point_loads"]["2"]["x_mag"]);
             Assert.Equal(-20, (double)model["point_loads"]["3"]["z_mag"]);
+            // Integer node ids reach the generic node input as goo.
+            Assert.Equal(2, (int)Host.Output(result, "pli", "Point Load").Single()["node"]);
         }
 
         [Fact]
@@ -126,10 +129,67 @@ namespace Plugin.Tests
         {
             var load = model["area_loads"]["1"];
             Assert.Equal("column_wind_load", (string)load["type"]);
+            Assert.Equal("general_one_way", (string)model["area_loads"]["2"]["type"]);
             Assert.Equal("0,1.5,3", (string)load["elevations"]);
             Assert.Equal(new[] { 1, 3 }, model["area_loads"]["2"]["nodes"].Values<int>());
             Assert.Equal(30, (double)model["area_loads"]["2"]["distribution_angle"]);
             Assert.Equal(new[] { 1, 3, 2 }, model["area_loads"]["3"]["members"].Values<int>());
+        }
+
+        [Fact]
+        public void MembersFromPointsSkipAPointFollowedByACurve()
+        {
+            var model = Host.Model(Host.Run(@"{""components"":[
+              {""id"":""sec"",""type"":""SkyCivSectionCustom"",""menu"":[""Rectangular""],""inputs"":{""Name"":""R1"",""Depth"":300,""Width"":200}},
+              {""id"":""mfp"",""type"":""SkyCivMemberFromPoints"",""inputs"":{""Points"":{""tree"":[[[0,0,0],{""linecurve"":[[0,0,0],[0,0,3]]},[4,0,0],[4,0,3]]]}}},
+              {""id"":""model"",""type"":""SkyCivAssemble""}],
+             ""wires"":[{""from"":""sec.0"",""to"":""mfp.Section""},{""from"":""mfp.0"",""to"":""model.Members""}]}"));
+            Assert.Equal(new[] { 3.0, 3 }, model["members"].Values().Select(m => (double)model["nodes"][(string)m["node_B"]]["z"]));
+        }
+
+        [Fact]
+        public void TextNumbersTakeADotUnderACommaCulture()
+        {
+            var result = Host.Run(@"{""components"":[
+              {""id"":""xyz"",""type"":""SkyCivCreateNodesXYZ"",""inputs"":{""X"":[""1.5""],""Y"":[0],""Z"":[0]}},
+              {""id"":""txt"",""type"":""SkyCivCreateNodes"",""inputs"":{""Points"":[""{4.5,5,6}""]}},
+              {""id"":""sec"",""type"":""SkyCivSectionCustom"",""menu"":[""Rectangular""],""inputs"":{""Name"":""R1"",""Depth"":300,""Width"":200}},
+              {""id"":""attrs"",""type"":""SkyCivMemberAttrs"",""inputs"":{""Node A Offsets"":""0,0,0.1""}},
+              {""id"":""mfp"",""type"":""SkyCivMemberFromPoints"",""inputs"":{""Points"":[[0,0,0],[4,0,0]]}},
+              {""id"":""blc"",""type"":""SkyCivMemberFromBLC"",""inputs"":{""Brep/Lines/Curves"":[{""line"":[[0,0,0],[0,0,3]]}]}},
+              {""id"":""lc"",""type"":""SkyCivLoadCombos"",""inputs"":{""Name"":""X"",""Criteria"":""Strength"",""LoadCases"":[""W"",""L""],""LCFactors"":""1.5,x""}}],
+             ""wires"":[{""from"":""sec.0"",""to"":""mfp.Section""},{""from"":""attrs.0"",""to"":""mfp.Member Attrs""},{""from"":""sec.0"",""to"":""blc.Section""},{""from"":""attrs.0"",""to"":""blc.Member Attrs""}]}",
+                new Dictionary<string, string> { ["LANG"] = "de_DE.UTF-8" });
+            Assert.Equal(1.5, (double)Host.Output(result, "xyz", "Nodes").Single()["x"]);
+            Assert.Equal(4.5, (double)Host.Output(result, "txt", "Nodes").Single()["x"]);
+            Assert.Equal("0.1", (string)Host.Output(result, "mfp", "Members").Single()["offset_Az"]);
+            Assert.Equal("0.1", (string)Host.Output(result, "blc", "Members").Single()["offset_Az"]);
+            var combo = Host.Output(result, "lc", "LCombo").Single()["1"];
+            Assert.Equal(new[] { 1.5, 0 }, new[] { (double)combo["W"], (double)combo["L"] });
+            // A factor that is not a number is 0, with a warning.
+            Assert.Contains(result["objects"].First(o => (string)o["id"] == "lc")["messages"], m => ((string)m["text"]).Contains("'x'"));
+        }
+
+        [Fact]
+        public void MenuPicksAndRecomputesKeepTheDefinition()
+        {
+            var result = Host.Run(@"{""components"":[
+              {""id"":""d0"",""param"":""Number"",""value"":300},
+              {""id"":""dep"",""param"":""Number""},
+              {""id"":""cs"",""type"":""SkyCivSectionCustom"",""menu"":[""Rectangular""],""inputs"":{""Name"":""R1"",""Width"":200}},
+              {""id"":""lg0"",""param"":""Text"",""value"":""W""},
+              {""id"":""lg"",""param"":""Text""},
+              {""id"":""al"",""type"":""SkyCivAreaLoad"",""menu"":[""Two-Way""],""inputs"":{""Corner Node IDs"":[""1,2,3""]}},
+              {""id"":""txt"",""type"":""SkyCivCreateNodes"",""inputs"":{""Points"":[""{1,2,3}""]}}],
+             ""wires"":[{""from"":""d0"",""to"":""dep""},{""from"":""dep"",""to"":""cs.Depth""},{""from"":""lg0"",""to"":""lg""},{""from"":""lg"",""to"":""al.Load Group""}],
+             ""after"":[{""menu"":""al"",""item"":""One-Way""},{""menu"":""cs"",""item"":""Circular""}]}");
+            // The shape picked is the one the section takes at once.
+            Assert.Equal("circle", (string)Host.Output(result, "cs", "Section").Single()["custom_shape"]["shape"]);
+            // Rebuilding the inputs leaves the parameters upstream with their own wires and data.
+            Assert.Equal(300, (double)result["objects"].First(o => (string)o["id"] == "dep")["data"][0][0]);
+            Assert.Equal("W", (string)result["objects"].First(o => (string)o["id"] == "lg")["data"][0][0]);
+            // Text points are shown in the Rhino document once, however often the component solves.
+            Assert.Single(result["rhino"]);
         }
 
         [Fact]

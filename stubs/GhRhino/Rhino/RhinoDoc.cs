@@ -55,6 +55,7 @@ namespace Rhino.DocObjects
     // One added object: what kind of call added it, its geometry and its attributes.
     public class RhinoObject
     {
+        public Guid Id { get; internal set; }
         public string Kind { get; internal set; }
         public object Geometry { get; internal set; }
         public ObjectAttributes Attributes { get; internal set; }
@@ -67,8 +68,9 @@ namespace Rhino.DocObjects.Tables
     {
         private Guid Record(string kind, object geometry, ObjectAttributes attributes)
         {
-            Add(new RhinoObject { Kind = kind, Geometry = geometry, Attributes = attributes ?? new ObjectAttributes() });
-            return Guid.NewGuid();
+            var id = Guid.NewGuid();
+            Add(new RhinoObject { Id = id, Kind = kind, Geometry = geometry, Attributes = attributes ?? new ObjectAttributes() });
+            return id;
         }
         public Guid AddPoint(Point3d point) => Record("Point", point, null);
         public Guid AddPoint(Point3d point, ObjectAttributes attributes) => Record("Point", point, attributes);
@@ -85,6 +87,7 @@ namespace Rhino.DocObjects.Tables
             return layer == null ? new RhinoObject[0] : this.Where(o => o.Attributes.LayerIndex == layer.Index).ToArray();
         }
         public bool Delete(RhinoObject obj) => Remove(obj);
+        public bool Delete(Guid objectId, bool quiet) => RemoveAll(o => o.Id == objectId) > 0;
     }
 
     public class LayerTable : List<Layer>

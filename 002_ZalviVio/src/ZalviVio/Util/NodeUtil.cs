@@ -170,8 +170,8 @@ namespace ZalviVio.Util
                                                 allNodes.Add(node2);
                                             }
 
-                                            // For point, make sure that the next one is available as well
-                                            else if (dataList[j] != null && dataList[j].TypeName == "Point" && j + 1 <= dataList.Count - 1)
+                                            // For point, make sure that the next one is available and a point as well
+                                            else if (dataList[j] != null && dataList[j].TypeName == "Point" && j + 1 <= dataList.Count - 1 && dataList[j + 1] != null && dataList[j + 1].TypeName == "Point")
                                             {
 
                                                 GH_Point point = (GH_Point)dataList[j];

@@ -424,9 +424,9 @@ namespace ZalviVio.Components.AreaLoads
             //Remove all dynamic parameters
             //Reset to default values
             List<string> custom_params = GetCustomParams(areaLoadType);
-            // Every current input is removed before the new set is added. For each connected
-            // input, the first source's data and sources are cleared and a new solution is
-            // started.
+            // Every current input is removed before the new set is added. Each connected input
+            // has its data cleared and is disconnected from its first source, and a new solution
+            // is started.
             List<IGH_Param> inputParams = Params.Input.FindAll(param => param.NickName != null);
             foreach (IGH_Param param in inputParams)
             {
@@ -436,8 +436,8 @@ namespace ZalviVio.Components.AreaLoads
                     var doc = OnPingDocument();
                     if (doc != null)
                     {
-                        SourceParam.ClearData();
-                        SourceParam.RemoveAllSources();
+                        param.ClearData();
+                        param.RemoveSource(SourceParam);
                         doc.NewSolution(true);
                     }
                 }

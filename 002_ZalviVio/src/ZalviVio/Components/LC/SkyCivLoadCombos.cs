@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
+using System.Globalization;
 using System.Linq;
 using ZalviVio.Models;
 using Grasshopper.Kernel;
@@ -159,16 +160,16 @@ namespace ZalviVio.Components.LC
                                     var temp = 0.0;
                                     try
                                     {
-                                        // double.Parse uses the current culture, so the decimal
-                                        // separator depends on the machine's locale.
-                                        temp = double.Parse(t);
+                                        // A dot is the decimal separator, whatever the
+                                        // machine's locale.
+                                        temp = double.Parse(t, CultureInfo.InvariantCulture);
                                     }
                                     catch (Exception e)
                                     {
-                                        // ignored
+                                        AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Factor '" + t + "' is not a number; 0 is used.");
                                     }
-                                    // A piece that fails to parse still adds 0.0, which keeps
-                                    // later factors lined up with their load cases.
+                                    // A piece that fails to parse still adds 0.0, with a warning,
+                                    // which keeps later factors lined up with their load cases.
                                     factorList.Add(temp);
                                 }
                             }
@@ -183,11 +184,11 @@ namespace ZalviVio.Components.LC
                                     var temp = 0.0;
                                     try
                                     {
-                                        temp = double.Parse(t);
+                                        temp = double.Parse(t, CultureInfo.InvariantCulture);
                                     }
                                     catch (Exception e)
                                     {
-                                        // ignored
+                                        AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Factor '" + t + "' is not a number; 0 is used.");
                                     }
 
                                     factorList.Add(temp);
@@ -201,11 +202,11 @@ namespace ZalviVio.Components.LC
                                 var temp = 0.0;
                                 try
                                 {
-                                    temp = double.Parse(it);
+                                    temp = double.Parse(it, CultureInfo.InvariantCulture);
                                 }
                                 catch (Exception e)
                                 {
-                                    // ignored
+                                    AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Factor '" + it + "' is not a number; 0 is used.");
                                 }
                                 factorList.Add(temp);
                             }

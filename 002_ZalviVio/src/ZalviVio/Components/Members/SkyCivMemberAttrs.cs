@@ -8,6 +8,7 @@ using System;
 using Rhino.Geometry;
 using CalvaDor.Models;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security.Policy;
 using Grasshopper.Kernel.Special;
 using Grasshopper.Documentation;
@@ -125,7 +126,7 @@ namespace ZalviVio.Components.Members
                             int index = 0;
                             foreach (var o in offsetAStr)
                             {
-                                offsetAList[index] = Double.Parse(o);
+                                offsetAList[index] = Double.Parse(o, CultureInfo.InvariantCulture);
                                 index++;
                             }
                         }
@@ -160,7 +161,7 @@ namespace ZalviVio.Components.Members
                             int index = 0;
                             foreach (var o in offsetBStr)
                             {
-                                offsetBList[index] = Double.Parse(o);
+                                offsetBList[index] = Double.Parse(o, CultureInfo.InvariantCulture);
                                 index++;
                             }
                         }

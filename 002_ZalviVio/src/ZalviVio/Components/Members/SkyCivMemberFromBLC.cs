@@ -9,6 +9,7 @@ using Rhino.Geometry;
 using Rhino.Geometry.Collections;
 using CalvaDor.Models;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security.Policy;
 
 namespace ZalviVio.Components.Members
@@ -258,12 +259,12 @@ namespace ZalviVio.Components.Members
                     m.RotationAngle = mAttrs.RotationAngle;
                     m.FixityA = mAttrs.FixityA;
                     m.FixityB = mAttrs.FixityB;
-                    m.offset_Ax = mAttrs.OffsetA[0].ToString();
-                    m.offset_Ay = mAttrs.OffsetA[1].ToString();
-                    m.offset_Az = mAttrs.OffsetA[2].ToString();
-                    m.offset_Bx = mAttrs.OffsetB[0].ToString();
-                    m.offset_By = mAttrs.OffsetB[1].ToString();
-                    m.offset_Bz = mAttrs.OffsetB[2].ToString();
+                    m.offset_Ax = mAttrs.OffsetA[0].ToString(CultureInfo.InvariantCulture);
+                    m.offset_Ay = mAttrs.OffsetA[1].ToString(CultureInfo.InvariantCulture);
+                    m.offset_Az = mAttrs.OffsetA[2].ToString(CultureInfo.InvariantCulture);
+                    m.offset_Bx = mAttrs.OffsetB[0].ToString(CultureInfo.InvariantCulture);
+                    m.offset_By = mAttrs.OffsetB[1].ToString(CultureInfo.InvariantCulture);
+                    m.offset_Bz = mAttrs.OffsetB[2].ToString(CultureInfo.InvariantCulture);
 
                     if (cs != null)
                     {

@@ -8,6 +8,7 @@ using System;
 using Rhino.Geometry;
 using CalvaDor.Models;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Security.Policy;
 
@@ -120,14 +121,13 @@ namespace ZalviVio.Components.Members
                                 }
                             }
 
-                            // Pairs each point with the next item in its branch, so n points give
-                            // n-1 lines: points P0,P1,P2 give P0-P1 and P1-P2. The last point has
-                            // no partner and adds nothing.
-                            if (branch[k].TypeName == "Point" && k + 1 < branch.Count)
+                            // Pairs each point with the next item in its branch when that is a
+                            // point too, so n points give n-1 lines: points P0,P1,P2 give P0-P1
+                            // and P1-P2. The last point, or one followed by another kind of item,
+                            // adds nothing.
+                            if (branch[k].TypeName == "Point" && k + 1 < branch.Count && branch[k + 1].TypeName == "Point")
                             {
                                 GH_Point temp1 = (GH_Point)branch[k];
-                                // The next item is cast without a type check, so a point followed
-                                // by a non-point item in a branch throws here.
                                 GH_Point temp2 = (GH_Point)branch[k + 1];
 
                                 Point3d from = new Point3d(temp1.Value.X, temp1.Value.Y, temp1.Value.Z);
@@ -164,12 +164,12 @@ namespace ZalviVio.Components.Members
                     m.FixityB = mAttrs.FixityB;
                     // Offsets are sent as strings, one per axis, taken from the three-element
                     // offset arrays.
-                    m.offset_Ax = mAttrs.OffsetA[0].ToString();
-                    m.offset_Ay = mAttrs.OffsetA[1].ToString();
-                    m.offset_Az = mAttrs.OffsetA[2].ToString();
-                    m.offset_Bx = mAttrs.OffsetB[0].ToString();
-                    m.offset_By = mAttrs.OffsetB[1].ToString();
-                    m.offset_Bz = mAttrs.OffsetB[2].ToString();
+                    m.offset_Ax = mAttrs.OffsetA[0].ToString(CultureInfo.InvariantCulture);
+                    m.offset_Ay = mAttrs.OffsetA[1].ToString(CultureInfo.InvariantCulture);
+                    m.offset_Az = mAttrs.OffsetA[2].ToString(CultureInfo.InvariantCulture);
+                    m.offset_Bx = mAttrs.OffsetB[0].ToString(CultureInfo.InvariantCulture);
+                    m.offset_By = mAttrs.OffsetB[1].ToString(CultureInfo.InvariantCulture);
+                    m.offset_Bz = mAttrs.OffsetB[2].ToString(CultureInfo.InvariantCulture);
 
                     // Without a section input, SectionId is left at whatever the Member type
                     // defaults to.

@@ -5,6 +5,7 @@ using Rhino.Geometry;
 using CalvaDor.Models;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Constants;
 namespace ZalviVio.Components.Nodes
@@ -12,6 +13,9 @@ namespace ZalviVio.Components.Nodes
     public class SkyCivCreateNodes : GH_Component
     {
         public override Guid ComponentGuid => new Guid("5F4FC61C-56D4-4C39-9A81-EAB26B9914CD");
+
+        // The points this component added to the Rhino document on its last solve.
+        List<Guid> addedPoints = new List<Guid>();
 
 
 
@@ -46,6 +50,9 @@ namespace ZalviVio.Components.Nodes
             List<Grasshopper.Kernel.Types.GH_Curve> curveList = new List<Grasshopper.Kernel.Types.GH_Curve>();
 
             DA.GetDataTree(0, out PointsTree);
+            foreach (Guid id in addedPoints)
+                Rhino.RhinoDoc.ActiveDoc.Objects.Delete(id, true);
+            addedPoints.Clear();
             List<Node> coordNodesList = new List<Node>();
             bool isAllValid = true;
             string invalidPts = "";
@@ -83,14 +90,14 @@ namespace ZalviVio.Components.Nodes
                                     // numbers. Fewer throws an index error, non-numeric parts
                                     // throw on parse, and extra parts are ignored.
                                     string[] angleCsv = newPt.Split(',');
-                                    Rhino.Geometry.Point3d pt = new Point3d(double.Parse(angleCsv[0]), double.Parse(angleCsv[1]), double.Parse(angleCsv[2]));
+                                    Rhino.Geometry.Point3d pt = new Point3d(double.Parse(angleCsv[0], CultureInfo.InvariantCulture), double.Parse(angleCsv[1], CultureInfo.InvariantCulture), double.Parse(angleCsv[2], CultureInfo.InvariantCulture));
 
                                     if(pt.IsValid)
                                     {
                                         points.Add(new Grasshopper.Kernel.Types.GH_Point(pt));
                                         // Every valid parsed point is also added to the active
-                                        // Rhino document, on each solve.
-                                        Rhino.RhinoDoc.ActiveDoc.Objects.AddPoint(pt);
+                                        // Rhino document, in place of those of the last solve.
+                                        addedPoints.Add(Rhino.RhinoDoc.ActiveDoc.Objects.AddPoint(pt));
                                     }
                                     else
                                     {

@@ -5,6 +5,7 @@ using Rhino.Geometry;
 using CalvaDor.Models;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Constants;
 namespace ZalviVio.Components.Nodes
@@ -137,14 +138,14 @@ namespace ZalviVio.Components.Nodes
                                 continue;
 
                             // Braces are stripped so "{2.5}" parses as 2.5. The parse throws on
-                            // any other non-numeric text and uses the current culture's decimal
-                            // separator.
+                            // any other non-numeric text and takes a dot as the decimal separator
+                            // whatever the culture.
                             var newPt = item.Replace("{", "");
                             newPt = newPt.Replace("}", "");
 
                             if (newPt != null)
                             {
-                                output.Add(double.Parse(newPt));
+                                output.Add(double.Parse(newPt, CultureInfo.InvariantCulture));
                             }
                         }
                      }

@@ -113,7 +113,8 @@ namespace ZalviVio.Components.Sections
         }
 
         /// <summary>
-        /// Clears all flags so that only the shape set next counts as selected.
+        /// Clears all flags so that only the shape set next counts as selected. The menu handlers
+        /// set the flags before they rebuild the inputs, since the rebuild solves at once.
         /// </summary>
         private void UnCheckEverything()
         {
@@ -129,58 +130,58 @@ namespace ZalviVio.Components.Sections
         //This method would show the params if the custom menu item is clicked
         private void ShowRectangleShapeParams(object sender, EventArgs e)
         {
-            AdjustInputParams(RECTANGULAR);
             UnCheckEverything();
             RectangleClicked = true;
+            AdjustInputParams(RECTANGULAR);
         }
 
         private void ShowChannelShapeParams(object sender, EventArgs e)
         {
-            AdjustInputParams(CHANNEL);
             UnCheckEverything();
             ChannelClicked = true;
+            AdjustInputParams(CHANNEL);
         }
 
         private void ShowTShapeParams(object sender, EventArgs e)
         {
-            AdjustInputParams(T_SHAPE);
             UnCheckEverything();
             TShapeClicked = true;
+            AdjustInputParams(T_SHAPE);
         }
 
         private void ShowCHSShapeParams(object sender, EventArgs e)
         {
-            AdjustInputParams(CHS);
             UnCheckEverything();
             CHSClicked = true;
+            AdjustInputParams(CHS);
         }
 
         private void ShowCircularShapeParams(object sender, EventArgs e)
         {
-            AdjustInputParams(CIRCULAR);
             UnCheckEverything();
             CircularClicked = true;
+            AdjustInputParams(CIRCULAR);
         }
 
         private void ShowIShapeParams(object sender, EventArgs e)
         {
-            AdjustInputParams(I_SHAPE);
             UnCheckEverything();
             IShapeClicked = true;
+            AdjustInputParams(I_SHAPE);
         }
 
         private void ShowRHSShapeParams(object sender, EventArgs e)
         {
-            AdjustInputParams(RHS);
             UnCheckEverything();
             RHSClicked = true;
+            AdjustInputParams(RHS);
         }
 
         private void ShowAngleShapeParams(object sender, EventArgs e)
         {
-            AdjustInputParams(ANGLE);
             UnCheckEverything();
             AngleClicked = true;
+            AdjustInputParams(ANGLE);
         }
 
         /// <summary>
@@ -398,8 +399,8 @@ namespace ZalviVio.Components.Sections
             // remove them all
             foreach (IGH_Param p in paramList)
             {
-                // Before a connected input is removed, its first source is cleared and
-                // disconnected from its own sources, and a fresh solution is requested.
+                // Before a connected input is removed, its data is cleared and it is
+                // disconnected from its first source, and a fresh solution is requested.
                 if (p.Sources != null && p.Sources.Count > 0)
                 {
                     IGH_Param source = p.Sources[0];
@@ -407,8 +408,8 @@ namespace ZalviVio.Components.Sections
                     GH_Document ghdoc = this.OnPingDocument();
                     if (ghdoc != null)
                     {
-                        source.ClearData();
-                        source.RemoveAllSources();
+                        p.ClearData();
+                        p.RemoveSource(source);
                         ghdoc.NewSolution(true);
                     }
 

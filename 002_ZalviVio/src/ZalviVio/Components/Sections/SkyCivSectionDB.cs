@@ -136,9 +136,8 @@ namespace ZalviVio.Components.Sections
                 shape = "";
                 size = "";
             }
-            // Unlike the family step, this does not require shape to be non-empty. A cleared shape
-            // still differs from the stored one and triggers a reload with an empty filter.
-            if (Params.Input[3].Sources.Count != 0 && shapeSelection != shape)
+            // Like the family step, a shape blanked above in this pass reloads nothing.
+            if (Params.Input[3].Sources.Count != 0 && shape != "" && shapeSelection != shape)
             {
                 ShapeSelectionChanged(country, family, shape);
                 shapeSelection = shape;
