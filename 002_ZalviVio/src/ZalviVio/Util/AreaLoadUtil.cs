@@ -42,27 +42,21 @@ namespace ZalviVio.Util
 
                         if (param != null && !param.VolatileData.IsEmpty)
                         {
-                            // This outer loop runs once per item in the volatile data, while the
-                            // inner loops already visit every branch, so each load is added once
-                            // per item. With two loads, four entries come back.
-                            for (var i = 0; i < param.VolatileDataCount; i++)
+                            var branchless = param.VolatileData.PathCount;
+                            for (var j = 0; j < branchless; j++)
                             {
-                                var branchless = param.VolatileData.PathCount;
-                                for (var j = 0; j < branchless; j++)
+                                var branch = param.VolatileData.get_Branch(j);
+                                // The branch is cast to a list of goo. A branch of any other
+                                // type throws here.
+                                var temp = (List<IGH_Goo>)(object)branch;
+                                for (int l = 0; l <= temp.Count - 1; l++)
                                 {
-                                    var branch = param.VolatileData.get_Branch(j);
-                                    // The branch is cast to a list of goo. A branch of any other
-                                    // type throws here.
-                                    var temp = (List<IGH_Goo>)(object)branch;
-                                    for (int l = 0; l <= temp.Count - 1; l++)
+                                    // Items are filtered by their type name, so only goo that
+                                    // reports itself as "Area Load" is kept.
+                                    if (temp[l].TypeName == "Area Load")
                                     {
-                                        // Items are filtered by their type name, so only goo that
-                                        // reports itself as "Area Load" is kept.
-                                        if (temp[l].TypeName == "Area Load")
-                                        {
-                                            var node = (AreaLoad)(object)temp[l];
-                                            AllAreaLoads.Add(node);
-                                        }
+                                        var node = (AreaLoad)(object)temp[l];
+                                        AllAreaLoads.Add(node);
                                     }
                                 }
                             }

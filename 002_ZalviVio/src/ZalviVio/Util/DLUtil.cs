@@ -50,28 +50,22 @@ namespace ZalviVio.Util
 
                         if (output != null && !output.VolatileData.IsEmpty)
                         {
-                            // The outer loop repeats the full pass over every branch once per
-                            // item, so each load is added VolatileDataCount times. For 2 items in
-                            // one branch the result holds 4 entries.
-                            for (int i = 0; i < output.VolatileDataCount; i++)
+                            int pathCount = output.VolatileData.PathCount;
+
+                            for (int p = 0; p < pathCount; p++)
                             {
-                                int pathCount = output.VolatileData.PathCount;
+                                // Get all the data within the branch
+                                List<IGH_Goo> values = (List<IGH_Goo>)output.VolatileData.get_Branch(p);
 
-                                for (int p = 0; p < pathCount; p++)
+                                for (int ii = 0; ii <= values.Count - 1; ii++)
                                 {
-                                    // Get all the data within the branch
-                                    List<IGH_Goo> values = (List<IGH_Goo>)output.VolatileData.get_Branch(p);
-
-                                    for (int ii = 0; ii <= values.Count - 1; ii++)
+                                    // Only goo whose TypeName is exactly "Distributed Load" is
+                                    // cast to DL; other values on the output are ignored.
+                                    if (values[ii].TypeName == "Distributed Load")
                                     {
-                                        // Only goo whose TypeName is exactly "Distributed Load" is
-                                        // cast to DL; other values on the output are ignored.
-                                        if (values[ii].TypeName == "Distributed Load")
-                                        {
-                                            // Add the load in the list
-                                            DL dl = (DL)values[ii];
-                                            dls.Add(dl);
-                                        }
+                                        // Add the load in the list
+                                        DL dl = (DL)values[ii];
+                                        dls.Add(dl);
                                     }
                                 }
                             }

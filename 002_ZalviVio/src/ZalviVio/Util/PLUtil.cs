@@ -61,23 +61,20 @@ namespace ZalviVio.Util
                             // check for empty results
                             if (!res.VolatileData.IsEmpty)
                             {
-                                for (int j = 0; j < res.VolatileDataCount; j++)
+                                var pathCount = res.VolatileData.PathCount;
+                                for (int b = 0; b < pathCount; b++)
                                 {
-                                    var pathCount = res.VolatileData.PathCount;
-                                    for (int b = 0; b < pathCount; b++)
+                                    // Throws if the branch is not stored as a List<IGH_Goo>.
+                                    var resultData = (List<IGH_Goo>)res.VolatileData.get_Branch(b);
+                                    for (var h = 0; h <= resultData.Count - 1; h++)
                                     {
-                                        // Throws if the branch is not stored as a List<IGH_Goo>.
-                                        var resultData = (List<IGH_Goo>)res.VolatileData.get_Branch(b);
-                                        for (var h = 0; h <= resultData.Count - 1; h++)
+                                        // Items are matched on TypeName against the POINT_LOAD
+                                        // constant before a direct cast, so that constant must
+                                        // match the load goo's TypeName exactly.
+                                        if (resultData[h].TypeName == POINT_LOAD)
                                         {
-                                            // Items are matched on TypeName against the POINT_LOAD
-                                            // constant before a direct cast, so that constant must
-                                            // match the load goo's TypeName exactly.
-                                            if (resultData[h].TypeName == POINT_LOAD)
-                                            {
-                                                var pointLoad = (CalvaDorPointLoadDefinition)resultData[h];
-                                                allPointLoads.Add(pointLoad);
-                                            }
+                                            var pointLoad = (CalvaDorPointLoadDefinition)resultData[h];
+                                            allPointLoads.Add(pointLoad);
                                         }
                                     }
                                 }
