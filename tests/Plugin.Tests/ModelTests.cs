@@ -133,6 +133,23 @@ namespace Plugin.Tests
         }
 
         [Fact]
+        public void EveryBranchOfMaterialSectionAndMemberOutputsIsCollectedOnce()
+        {
+            // Custom materials in two branches; one component makes two sections, so the columns
+            // come out once per section, in two branches, and the beam is numbered after both.
+            var model = Host.Model(Host.Run("{'components':[{'id':'mat','type':'SkyCivMaterialCustom','inputs':{'Name':{'tree':[['C30'],['C40']]}," +
+                "'Young Modulus':30000,'Density':2400,'Yield Strength':30,'Ultimate Strength':35}}," +
+                "{'id':'rs','type':'SkyCivSectionCustom','menu':['Rectangular'],'inputs':{'Name':['R1','R2'],'Depth':400,'Width':200}}," +
+                "{'id':'bs','type':'SkyCivSectionCustom','menu':['Rectangular'],'inputs':{'Name':'B1','Depth':300,'Width':200}}," +
+                "{'id':'cols','type':'SkyCivMemberFromPoints','inputs':{'Points':[[0,0,0],[0,0,3]]}}," +
+                "{'id':'beam','type':'SkyCivMemberFromBLC','inputs':{'Brep/Lines/Curves':[{'line':[[0,0,3],[4,0,3]]}]}},{'id':'model','type':'SkyCivAssemble'}]," +
+                "'wires':[{'from':'rs.Section','to':'cols.Section'},{'from':'bs.Section','to':'beam.Section'},{'from':'cols.Members','to':'model.Members'},{'from':'beam.Members','to':'model.Members'}]}"));
+            Assert.Equal(new[] { "C30", "C40" }, model["materials"].Values().Select(m => (string)m["name"]));
+            Assert.Equal(new[] { "R1", "R2", "B1" }, model["sections"].Values().Select(s => (string)s["name"]));
+            Assert.Equal("3", ((JObject)model["members"]).Properties().Last().Name);
+        }
+
+        [Fact]
         public void SelfWeightAndLoadCombinations()
         {
             Assert.Equal(-1, (double)model["self_weight"]["1"]["z"]);

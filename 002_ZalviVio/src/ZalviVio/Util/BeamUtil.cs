@@ -41,9 +41,8 @@ namespace ZalviVio.Util
 
                         if (output != null && !output.VolatileData.IsEmpty)
                         {
-                            // Only the first branch of the output is read; data in any later
-                            // branch is not collected.
-                            int pathCount = 1;
+                            // Every branch of the output is read.
+                            int pathCount = output.VolatileData.PathCount;
                             for (int i = 0; i < pathCount; i++)
                             {
                                 // Get all the data within the branch
@@ -81,9 +80,9 @@ namespace ZalviVio.Util
 
                         if (output != null && !output.VolatileData.IsEmpty)
                         {
-                            // Same single-branch read as above, applied to members built from
+                            // Same read as above, applied to members built from
                             // points.
-                            int pathCount = 1;
+                            int pathCount = output.VolatileData.PathCount;
                             for (int i = 0; i < pathCount; i++)
                             {
                                 // Get all the data within the branch

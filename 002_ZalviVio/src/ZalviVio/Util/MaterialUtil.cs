@@ -83,12 +83,10 @@ namespace ZalviVio.Util
 
                             if (output != null && !output.VolatileData.IsEmpty)
                             {
-                                for (int i = 0; i < output.VolatileDataCount; i++)
+                                for (int i = 0; i < output.VolatileData.PathCount; i++)
                                 {
-                                    int pathCount = output.VolatileData.PathCount;
-
                                     // Get all the data within the branch
-                                    List<IGH_Goo> values = (List<IGH_Goo>)output.VolatileData.get_Branch(pathCount - 1);
+                                    List<IGH_Goo> values = (List<IGH_Goo>)output.VolatileData.get_Branch(i);
 
                                     for (int ii = 0; ii <= values.Count - 1; ii++)
                                     {
@@ -131,19 +129,17 @@ namespace ZalviVio.Util
                         // Get the Materials output and evaluate the results
                         for (int o = 0; o <= component.Params.Output.Count - 1; o++)
                         {
-                            // Custom materials go through the same last-branch read and share one
+                            // Custom materials go through the same read and share one
                             // name list with the database materials, so a custom material named
                             // like an earlier database one is dropped.
                             Param_GenericObject output = component.Params.Output[o] as Param_GenericObject;
 
                             if (output != null && !output.VolatileData.IsEmpty)
                             {
-                                for (int i = 0; i < output.VolatileDataCount; i++)
+                                for (int i = 0; i < output.VolatileData.PathCount; i++)
                                 {
-                                    int pathCount = output.VolatileData.PathCount;
-
                                     // Get all the data within the branch
-                                    List<IGH_Goo> values = (List<IGH_Goo>)output.VolatileData.get_Branch(pathCount - 1);
+                                    List<IGH_Goo> values = (List<IGH_Goo>)output.VolatileData.get_Branch(i);
 
                                     for (int ii = 0; ii <= values.Count - 1; ii++)
                                     {

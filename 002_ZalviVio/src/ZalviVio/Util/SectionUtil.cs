@@ -115,21 +115,18 @@ namespace ZalviVio.Util
                             {
                                 // The path count is read once, before the loops.
                                 var pathCount = res.VolatileData.PathCount;
-                                for (int j = 0; j < res.VolatileDataCount; j++)
+                                for (int b = 0; b < pathCount; b++)
                                 {
-                                    for (int b = 0; b < pathCount; b++)
+                                    var resultData = (List<IGH_Goo>)res.VolatileData.get_Branch(b);
+                                    for (var h = 0; h <= resultData.Count - 1; h++)
                                     {
-                                        var resultData = (List<IGH_Goo>)res.VolatileData.get_Branch(b);
-                                        for (var h = 0; h <= resultData.Count - 1; h++)
+                                        var goo = resultData[h];
+                                        // Items are converted with CastTo rather than matched
+                                        // on TypeName, so null items and items that fail the
+                                        // conversion are skipped instead of throwing.
+                                        if (goo != null && goo.CastTo<Section>(out Section section))
                                         {
-                                            var goo = resultData[h];
-                                            // Items are converted with CastTo rather than matched
-                                            // on TypeName, so null items and items that fail the
-                                            // conversion are skipped instead of throwing.
-                                            if (goo != null && goo.CastTo<Section>(out Section section))
-                                            {
-                                                allSections.Add(section);
-                                            }
+                                            allSections.Add(section);
                                         }
                                     }
                                 }
