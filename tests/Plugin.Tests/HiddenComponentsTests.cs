@@ -76,6 +76,13 @@ namespace Plugin.Tests
         }
 
         [Fact]
+        public void Point2BeamPassesOverANullPoint()
+        {
+            var model = Frame(points: "[[0,0,0],[0,0,3],null,[2.5,0,3],[2.5,0,0]]");
+            Assert.Equal(new[] { new[] { 0, 1 }, new[] { 2, 3 } }, Ends(model));
+        }
+
+        [Fact]
         public void PointNodalLoadDialogPutsTheLoadOnEveryBeamNode()
         {
             // "ps" holds loads saved on the points of nodes 1 and 2; its reopened dialog keeps them.

@@ -150,6 +150,17 @@ namespace Plugin.Tests
         }
 
         [Fact]
+        public void ANullPointOfOneMemberComponentStopsNoOtherComponent()
+        {
+            var model = Host.Model(Host.Run("{'components':[{'id':'rs','type':'SkyCivSectionCustom','menu':['Rectangular'],'inputs':{'Name':'R1','Depth':400,'Width':200}}," +
+                "{'id':'cols','type':'SkyCivMemberFromPoints','inputs':{'Points':[[0,0,0],[0,0,3],null]}}," +
+                "{'id':'beam','type':'SkyCivMemberFromBLC','inputs':{'Brep/Lines/Curves':[{'line':[[0,0,3],[4,0,3]]}]}},{'id':'model','type':'SkyCivAssemble'}]," +
+                "'wires':[{'from':'rs.Section','to':'cols.Section'},{'from':'rs.Section','to':'beam.Section'},{'from':'beam.Members','to':'model.Members'}]}"));
+            // The column's two points before the null still number nodes 1 and 2.
+            Assert.Equal(new[] { 2, 3 }, model["members"].Values().SelectMany(m => new[] { (int)m["node_A"], (int)m["node_B"] }));
+        }
+
+        [Fact]
         public void SelfWeightAndLoadCombinations()
         {
             Assert.Equal(-1, (double)model["self_weight"]["1"]["z"]);

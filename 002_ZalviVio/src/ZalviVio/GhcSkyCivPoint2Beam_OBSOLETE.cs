@@ -129,7 +129,7 @@ namespace ZalviVio
                     {
                         // Only line curves are taken; other curve types are skipped without a
                         // warning.
-                        if(eachList[j].TypeName == "Curve")
+                        if(eachList[j] != null && eachList[j].TypeName == "Curve")
                         {
                             var curve = (GH_Curve)eachList[j];
                             if(curve.Value is LineCurve)
@@ -140,8 +140,9 @@ namespace ZalviVio
                         }
 
                         // Each point is paired with the next item, so points A, B, C give lines
-                        // A-B and B-C; if the next item is not a point the cast throws.
-                        if (eachList[j].TypeName == "Point" && j + 1 < eachList.Count)
+                        // A-B and B-C; a null item gives no line, and if the next item is another
+                        // kind of goo the cast throws.
+                        if (eachList[j] != null && eachList[j].TypeName == "Point" && j + 1 < eachList.Count && eachList[j + 1] != null)
                         {
                             var firstPoint = (GH_Point)eachList[j];
                             var secondPoint = (GH_Point)eachList[j+1];

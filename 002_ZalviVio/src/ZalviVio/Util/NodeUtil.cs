@@ -171,7 +171,7 @@ namespace ZalviVio.Util
                                             }
 
                                             // For point, make sure that the next one is available as well
-                                            else if (dataList[j] != null && dataList[j].TypeName == "Point" && j + 1 <= dataList.Count - 1)
+                                            else if (dataList[j] != null && dataList[j].TypeName == "Point" && j + 1 <= dataList.Count - 1 && dataList[j + 1] != null)
                                             {
 
                                                 GH_Point point = (GH_Point)dataList[j];
@@ -349,7 +349,7 @@ namespace ZalviVio.Util
 
                                     for (int j = 0; j <= dataList.Count - 1; j++)
                                     {
-                                        if (dataList[j].TypeName == "Curve")
+                                        if (dataList[j] != null && dataList[j].TypeName == "Curve")
                                         {
                                             GH_Curve crv = (GH_Curve)dataList[j];
 
@@ -377,10 +377,10 @@ namespace ZalviVio.Util
                                                 }
                                             }
                                         }
-                                        else if (dataList[j].TypeName == "Point")
+                                        else if (dataList[j] != null && dataList[j].TypeName == "Point")
                                         {
                                             // For point, make sure that the next one is available as well
-                                            if (j + 1 > dataList.Count - 1)
+                                            if (j + 1 > dataList.Count - 1 || dataList[j + 1] == null)
                                                 continue;
 
                                             GH_Point point1 = (GH_Point)dataList[j];
