@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using ZalviVio.Components.Members;
 using ZalviVio.Components.Plates;
@@ -526,10 +527,10 @@ namespace ZalviVio.Util
         public static int ContainsNodeOnFace(List<string> existingNodesStr, List<Node> nodeList, Mesh mesh, int faceInt)
         {
             // The format must match GetCoordinatesString exactly for the string lookup to hit.
-            // Both use current-culture ToString.
-            var findNodeStr = mesh.Vertices[faceInt].X.ToString() + "," +
-                                      mesh.Vertices[faceInt].Y.ToString() + "," +
-                                      mesh.Vertices[faceInt].Z.ToString();
+            // Both use invariant-culture ToString.
+            var findNodeStr = mesh.Vertices[faceInt].X.ToString(CultureInfo.InvariantCulture) + "," +
+                                      mesh.Vertices[faceInt].Y.ToString(CultureInfo.InvariantCulture) + "," +
+                                      mesh.Vertices[faceInt].Z.ToString(CultureInfo.InvariantCulture);
 
             var data = existingNodesStr.FindIndex(x => x == findNodeStr);
 
@@ -540,9 +541,9 @@ namespace ZalviVio.Util
                 var nodeStr = findNodeStr.Split(',');
 
                 var node = new Node(
-                    Double.Parse(nodeStr[0]),
-                    Double.Parse(nodeStr[1]),
-                    Double.Parse(nodeStr[2]));
+                    Double.Parse(nodeStr[0], CultureInfo.InvariantCulture),
+                    Double.Parse(nodeStr[1], CultureInfo.InvariantCulture),
+                    Double.Parse(nodeStr[2], CultureInfo.InvariantCulture));
 
                 var existingNode = nodeList
                     .Where(nl => nl.Equals(node))
@@ -666,8 +667,8 @@ namespace ZalviVio.Util
         }
 
         /// <summary>
-        /// Exact string comparison, so it is sensitive to culture and to full double precision,
-        /// with no tolerance.
+        /// Exact string comparison, so it is sensitive to full double precision, with no
+        /// tolerance.
         /// </summary>
         public static bool ContainsNode(Node findValue, List<string> nodeStrList)
         {
@@ -681,15 +682,14 @@ namespace ZalviVio.Util
         }
 
         /// <summary>
-        /// The "X,Y,Z" format is shared with ContainsNodeOnFace. In a culture that uses a comma as
-        /// the decimal separator, the commas become ambiguous, and splitting the string back apart
-        /// would not give three values.
+        /// The "X,Y,Z" format is shared with ContainsNodeOnFace. The numbers are written in the
+        /// invariant culture, so the commas only separate them, whatever the user's culture.
         /// </summary>
         public static string GetCoordinatesString(Node findValue)
         {
-            return findValue.X.ToString() + "," +
-                   findValue.Y.ToString() + "," +
-                   findValue.Z.ToString();
+            return findValue.X.ToString(CultureInfo.InvariantCulture) + "," +
+                   findValue.Y.ToString(CultureInfo.InvariantCulture) + "," +
+                   findValue.Z.ToString(CultureInfo.InvariantCulture);
         }
     }
 }
