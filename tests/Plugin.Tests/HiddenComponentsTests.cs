@@ -8,7 +8,8 @@ namespace Plugin.Tests
 {
     /// <summary>
     /// The hidden components that load old definitions, run by the host runner; each test reads
-    /// what reaches the hidden assemble's model JSON (or the model writer's file).
+    /// what reaches the hidden assemble's model JSON (or the model writer's file, a component's
+    /// output or what the host shows).
     /// </summary>
     public class HiddenComponentsTests
     {
@@ -65,6 +66,28 @@ namespace Plugin.Tests
             Assert.Equal(new[] { 2, 2 }, model["members"].Values().Skip(3).Select(m => (int)m["section_id"]));
             Assert.Equal("HSS4x4x1/4", (string)model["sections"]["2"]["load_section"][3]);
             Assert.Equal("Aluminium", (string)model["materials"]["2"]["name"]);
+        }
+
+        [Fact]
+        public void Line2BeamReadsATreeInARestoredOrAddedLineInputOnce()
+        {
+            // Line2 is restored by Read, Line3 added by the button; each holds two branches.
+            var result = Host.Run("{'components':[{'id':'lb','type':'GhcSkyCivLine2Beam_OBSOLETE','read':{'Count':3},'press':['LineAddBounds'],'inputs':{'CrossSection':'" + Steel +
+                "','Line1':[{'line':[[0,0,0],[0,0,3]]}],'Line2':{'tree':[[{'line':[[0,0,3],[1,0,3]]}],[{'line':[[1,0,3],[2,0,3]]}]]}," +
+                "'Line3':{'tree':[[{'line':[[2,0,3],[2,0,0]]}],[{'line':[[2,0,0],[3,0,0]]}]]}}}]}");
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, Host.Output(result, "lb", "Beam").Select(b => (int)b["MemberId"]));
+        }
+
+        [Fact]
+        public void Line2BeamRemoveButtonWithNoLineInputLeftDoesNothing()
+        {
+            string definition = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+            File.WriteAllText(definition, "{'components':[{'id':'lb','type':'GhcSkyCivLine2Beam_OBSOLETE','inputs':{'CrossSection':'" + Steel +
+                "','Line1':[{'line':[[0,0,0],[2,0,0]]}]}}],'after':[{'press':'lb','button':'LineMinusBounds'},{'press':'lb','button':'LineMinusBounds'}]," +
+                "'dialogs':[{'click':'Yes'}]}");
+            string output = Host.Start("\"" + definition + "\"");
+            Assert.Contains("# dialog 'Warning': Do you really want to Remove the Line1?", output);
+            Assert.DoesNotContain("# exception", output);
         }
 
         [Fact]
@@ -128,12 +151,15 @@ namespace Plugin.Tests
         [Fact]
         public void SelfWeightDialogReachesTheModel()
         {
-            // The dialog opens on the saved self weight; only X is typed.
+            // The dialog opens on the saved self weight; only X is typed. "s2" feeds the
+            // SelfWeight2 input restored by Read.
             var model = Frame("{'id':'sw','type':'GhcSkyCivSelfWeight_OBSOLETE','menu':['Apply Self Weight'],'read':{'CustomSelfWeightData':{'SelfWeight':" +
-                "'{\"x\":0,\"y\":0,\"z\":-1,\"LG\":\"SW1\"}'}}},", ",{'from':'sw.0','to':'model.SelfWeight'}",
-                ",'dialogs':[{'fields':['0.5'],'click':'Apply Self  Weight '}]");
+                "'{\"x\":0,\"y\":0,\"z\":-1,\"LG\":\"SW1\"}'}}},{'id':'s2','type':'GhcSkyCivSelfWeight_OBSOLETE','read':{'CustomSelfWeightData':{'SelfWeight':" +
+                "'{\"x\":0,\"y\":0,\"z\":-2,\"LG\":\"SW2\"}'}}},", ",{'from':'sw.0','to':'model.SelfWeight'},{'from':'s2.0','to':'model.SelfWeight2'}",
+                ",'dialogs':[{'fields':['0.5'],'click':'Apply Self  Weight '}]", model: ",'read':{'selfWeightCount':2}");
             var weight = model["self_weight"]["1"];
             Assert.Equal("0.5|0|-1|SW1", weight["x"] + "|" + weight["y"] + "|" + weight["z"] + "|" + weight["LG"]);
+            Assert.Equal("-2|SW2", model["self_weight"]["2"]["z"] + "|" + model["self_weight"]["2"]["LG"]);
         }
 
         [Fact]

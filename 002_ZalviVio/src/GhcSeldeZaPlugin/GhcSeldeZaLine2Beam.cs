@@ -247,12 +247,9 @@ namespace GhcSeldeZaPlugin
 
 
 
-                // The end id is stored only the first time. Later solves that produce more beams
-                // do not extend the recorded range.
-                if (!MemberSettings.memberEndIdDict.ContainsKey(InstanceGuid.ToString()))
-                {
-                    MemberSettings.memberEndIdDict.Add(InstanceGuid.ToString(), memberStartId);
-                }
+                // The end id is stored on every solve, so later solves that produce more beams
+                // extend the recorded range.
+                MemberSettings.memberEndIdDict[InstanceGuid.ToString()] = memberStartId;
 
 
                 // Remove followed by Add overwrites the key; calling Add alone would throw on the
@@ -302,7 +299,7 @@ namespace GhcSeldeZaPlugin
                     _Param.Optional = true;
                     _Param.Name = string.Format("Line{0}", Params.Input.Count);
                     _Param.NickName = string.Format("Line{0}", Params.Input.Count);
-                    _Param.Access = GH_ParamAccess.list;
+                    _Param.Access = GH_ParamAccess.tree;
                     Params.RegisterInputParam(_Param);
                 }
             }

@@ -249,12 +249,9 @@ namespace GhcSkyCivPlugin
                 // end id.
                 endMemberId = startMemberId;
 
-                // The end id is recorded only the first time; later runs keep the first value even
-                // if the line count changes.
-                if (!MemberSettings.memberEndIdDict.ContainsKey(this.InstanceGuid.ToString()))
-                {
-                    MemberSettings.memberEndIdDict.Add(this.InstanceGuid.ToString(), startMemberId);
-                }
+                // The end id is recorded on every run, so it follows the line count and new
+                // components start after the ids this one gives out.
+                MemberSettings.memberEndIdDict[this.InstanceGuid.ToString()] = startMemberId;
 
                 startMemberDict.Remove("endMember");
 
@@ -301,7 +298,7 @@ namespace GhcSkyCivPlugin
                     // next one Line2.
                     newPar.Name = string.Format("Line{0}", this.Params.Input.Count);
                     newPar.NickName = string.Format("Line{0}", this.Params.Input.Count);
-                    newPar.Access = GH_ParamAccess.list;
+                    newPar.Access = GH_ParamAccess.tree;
 
                     this.Params.RegisterInputParam(newPar);
                 }
@@ -392,7 +389,7 @@ namespace GhcSkyCivPlugin
                 par.Optional = true;
                 par.Name = string.Format("Line{0}", this.Owner.Params.Input.Count);
                 par.NickName = string.Format("Line{0}", this.Owner.Params.Input.Count);
-                par.Access = GH_ParamAccess.list;
+                par.Access = GH_ParamAccess.tree;
 
                 this.Owner.Params.RegisterInputParam(par);
                 this.Owner.Params.OnParametersChanged();
@@ -402,8 +399,10 @@ namespace GhcSkyCivPlugin
           if (e.Button == System.Windows.Forms.MouseButtons.Left && ((RectangleF)LineMinusBounds).Contains(e.CanvasLocation))
             {
                 // Finds the last input whose name contains "Line"; on a component with no line
-                // inputs this is null and the message line throws.
+                // inputs there is nothing to remove and the click is only marked handled.
                 IGH_Param removeParam = this.Owner.Params.Input.FindLast( x => x.Name.Contains("Line"));
+                if (removeParam == null)
+                    return GH_ObjectResponse.Handled;
                 DialogResult dialogResult = MessageBox.Show(string.Format("Do you really want to Remove the {0}?", removeParam.Name), "Warning", MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
                 // Removal happens only after the user confirms; either answer marks the click as
                 // handled.

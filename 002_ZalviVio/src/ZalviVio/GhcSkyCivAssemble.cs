@@ -188,17 +188,15 @@ namespace ZalviVio
                             // these keys become the PlateId of each pressure.
                             foreach (var plateItem in plates.PlateDict)
                             {
+                                if (!usedMaterialIds.Contains(plateItem.Value.MaterialId))
+                                {
+                                    usedMaterialIds.Add(plateItem.Value.MaterialId);
+                                }
                                 foreach (var node in plateItem.Value.NodeDict)
                                 {
-                                    // A plate's material is recorded only when the plate brings a
-                                    // node not already known. Shared-node plates rely on another
-                                    // plate or beam to register the same material.
+                                    // A plate node is added only when it is not already known.
                                     if (!allNodes.Contains(node.Value))
                                     {
-                                        if (!usedMaterialIds.Contains(plateItem.Value.MaterialId))
-                                        {
-                                            usedMaterialIds.Add(plateItem.Value.MaterialId);
-                                        }
                                         if (!preProcessNode.ContainsKey(node.Value))
                                         {
                                             preProcessNode.Add(node.Value, nodeIndex.ToString());
@@ -213,19 +211,19 @@ namespace ZalviVio
                                 plateList.Add(plateKeyIndex.ToString(), plateItem.Value);
                                 plateKeyIndex++;
                             }
-                            plateIndex++;
                         }
+                        plateIndex++;
                     }
                     if (param.Name.Contains("SelfWeight"))
                     {
-                        var swParameter = "SelfWeight";
+                        var swParameter = param.Name;
                         CalvaDorSelfWeight sw = null;
                         if (DA.GetData(swParameter, ref sw))
                         {
                             DA.GetData(swParameter, ref sw);
-                            // Only one self-weight entry, keyed "1", is kept. A second SelfWeight
-                            // input in the same solve would make this Add throw.
-                            selfWeightDict.Add("1", sw);
+                            // Each SelfWeight input is read by its own name and gets the next key
+                            // "1", "2", …, so a second input adds its own entry.
+                            selfWeightDict.Add((selfWeightDict.Count + 1).ToString(), sw);
                         }
 
                     }
@@ -334,12 +332,12 @@ namespace ZalviVio
                                         memberDefinition.sectionId = itemmembers.Value.sectionId;
                                         memberDefinition.startNodeCoordinates = itemmembers.Value.startNodeCoordinates;
                                         memberDefinition.endNodeCoordinates = itemmembers.Value.endNodeCoordinates;
-                                        // The member key is start id text followed by end id text.
+                                        // The member key is start id text, a comma, then end id text.
                                         // A later member with the same key is ignored, keeping the
                                         // first.
-                                        if (!dictMemberNew.ContainsKey(memberDefinition.startNodeId.ToString() + memberDefinition.endNodeId.ToString()))
+                                        if (!dictMemberNew.ContainsKey(memberDefinition.startNodeId.ToString() + "," + memberDefinition.endNodeId.ToString()))
                                         {
-                                            dictMemberNew.Add(memberDefinition.startNodeId.ToString() + memberDefinition.endNodeId.ToString(), memberDefinition);
+                                            dictMemberNew.Add(memberDefinition.startNodeId.ToString() + "," + memberDefinition.endNodeId.ToString(), memberDefinition);
                                         }
                                         memberNodeCount++;
                                     }
@@ -377,12 +375,12 @@ namespace ZalviVio
                                 calvaDorPointLoadDefinitionDictionary = (Dictionary<string, CalvaDorPointLoadDefinition>)ghObject.Value;
                                 foreach (var item in calvaDorPointLoadDefinitionDictionary)
                                 {
-                                    // Load positions are rounded to whole units, away from zero
-                                    // (2.5 → 3, −2.5 → −3). They then match a node only if that
-                                    // node's coordinates equal the rounded values exactly.
-                                    nodeCoordinates.x = Math.Round(item.Value.XPos, MidpointRounding.AwayFromZero);
-                                    nodeCoordinates.y = Math.Round(item.Value.YPos, MidpointRounding.AwayFromZero);
-                                    nodeCoordinates.z = Math.Round(item.Value.ZPos, MidpointRounding.AwayFromZero);
+                                    // Load positions are rounded to two decimals, away from zero,
+                                    // as NodeCoordinates rounds; a node within 0.12 on every axis
+                                    // matches.
+                                    nodeCoordinates.x = Math.Round(item.Value.XPos, 2, MidpointRounding.AwayFromZero);
+                                    nodeCoordinates.y = Math.Round(item.Value.YPos, 2, MidpointRounding.AwayFromZero);
+                                    nodeCoordinates.z = Math.Round(item.Value.ZPos, 2, MidpointRounding.AwayFromZero);
                                     CalvaDorPointLoadDefinition definition = item.Value;
                                     // FindIndex yields −1 when no node matches, so such a load is
                                     // written with node −1.
@@ -885,7 +883,7 @@ namespace ZalviVio
                     param.Optional = true;
                     param.Name = string.Format("SelfWeight{0}", i);
                     param.NickName = string.Format("SelfWeight{0}", i);
-                    param.Access = GH_ParamAccess.list;
+                    param.Access = GH_ParamAccess.item;
 
                     Params.RegisterInputParam(param);
                 }

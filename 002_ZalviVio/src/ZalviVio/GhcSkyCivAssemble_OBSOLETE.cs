@@ -246,14 +246,14 @@ namespace ZalviVio
                     //SelfWeight Checker
                     if (param.Name.Contains("SelfWeight"))
                     {
-                        var textFromGH = "SelfWeight";
+                        var textFromGH = param.Name;
                         CalvaDorSelfWeight selfWeight = null;
                         if (DA.GetData(textFromGH, ref selfWeight))
                         {
                             DA.GetData(textFromGH, ref selfWeight);
-                            // Only the key "1" is used, so a second SelfWeight input that delivers
-                            // data would throw on the duplicate key.
-                            supportJsonDic.Add("1", selfWeight);
+                            // Each SelfWeight input is read by its own name and keyed by the
+                            // running count, so a second input adds its own entry.
+                            supportJsonDic.Add(weightCount.ToString(), selfWeight);
                             weightCount++;
                         }
 
@@ -892,7 +892,7 @@ namespace ZalviVio
                     param.Optional = true;
                     param.Name = string.Format("SelfWeight{0}", i);
                     param.NickName = string.Format("SelfWeight{0}", i);
-                    param.Access = GH_ParamAccess.list;
+                    param.Access = GH_ParamAccess.item;
 
                     this.Params.RegisterInputParam(param);
                 }

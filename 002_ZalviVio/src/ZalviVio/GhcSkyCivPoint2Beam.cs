@@ -93,11 +93,10 @@ namespace ZalviVio
                 {
                     List<IGH_Goo> branch = ghPoints.Branches[i];
                     path = ghPoints.Paths[i];
-                    // The loop stops one short of the branch end because the Point case pairs item
-                    // j with item j + 1. Consecutive points form a chain, so points A, B, C give
-                    // lines AB and BC, and the last item is never read as a start. A curve or arc
-                    // in the last slot is skipped for the same reason.
-                    for (int j = 0; j < branch.Count - 1; j++)
+                    // The Point case pairs item j with a following point j + 1. Consecutive points
+                    // form a chain, so points A, B, C give lines AB and BC, and the last item is
+                    // never read as a start; a curve or arc in the last slot is still read.
+                    for (int j = 0; j < branch.Count; j++)
                     {
 
                         // Only straight LineCurve values become lines. Any other curve type is
@@ -110,7 +109,7 @@ namespace ZalviVio
                                 lines.Add(lineCurve.Line);
                             }
                         }
-                        else if (branch[j].TypeName == "Point")
+                        else if (branch[j].TypeName == "Point" && j + 1 < branch.Count && branch[j + 1].TypeName == "Point")
                         {
                             GH_Point startPoint = (GH_Point)branch[j];
                             GH_Point endPoint = (GH_Point)branch[j + 1];
@@ -233,12 +232,9 @@ namespace ZalviVio
                 }
                 endId = currentMaxId;
 
-                // The end id is stored only on the first solve, so the block reserved for this
-                // instance keeps its first size even if later solves produce more beams.
-                if (!MemberSettings.memberEndIdDict.ContainsKey(InstanceGuid.ToString()))
-                {
-                    MemberSettings.memberEndIdDict.Add(InstanceGuid.ToString(), currentMaxId);
-                }
+                // The end id is stored on every solve, so the block reserved for this instance
+                // grows when later solves produce more beams.
+                MemberSettings.memberEndIdDict[InstanceGuid.ToString()] = currentMaxId;
 
                 string lintInJson = JsonConvert.SerializeObject(outputBeams);
 

@@ -140,8 +140,8 @@ namespace ZalviVio
                         }
 
                         // Each point is paired with the next item, so points A, B, C give lines
-                        // A-B and B-C; if the next item is not a point the cast throws.
-                        if (eachList[j].TypeName == "Point" && j + 1 < eachList.Count)
+                        // A-B and B-C; a point followed by anything else starts no line.
+                        if (eachList[j].TypeName == "Point" && j + 1 < eachList.Count && eachList[j + 1].TypeName == "Point")
                         {
                             var firstPoint = (GH_Point)eachList[j];
                             var secondPoint = (GH_Point)eachList[j+1];
@@ -234,12 +234,9 @@ namespace ZalviVio
 
                 endNodeId = memberId;
 
-                // The end id is recorded only the first time; later runs with more lines do not
-                // raise it, so other instances may number from a stale maximum.
-                if (!MemberSettings.memberEndIdDict.ContainsKey(InstanceGuid.ToString()))
-                {
-                    MemberSettings.memberEndIdDict.Add(InstanceGuid.ToString(), memberId);
-                }
+                // The end id is recorded on every run, so later runs with more lines raise it and
+                // other instances number from the current maximum.
+                MemberSettings.memberEndIdDict[InstanceGuid.ToString()] = memberId;
 
 
                 var jsonStr = JsonConvert.SerializeObject(skyCivBeams);

@@ -77,7 +77,7 @@ namespace ZalviVio
         }
 
         private ComboBox unitSysBox = null;
-        private string unitSystem = null;
+        private string unitSystem = "Metric";
         private CalvaDorUnits unitsObj = new CalvaDorUnits("Metric");
 
         private void WriteSettings(object sender, GH_DocFilePathEventArgs e)
