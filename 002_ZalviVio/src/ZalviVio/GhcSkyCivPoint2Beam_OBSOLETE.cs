@@ -140,9 +140,9 @@ namespace ZalviVio
                         }
 
                         // Each point is paired with the next item, so points A, B, C give lines
-                        // A-B and B-C; a null item gives no line, and if the next item is another
-                        // kind of goo the cast throws.
-                        if (eachList[j] != null && eachList[j].TypeName == "Point" && j + 1 < eachList.Count && eachList[j + 1] != null)
+                        // A-B and B-C; a null item gives no line, and a point followed by anything
+                        // else starts no line.
+                        if (eachList[j] != null && eachList[j].TypeName == "Point" && j + 1 < eachList.Count && eachList[j + 1] != null && eachList[j + 1].TypeName == "Point")
                         {
                             var firstPoint = (GH_Point)eachList[j];
                             var secondPoint = (GH_Point)eachList[j+1];
@@ -235,12 +235,9 @@ namespace ZalviVio
 
                 endNodeId = memberId;
 
-                // The end id is recorded only the first time; later runs with more lines do not
-                // raise it, so other instances may number from a stale maximum.
-                if (!MemberSettings.memberEndIdDict.ContainsKey(InstanceGuid.ToString()))
-                {
-                    MemberSettings.memberEndIdDict.Add(InstanceGuid.ToString(), memberId);
-                }
+                // The end id is recorded on every run, so later runs with more lines raise it and
+                // other instances number from the current maximum.
+                MemberSettings.memberEndIdDict[InstanceGuid.ToString()] = memberId;
 
 
                 var jsonStr = JsonConvert.SerializeObject(skyCivBeams);
