@@ -90,6 +90,21 @@ namespace Plugin.Tests
         }
 
         [Fact]
+        public void PointNodalLoadDialogKeepsItsLoadsOnAnEmptyForceAndOpensOnAnEmptyLoadSet()
+        {
+            // "pn" holds a load on node 3 and is reapplied with Fx left empty; "pe" was saved with no
+            // loads and is opened and applied to all nodes.
+            var model = Frame("{'id':'pn','type':'GhcSkyCivPointNodalLoad_OBSOLETE','read':{'CustomLoadData':{'PointLoad':" +
+                "'{\"1\":{\"type\":\"n\",\"x_mag\":10,\"z_mag\":-5,\"load_group\":\"Wind\",\"XPos\":2.5}}'}}},{'id':'pe','type':'GhcSkyCivPointNodalLoad_OBSOLETE','read':{'CustomLoadData':{'PointLoad':'{}'}}},",
+                ",{'from':'pb.Beam','to':'pn.Beams'},{'from':'pn.0','to':'model.PointLoads1'},{'from':'pb.Beam','to':'pe.Beams'},{'from':'pe.0','to':'model.PointLoads2'}",
+                ",'after':[{'menu':'pn','item':'Apply Load'},{'menu':'pe','item':'Apply Load'},{'solve':true}],'dialogs':[{'fields':[''],'click':'Apply Loads '}," +
+                "{'fields':['10','0','-5','Wind','true'],'click':'Apply Loads '}]", model: ",'read':{'pointLoadsCount':2}");
+            var loads = model["point_loads"].Values().ToList();
+            Assert.Equal(new[] { 0, 1, 2, 3, 3 }, loads.Select(l => (int)l["node"]).OrderBy(n => n));
+            Assert.All(loads, l => Assert.Equal("n|10|-5|Wind", l["type"] + "|" + l["x_mag"] + "|" + l["z_mag"] + "|" + l["load_group"]));
+        }
+
+        [Fact]
         public void DistributedLoadRestoredFromAnOldFileReachesTheModel()
         {
             var model = Frame("{'id':'dl','type':'GhcSkyCivDistributedLoad_OBSOLETE','read':{'CustomDistLoadData':{'DistributedLoad':" +
@@ -105,7 +120,9 @@ namespace Plugin.Tests
             var model = Frame("{'id':'pl','type':'GhcSkyCivPlates_OBSOLETE','inputs':{'Mesh':" + Mesh + ",'M&T':'Concrete(4)::0.2(1)'}}," +
                 "{'id':'pp','type':'GhcSkyCivPlatePressure_OBSOLETE','menu':['Apply Pressure']},",
                 ",{'from':'pl.0','to':'model.Plate1'},{'from':'pp.0','to':'model.PlatePressures'}",
-                ",'dialogs':[{'fields':['0','0','-3','Snow','Local'],'click':'Apply Pressures '}]");
+                ",'after':[{'menu':'pp','item':'Apply Pressure'},{'solve':true}],'dialogs':[{'fields':['0','0','-3','Snow','Local'],'click':'Apply Pressures '}," +
+                "{'fields':['0','','-4'],'click':'Apply Pressures '}]");
+            // The reopened dialog's empty Y leaves the applied pressures as they were.
             Assert.Equal(new[] { "1|-3|Snow|local", "2|-3|Snow|local" },
                 model["pressures"].Values().Select(p => p["plate_id"] + "|" + p["z_mag"] + "|" + p["load_group"] + "|" + p["axes"]));
         }
@@ -156,6 +173,24 @@ namespace Plugin.Tests
             Assert.Equal("British|BS|Universal beams|254x146x31", string.Join("|", model["sections"]["1"]["load_section"]));
             Assert.Equal(2, (int)model["sections"]["1"]["material_id"]);
             Assert.Equal("Aluminium", (string)model["materials"]["2"]["name"]);
+        }
+
+        [Fact]
+        public void CrossSectionDialogListsOnlyTheChosenShapesSizesAndGoesOnPastMissingCatalogues()
+        {
+            // The working folder's db holds only a British catalogue whose shape names nest: no
+            // material file and no Chinese catalogue, each shown by its message.
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()), definition = dir + ".json";
+            Directory.CreateDirectory(Path.Combine(dir, "db"));
+            File.WriteAllText(Path.Combine(dir, "db", "British.json"), "{'response':{'data':{'BS':{'Universal beams':['254x146x31'],'Universal beams (old)':['999x999x9']}}}}");
+            File.WriteAllText(definition, "{'components':[{'id':'cs','type':'GhcSeldeZaCrossSecFamily_OBSOLETE','menu':['Select Section & Material']}," +
+                "{'id':'cn','type':'GhcSeldeZaCrossSecFamily_OBSOLETE','menu':['Select Section & Material']}],'dialogs':[{'click':'OK'}," +
+                "{'fields':['British','BS','Universal beams','999x999x9'],'click':'Select '},{'click':'OK'},{'fields':['China',''],'click':'Select '},{'click':'OK'},{'click':'OK'}]}");
+            string output = Host.Start("\"" + definition + "\"", dir);
+            var result = JObject.Parse(output.Substring(output.IndexOf("--- result ---") + 14));
+            Assert.Equal("::British::BS::Universal beams::(1)", (string)Host.Output(result, "cs", "::(1)").Single());
+            const string form = "Family name | Code name | Shape | Size | Material Type|Select ", materials = "materials_metric.json is not found. |OK", china = "China.json is not found. |OK";
+            Assert.Equal(new[] { materials, form, materials, form, china, china }, result["dialogs"].Select(d => d["text"] + "|" + d["clicked"]));
         }
 
         [Fact]

@@ -448,6 +448,13 @@ namespace ZalviVio
 
         private void ApplyButtonClicked(object sender, EventArgs e)
         {
+            // Empty or non-numeric text, or an axis typed instead of picked, leaves the dialog open
+            // and the earlier loads as they are.
+            if (!double.TryParse(this.fxStartBox.Text, out double xStart) || !double.TryParse(this.fyStartBox.Text, out double yStart) ||
+                !double.TryParse(this.fzStartBox.Text, out double zStart) || !double.TryParse(this.startAtBox.Text, out double startAt) ||
+                !double.TryParse(this.fxEndBox.Text, out double xEnd) || !double.TryParse(this.fyEndBox.Text, out double yEnd) ||
+                !double.TryParse(this.fzEndBox.Text, out double zEnd) || !double.TryParse(this.endAtBox.Text, out double endAt) || this.axisBox.SelectedItem == null)
+                return;
             // Each Apply replaces all earlier loads rather than adding to them. Only the rows
             // selected at this moment produce definitions.
             distLoads = new Dictionary<string, CalvaDorDistLoadDefinition>();
@@ -456,17 +463,14 @@ namespace ZalviVio
             foreach (ListViewItem item in nodalListBox.SelectedItems)
             {
                 CalvaDorDistLoadDefinition load = new CalvaDorDistLoadDefinition();
-                // double.Parse uses the current culture and throws on empty or non-numeric text.
-                // Any throw aborts the whole Apply, and the earlier loads are already cleared by
-                // then.
-                load.XStart = double.Parse(this.fxStartBox.Text);
-                load.YStart = double.Parse(this.fyStartBox.Text);
-                load.ZStart = double.Parse(this.fzStartBox.Text);
-                load.StartAt = double.Parse(this.startAtBox.Text);
-                load.XEnd = double.Parse(this.fxEndBox.Text);
-                load.YEnd = double.Parse(this.fyEndBox.Text);
-                load.ZEnd = double.Parse(this.fzEndBox.Text);
-                load.EndAt = double.Parse(this.endAtBox.Text);
+                load.XStart = xStart;
+                load.YStart = yStart;
+                load.ZStart = zStart;
+                load.StartAt = startAt;
+                load.XEnd = xEnd;
+                load.YEnd = yEnd;
+                load.ZEnd = zEnd;
+                load.EndAt = endAt;
                 load.LoadGroup = this.loadGroupBox.Text;
                 // The row's id text must parse as an int. Beam ids are written into the list with
                 // ToString, so a valid id gives the same text back.
@@ -480,8 +484,8 @@ namespace ZalviVio
                 NodeCoordinates tempEnd = load.endNodeCoords;
                 endNodeDict.TryGetValue(load.Member.ToString(), out tempEnd);
                 load.endNodeCoords = tempEnd;
-                // SelectedItem is null if the user types free text into the combo box, because its
-                // style is DropDown. ToString would then throw here.
+                // SelectedItem was checked above; free text typed into the DropDown box leaves it
+                // null.
                 load.Axes = CultureInfo.CurrentCulture.TextInfo.ToLower(this.axisBox.SelectedItem.ToString());
                 distLoads.Add((++loadCounter).ToString(), load);
             }
@@ -498,44 +502,38 @@ namespace ZalviVio
         }
 
         /// <summary>
-        /// Changing the back colour of the whole control inside a draw handler recolours every row
-        /// at once. Unchecking "select all" on any unselected row keeps the checkbox in step with a
-        /// partial selection.
+        /// Each row is painted in its own colours, without changing the control's. Unchecking
+        /// "select all" on any unselected row keeps the checkbox in step with a partial selection.
         /// </summary>
         private void nodalListBox_DrawItem(object sender, DrawListViewItemEventArgs e)
         {
 
             if (e.Item.Selected)
             {
-                nodalListBox.BackColor = Color.Blue;
-                nodalListBox.ForeColor = Color.White;
+                e.Graphics.FillRectangle(Brushes.Blue, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.Item.Text, e.Item.Font, e.Bounds, Color.White, TextFormatFlags.Left);
             }
             else
             {
                 selectAll.Checked = false;
-                nodalListBox.BackColor = Color.White;
-                nodalListBox.ForeColor = Color.Black;
+                e.Graphics.FillRectangle(Brushes.White, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.Item.Text, e.Item.Font, e.Bounds, Color.Black, TextFormatFlags.Left);
             }
-
-            e.DrawBackground();
-            e.DrawText();
         }
 
         private void nodalListBox_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
         {
             if (e.Item.Selected)
             {
-                nodalListBox.BackColor = Color.Blue;
-                nodalListBox.ForeColor = Color.White;
+                e.Graphics.FillRectangle(Brushes.Blue, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.SubItem.Text, e.SubItem.Font, e.Bounds, Color.White, TextFormatFlags.Left);
             }
             else
             {
                 selectAll.Checked = false;
-                nodalListBox.BackColor = Color.White;
-                nodalListBox.ForeColor = Color.Black;
+                e.Graphics.FillRectangle(Brushes.White, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.SubItem.Text, e.SubItem.Font, e.Bounds, Color.Black, TextFormatFlags.Left);
             }
-            e.DrawBackground();
-            e.DrawText();
         }
 
         private void NodalItemSelectionChanged(object sender, EventArgs e)
@@ -551,9 +549,8 @@ namespace ZalviVio
         {
             var checkBox = sender as CheckBox;
 
-            // Checking or unchecking selects or clears every row. Because the draw handlers
-            // uncheck the box whenever a row is unselected, this also fires with Checked false and
-            // clears the selection.
+            // Checking selects every row. The draw handlers uncheck the box whenever a row is
+            // unselected, so unchecking clears the rows only while every row is still selected.
             if (checkBox.Checked == true)
             {
                 foreach (ListViewItem item in nodalListBox.Items)
@@ -562,7 +559,7 @@ namespace ZalviVio
                 }
             }
 
-            if (checkBox.Checked == false)
+            if (checkBox.Checked == false && nodalListBox.SelectedItems.Count == nodalListBox.Items.Count)
             {
                 foreach (ListViewItem item in nodalListBox.Items)
                 {

@@ -143,21 +143,18 @@ namespace ZalviVio
         {
             if (e.Item.Selected)
             {
-                // These colours are set on the whole list, not the single row, so the last row
-                // drawn decides them.
-                nodalListBox.BackColor = Color.Blue;
-                nodalListBox.ForeColor = Color.White;
+                // Each row is painted in its own colours; the list's colours are left as they are.
+                e.Graphics.FillRectangle(Brushes.Blue, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.Item.Text, e.Item.Font, e.Bounds, Color.White, TextFormatFlags.Left);
 
             }
             else
             {
                 selectAll.Checked = false;
-                nodalListBox.BackColor = Color.White;
-                nodalListBox.ForeColor = Color.Black;
+                e.Graphics.FillRectangle(Brushes.White, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.Item.Text, e.Item.Font, e.Bounds, Color.Black, TextFormatFlags.Left);
 
             }
-            e.DrawBackground();
-            e.DrawText();
         }
 
         /// <summary>
@@ -168,19 +165,17 @@ namespace ZalviVio
         {
             if (e.Item.Selected)
             {
-                nodalListBox.BackColor = Color.Blue;
-                nodalListBox.ForeColor = Color.White;
+                e.Graphics.FillRectangle(Brushes.Blue, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.SubItem.Text, e.SubItem.Font, e.Bounds, Color.White, TextFormatFlags.Left);
 
             }
             else
             {
                 selectAll.Checked = false;
-                nodalListBox.BackColor = Color.White;
-                nodalListBox.ForeColor = Color.Black;
+                e.Graphics.FillRectangle(Brushes.White, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.SubItem.Text, e.SubItem.Font, e.Bounds, Color.Black, TextFormatFlags.Left);
 
             }
-            e.DrawBackground();
-            e.DrawText();
         }
 
         /// <summary>
@@ -199,8 +194,8 @@ namespace ZalviVio
         }
 
         /// <summary>
-        /// Selects or clears every row to match the box; both branches are exclusive, so exactly
-        /// one runs.
+        /// Checking selects every row; unchecking clears them only while every row is selected, so
+        /// the uncheck made by drawing an unselected row keeps the selection.
         /// </summary>
         private void CheckBoxCheckedChanged(object sender, EventArgs e)
         {
@@ -213,7 +208,7 @@ namespace ZalviVio
                 }
             }
 
-            if (!check.Checked)
+            if (!check.Checked && nodalListBox.SelectedItems.Count == nodalListBox.Items.Count)
             {
                 foreach (ListViewItem lvi in nodalListBox.Items)
                 {

@@ -230,7 +230,7 @@ namespace ZalviVio
 
             axisBox = new ComboBox();
             // DropDown style lets the user type free text, so SelectedItem can be null when Apply
-            // is pressed and the Apply handler would then throw.
+            // is pressed; the Apply handler then keeps the stored pressures.
             axisBox.DropDownStyle = ComboBoxStyle.DropDown;
             axisBox.Location = new System.Drawing.Point(loadGroupLabel.Location.X, 60);
             axisBox.Left = 320;
@@ -281,6 +281,10 @@ namespace ZalviVio
 
         private void applyButtonClicked(Object sender, EventArgs e)
         {            
+            // Empty or non-numeric text, or an axis typed instead of picked, leaves the dialog open
+            // and the stored pressures as they are.
+            if (!Double.TryParse(fxBox.Text, out double xMag) || !Double.TryParse(fyBox.Text, out double yMag) || !Double.TryParse(fzBox.Text, out double zMag) || axisBox.SelectedItem == null)
+                return;
             // Each apply replaces all earlier pressures, so the component carries exactly one
             // definition.
             PlatePressures = new Dictionary<string, CalvaDorPressureDefinition>();
@@ -288,11 +292,9 @@ namespace ZalviVio
             // is always "1".
             var index = this.Params.Count();
             var d1 = new CalvaDorPressureDefinition();
-            // Double.Parse throws on empty or non-numeric text, leaving the dialog open and the
-            // stored pressures emptied.
-            d1.XMag = Double.Parse(fxBox.Text);
-            d1.YMag = Double.Parse(fyBox.Text);
-            d1.ZMag = Double.Parse(fzBox.Text);
+            d1.XMag = xMag;
+            d1.YMag = yMag;
+            d1.ZMag = zMag;
             d1.LoadGroup = loadGroupBox.Text;
             // Lower-cased to match what the dialog prefill above expects when title casing it
             // back.

@@ -266,8 +266,8 @@ namespace ZalviVio
             divideAll.CheckedChanged += new EventHandler(DivideAllCheckedChanged);
 
             // Restores the previous load into the dialog. Forces and the load group come from the
-            // first stored load. A row is reselected when its X text equals a stored load's Node
-            // value.
+            // first stored load. A row is reselected when its X, Y and Z texts are a stored load's
+            // position.
             if (pointLoads != null && pointLoads.Count > 0)
             {
                 var valuesArr = pointLoads.Values.ToList().ToArray();
@@ -282,7 +282,7 @@ namespace ZalviVio
 
                 foreach (ListViewItem item in nodalListBox.Items)
                 {
-                    if (checkForEquality(item.SubItems[0].Text, valuesArr))
+                    if (checkForEquality(item.SubItems[0].Text + ";" + item.SubItems[1].Text + ";" + item.SubItems[2].Text, valuesArr))
                     {
                         item.Selected = true;
                         item.ListView.FullRowSelect = true;
@@ -338,8 +338,8 @@ namespace ZalviVio
         }
 
         /// <summary>
-        /// Returns true as soon as any stored load's Node text equals the given text, and false
-        /// when none does or the text is null.
+        /// Returns true as soon as any stored load's "X;Y;Z" position text equals the given text,
+        /// and false when none does or the text is null.
         /// </summary>
         private bool checkForEquality(string text, CalvaDorPointLoadDefinition[] allItems)
         {
@@ -347,7 +347,7 @@ namespace ZalviVio
 
             for (int i = 0; i < allItems.Length; i++)
             {
-                if (text != null && text.Equals(allItems[i].Node.ToString()))
+                if (text != null && text.Equals(allItems[i].XPos + ";" + allItems[i].YPos + ";" + allItems[i].ZPos))
                 {
                     retFlag = true;
                     return retFlag;
@@ -363,6 +363,9 @@ namespace ZalviVio
         /// </summary>
         private void ApplyButtonClicked(object sender, EventArgs e)
         {
+            // Empty or non-numeric force text leaves the dialog open and the loads as they are.
+            if (!double.TryParse(fxBox.Text, out double fx) || !double.TryParse(fyBox.Text, out double fy) || !double.TryParse(fzBox.Text, out double fz))
+                return;
             pointLoads = new Dictionary<string, CalvaDorPointLoadDefinition>();
             int divide = 1;
 
@@ -381,11 +384,9 @@ namespace ZalviVio
                 CalvaDorPointLoadDefinition calvaDorPoint =
                     new CalvaDorPointLoadDefinition();
 
-                // The double.Parse calls throw on text that is not numeric, and the current
-                // culture decides the decimal separator.
-                calvaDorPoint.XMag = double.Parse(fxBox.Text) / divide;
-                calvaDorPoint.YMag = double.Parse(fyBox.Text) / divide;
-                calvaDorPoint.ZMag = double.Parse(fzBox.Text) / divide;
+                calvaDorPoint.XMag = fx / divide;
+                calvaDorPoint.YMag = fy / divide;
+                calvaDorPoint.ZMag = fz / divide;
                 calvaDorPoint.Type = "N";
                 calvaDorPoint.LoadGroup = loadGroupBox.Text;
                 // Positions are parsed back from the list cell text, which was written with the
@@ -414,43 +415,38 @@ namespace ZalviVio
 
 
         /// <summary>
-        /// Drawing a row that is not selected clears the select-all box, so deselecting any node
-        /// unchecks it while the list repaints.
+        /// Each row is painted in its own colours, without changing the list's. Drawing a row that
+        /// is not selected clears the select-all box, so deselecting any node unchecks it while the
+        /// list repaints.
         /// </summary>
         private void nodalListBox_DrawItem(Object sender, DrawListViewItemEventArgs e)
         {
             if (e.Item.Selected)
             {
-                nodalListBox.BackColor = System.Drawing.Color.Blue;
-                nodalListBox.ForeColor = System.Drawing.Color.White;
+                e.Graphics.FillRectangle(System.Drawing.Brushes.Blue, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.Item.Text, e.Item.Font, e.Bounds, System.Drawing.Color.White, TextFormatFlags.Left);
             }
             else
             {
                 selectAll.Checked = false;
-                nodalListBox.BackColor = System.Drawing.Color.White;
-                nodalListBox.ForeColor = System.Drawing.Color.Black;
+                e.Graphics.FillRectangle(System.Drawing.Brushes.White, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.Item.Text, e.Item.Font, e.Bounds, System.Drawing.Color.Black, TextFormatFlags.Left);
             }
-
-            e.DrawBackground();
-            e.DrawText();
         }
 
         private void nodalListBox_DrawSubItem(Object sender, DrawListViewSubItemEventArgs e)
         {
             if (e.Item.Selected)
             {
-                nodalListBox.BackColor = System.Drawing.Color.Blue;
-                nodalListBox.ForeColor = System.Drawing.Color.White;
+                e.Graphics.FillRectangle(System.Drawing.Brushes.Blue, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.SubItem.Text, e.SubItem.Font, e.Bounds, System.Drawing.Color.White, TextFormatFlags.Left);
             }
             else
             {
                 selectAll.Checked = false;
-                nodalListBox.BackColor = System.Drawing.Color.White;
-                nodalListBox.ForeColor = System.Drawing.Color.Black;
+                e.Graphics.FillRectangle(System.Drawing.Brushes.White, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.SubItem.Text, e.SubItem.Font, e.Bounds, System.Drawing.Color.Black, TextFormatFlags.Left);
             }
-
-            e.DrawBackground();
-            e.DrawText();
         }
 
         private void NodalItemSelectionChanged(object sender, EventArgs e)
@@ -464,7 +460,8 @@ namespace ZalviVio
         }
 
         /// <summary>
-        /// Checking the box selects every row, and unchecking it clears the whole selection.
+        /// Checking the box selects every row. Unchecking it clears the selection only while every
+        /// row is selected, so the uncheck made by drawing an unselected row keeps the selection.
         /// </summary>
         private void SelectAllCheckedChanged(object sender, EventArgs e)
         {
@@ -478,7 +475,7 @@ namespace ZalviVio
                 }
             }
 
-            if (!chkBox.Checked)
+            if (!chkBox.Checked && nodalListBox.SelectedItems.Count == nodalListBox.Items.Count)
             {
                 foreach (ListViewItem item in nodalListBox.Items)
                 {

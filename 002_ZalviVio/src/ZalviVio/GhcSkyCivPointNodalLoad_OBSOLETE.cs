@@ -215,11 +215,9 @@ namespace ZalviVio
             divideAll.CheckedChanged += new EventHandler(DivideAllCheckedChanged);
             // Restores the dialog from the last applied or deserialized loads; all loads share the
             // same magnitudes and group, so the first entry supplies the text boxes.
-            if (pointLoads != null)
+            if (pointLoads != null && pointLoads.Count > 0)
             {
                 CalvaDorPointLoadDefinition[] items = pointLoads.Values.ToList().ToArray();
-                // Throws if the stored dictionary is empty, which happens when Apply was clicked
-                // with nothing selected.
                 CalvaDorPointLoadDefinition item = items[0];
                 loadGroupBox.Text = item.LoadGroup;
                 fxBox.Text = item.XMag.ToString();
@@ -313,6 +311,9 @@ namespace ZalviVio
         /// </summary>
         private void ApplyButtonClicked(object sender, EventArgs e)
         {
+            // Empty or non-numeric force text leaves the dialog open and the loads as they are.
+            if (!double.TryParse(fxBox.Text, out double fx) || !double.TryParse(fyBox.Text, out double fy) || !double.TryParse(fzBox.Text, out double fz))
+                return;
             pointLoads = new Dictionary<string, CalvaDorPointLoadDefinition>();
             var applyLoadsCount = 1;
             // With divide checked, each selected node gets an equal share, for example Fx 90
@@ -329,10 +330,9 @@ namespace ZalviVio
             foreach (ListViewItem item in nodalListBox.SelectedItems)
             {
                 CalvaDorPointLoadDefinition pointLoad = new CalvaDorPointLoadDefinition();
-                // double.Parse uses the current culture and throws on empty or non-numeric text.
-                pointLoad.XMag = (double.Parse(fxBox.Text) / applyLoadsCount);
-                pointLoad.YMag = (double.Parse(fyBox.Text) / applyLoadsCount);
-                pointLoad.ZMag = (double.Parse(fzBox.Text) / applyLoadsCount);
+                pointLoad.XMag = (fx / applyLoadsCount);
+                pointLoad.YMag = (fy / applyLoadsCount);
+                pointLoad.ZMag = (fz / applyLoadsCount);
                 pointLoad.Type = "n";
                 pointLoad.LoadGroup = loadGroupBox.Text;
                 // Position is parsed back from the displayed coordinate text, so it depends on
@@ -358,15 +358,15 @@ namespace ZalviVio
         }
 
         /// <summary>
-        /// Owner drawing switches the whole list's colours per item; any unselected item being
-        /// drawn also unchecks the select-all box.
+        /// Owner drawing paints each item in its own colours, without changing the list's; any
+        /// unselected item being drawn also unchecks the select-all box.
         /// </summary>
         private void nodalListBox_DrawItem(object sender, DrawListViewItemEventArgs e)
         {
             if (e.Item.Selected == true)
             {
-                nodalListBox.BackColor = Color.Blue;
-                nodalListBox.ForeColor = Color.White;
+                e.Graphics.FillRectangle(Brushes.Blue, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.Item.Text, e.Item.Font, e.Bounds, Color.White, TextFormatFlags.Left);
 
             }
             else
@@ -374,29 +374,24 @@ namespace ZalviVio
                 // Redrawing any unselected row clears select-all, so the box stays checked only
                 // while every drawn row is selected.
                 selectAll.Checked = false;
-                nodalListBox.BackColor = Color.White;
-                nodalListBox.ForeColor = Color.Black;
+                e.Graphics.FillRectangle(Brushes.White, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.Item.Text, e.Item.Font, e.Bounds, Color.Black, TextFormatFlags.Left);
             }
-            e.DrawBackground();
-            e.DrawText();
         }
         private void nodalListBox_DrawSubItem(object sender, DrawListViewSubItemEventArgs e)
         {
             if (e.Item.Selected == true)
             {
-                nodalListBox.BackColor = Color.Blue;
-                nodalListBox.ForeColor = Color.White;
+                e.Graphics.FillRectangle(Brushes.Blue, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.SubItem.Text, e.SubItem.Font, e.Bounds, Color.White, TextFormatFlags.Left);
 
             }
             else
             {
                 selectAll.Checked = false;
-                nodalListBox.BackColor = Color.White;
-                nodalListBox.ForeColor = Color.Black;
+                e.Graphics.FillRectangle(Brushes.White, e.Bounds);
+                TextRenderer.DrawText(e.Graphics, e.SubItem.Text, e.SubItem.Font, e.Bounds, Color.Black, TextFormatFlags.Left);
             }
-
-            e.DrawBackground();
-            e.DrawText();
         }
 
         private void NodalItemSelectionChanged(object sender, EventArgs e)
@@ -410,8 +405,8 @@ namespace ZalviVio
         }
 
         /// <summary>
-        /// Checking selects every row and unchecking deselects every row, which also clears any
-        /// manual selection.
+        /// Checking selects every row; unchecking deselects them only while every row is selected,
+        /// so the uncheck made by drawing an unselected row keeps the user's selection.
         /// </summary>
         private void SelectAllCheckedChanged(object sender, EventArgs e)
         {
@@ -423,7 +418,7 @@ namespace ZalviVio
                     item.Selected = true;
                 }
             }
-            if (!val.Checked)
+            if (!val.Checked && nodalListBox.SelectedItems.Count == nodalListBox.Items.Count)
             {
                 foreach (ListViewItem item in nodalListBox.Items)
                 {

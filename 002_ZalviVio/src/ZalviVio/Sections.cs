@@ -338,11 +338,11 @@ namespace ZalviVio
             string jsonContent = null;
             StreamReader file = null;
             jsonContent = Util.SectionUtil.GetSectionFamilyJson(family);
-            // Only a message box is shown; execution continues, and JObject.Parse(null) then
-            // throws.
+            // A missing family file shows a message and leaves the lists below as they are.
             if (jsonContent is null)
             {
                 MessageBox.Show($"{family}.json is not found. ");
+                return;
             }
             codeBox.Items.Clear();
             shapeBox.Items.Clear();
@@ -382,6 +382,7 @@ namespace ZalviVio
             if (jsonContent is null)
             {
                 MessageBox.Show($"{family}.json is not found. ");
+                return;
             }
             shapeBox.Items.Clear();
             sizeBox.Items.Clear();
@@ -417,12 +418,17 @@ namespace ZalviVio
             int selectedIndex = shapeBox.SelectedIndex;
             string selectedText = (string)shapeBox.SelectedItem;
             string codeName = (string)codeBox.SelectedItem;
+            // Clearing the shape list fires this with nothing selected; the callers clear the
+            // sizes themselves then.
+            if (selectedText == null || codeName == null)
+                return;
 
             string jsonContent = null;
             jsonContent = Util.SectionUtil.GetSectionFamilyJson(family);
             if (jsonContent is null)
             {
                 MessageBox.Show($"{family}.json is not found. ");
+                return;
             }
             sizeBox.Text = "";
             sizeBox.Items.Clear();
@@ -438,13 +444,13 @@ namespace ZalviVio
             //json properties value will be output upon matching
             foreach (var p in properties)
             {
-                // Only paths with bracket notation qualify; a match is a plain substring test, so
-                // a shape or code whose name sits inside a longer one can also match.
+                // Only paths with bracket notation qualify; the code is a substring test, and the
+                // path must end with the chosen shape's own bracketed name.
                 if (p.Key.IndexOf("['") != -1)
                 {
                     if (p.Key.IndexOf(codeName) != -1)
                     {
-                        if (p.Key.IndexOf(selectedText) != -1)
+                        if (p.Key.EndsWith("['" + selectedText + "']"))
                         {
                             int startIndex = p.Key.IndexOf("['") + 2;
                             int endIndex = p.Key.IndexOf("']");
@@ -514,6 +520,8 @@ namespace ZalviVio
             if (jsonContent is null)
             {
                 MessageBox.Show($"materials_metric.json is not found. ");
+                materialBox.EndUpdate();
+                return;
             }
 
             JArray jObject = JArray.Parse(jsonContent);
