@@ -99,9 +99,9 @@ namespace Plugin.Tests
         }
 
         [Fact]
-        public void Point2BeamPassesOverANullPoint()
+        public void Point2BeamPassesOverANullPointAndAPointBeforeACurve()
         {
-            var model = Frame(points: "[[0,0,0],[0,0,3],null,[2.5,0,3],[2.5,0,0]]");
+            var model = Frame(points: "[[0,0,0],[0,0,3],null,[2.5,0,3],{'linecurve':[[2.5,0,3],[2.5,0,0]]}]");
             Assert.Equal(new[] { new[] { 0, 1 }, new[] { 2, 3 } }, Ends(model));
         }
 

@@ -380,8 +380,8 @@ namespace ZalviVio.Util
                                         }
                                         else if (dataList[j] != null && dataList[j].TypeName == "Point")
                                         {
-                                            // For point, make sure that the next one is available as well
-                                            if (j + 1 > dataList.Count - 1 || dataList[j + 1] == null)
+                                            // For point, make sure that the next one is available and a point as well
+                                            if (j + 1 > dataList.Count - 1 || dataList[j + 1] == null || dataList[j + 1].TypeName != "Point")
                                                 continue;
 
                                             GH_Point point1 = (GH_Point)dataList[j];
