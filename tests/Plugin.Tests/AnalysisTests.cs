@@ -17,16 +17,22 @@ namespace Plugin.Tests
 {
     public class AnalysisTests
     {
-        /// <summary>Starts the analysis service stand-in on a free port; the result points the runner at it.</summary>
-        internal static Dictionary<string, string> StartService()
+        /// <summary>
+        /// The analysis service stand-in, started once on a free port for all tests (two listeners
+        /// started at once could be handed the same port); the result points the runner at it.
+        /// </summary>
+        static readonly Lazy<int> Port = new Lazy<int>(() =>
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             AnalysisService.Program.Start(port);
-            return new Dictionary<string, string> { ["CALVADOR_API_URL"] = $"http://127.0.0.1:{port}/v3" };
-        }
+            return port;
+        });
+
+        internal static Dictionary<string, string> StartService() =>
+            new Dictionary<string, string> { ["CALVADOR_API_URL"] = $"http://127.0.0.1:{Port.Value}/v3" };
 
         internal static string Temp() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
 
