@@ -294,20 +294,17 @@ namespace ZalviVio.Util
                             {
                                 foreach (var f in brep.Faces)
                                 {
-                                    // Only the number of adjacent edges is used. The loop index i
-                                    // is passed on as a vertex index into the whole brep, not one
-                                    // local to this face.
+                                    // The face's own vertices are the ends of its adjacent edges.
                                     var edgeIndex = f.AdjacentEdges();
 
                                     for (var i = 0; i < edgeIndex.Length; i++)
                                     {
-                                        // With a null existingNodes list, GetNodeFromFace builds a
+                                        // With a null existingNodes list, GetNodeFromPoint builds a
                                         // fresh unnumbered node and does no tolerance matching.
                                         // Near-equal vertices are therefore merged only by exact
                                         // equality in Distinct.
-                                        var n = GetNodeFromFace(null, brep, i);
-
-                                        allNodes.Add(n);
+                                        allNodes.Add(GetNodeFromPoint(null, brep.Edges[edgeIndex[i]].PointAtStart));
+                                        allNodes.Add(GetNodeFromPoint(null, brep.Edges[edgeIndex[i]].PointAtEnd));
                                     }
                                 }
                             }
