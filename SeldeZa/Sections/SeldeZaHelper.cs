@@ -24,7 +24,7 @@ namespace SeldeZa.Sections
         internal const string SquareHollowSections = "Square hollow sections";
         //end
 
-        //Austalian parsing 
+        //Australian parsing 
         internal const string Australian = "Australian";
         internal const string CircularHollowSections250 = "CHS (Grade 250)";
         internal const string CircularHollowSections350 = "CHS (Grade 350)";
@@ -32,17 +32,15 @@ namespace SeldeZa.Sections
         internal const string EqualAngles = "Equal angles";
         internal const string PFC = "Parallel flange channels";
         internal const string TFC = "Taper flange channels";
-        internal const string RectangularHollwSections350 = "RHS (Grade 350)";
-        internal const string RectangularHollwSections450 = "RHS (Grade 450)";
-        internal const string RectHollwSections350 = "Rect hollow sections(350)";
-        internal const string SquareHollwSections350 = "SHS (Grade 350)";
-        internal const string SquareHollwSections450 = "SHS (Grade 450)";
+        internal const string RectangularHollowSections350 = "RHS (Grade 350)";
+        internal const string RectangularHollowSections450 = "RHS (Grade 450)";
+        internal const string RectHollowSections350 = "Rect hollow sections(350)";
+        internal const string SquareHollowSections350 = "SHS (Grade 350)";
+        internal const string SquareHollowSections450 = "SHS (Grade 450)";
         internal const string UniversalColumns = "Universal columns";
         internal const string WeldedBeams = "Welded beams";
         internal const string WeldedColumns = "Welded columns";
-        internal const string RectangularHollwSections = "Rectangular hollow sections";
         internal const string Channels = "Channels";
-        internal const string SquareHollwSections = "Square hollow sections";
         internal const string UniversalBeamPiles = "Universal bearing piles";
         internal const string UniversalBeamTees = "Universal beam tees";
         internal const string UniversalColumnTees = "Universal column tees";
@@ -99,7 +97,7 @@ namespace SeldeZa.Sections
                     }
                 case Canadian:
                     {
-                        var helper = new CanadianSecttionHelper();
+                        var helper = new CanadianSectionHelper();
 
                         values = helper.GetDimensionsArray(shape, name);
                         break;

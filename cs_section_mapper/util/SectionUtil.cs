@@ -81,7 +81,6 @@ namespace cs_section_mapper.util
             DimensionInfo dims = new DimensionInfo();
 
             Dictionary<string, double> dimsDict = new Dictionary<string, double>();
-            string execPath = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase);
 
               string shape = GetShape(familyName);
              

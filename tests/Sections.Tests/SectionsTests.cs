@@ -94,7 +94,7 @@ namespace Sections.Tests
             {
                 Assert.Equal("114.3x6.3", SolidWorks(Profile("BSI", "Circular Hollow Section", "100x5")));
                 Assert.Equal("114.3x6.3", SolidWorks(Profile("BSI", "Circular Hollow Section", "114.5x6")));
-                Assert.Equal(new[] { 203, 152, 9.5 }, new CanadianSecttionHelper().GetDimensionsArray("Rectangular hollow sections", "HSS203x152x9.5"));
+                Assert.Equal(new[] { 203, 152, 9.5 }, new CanadianSectionHelper().GetDimensionsArray("Rectangular hollow sections", "HSS203x152x9.5"));
                 Assert.Equal(new[] { 48.3, 3.2 }, new AustralianSectionHelper().GetDimensionsArray("CHS (Grade 350)", "48.3x3.2"));
                 Assert.Equal(new[] { 2, 2, 0.25 }, new CustomSectionHelper().GetDimensionsArray("Equal angles", "L2x2x1/4"));
                 Assert.Equal(new[] { 3, 2, 0.375 }, new AmericanSectionHelper().GetDimensionsArray("Equal angles", "L3x2x3/8"));

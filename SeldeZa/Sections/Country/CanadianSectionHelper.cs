@@ -12,7 +12,7 @@ namespace SeldeZa.Sections.Country
     /// Maps Canadian weldment profile folders to section family names, then to shape names used for
     /// lookups.
     /// </summary>
-    public class CanadianSecttionHelper : SectionHelper
+    public class CanadianSectionHelper : SectionHelper
     {
         public const string AMERICAN_STANDARD_CHANNELS = "American standard channels";
         public const string HP_SHAPES = "HP shapes";
@@ -26,10 +26,10 @@ namespace SeldeZa.Sections.Country
         public const string WWT_SECTION = "WWT: Structural Tees";
         public const string WWF_SECTION = "WWF: Welded Wide Flange";
         public const string TUBE_RECTANGULAR = "HSS: Rectangular";
-        public CanadianSecttionHelper()
+        public CanadianSectionHelper()
         {
         }
-        public CanadianSecttionHelper(string weldmentProfilePath) : base(weldmentProfilePath)
+        public CanadianSectionHelper(string weldmentProfilePath) : base(weldmentProfilePath)
         {
         }
         public override string GetProfile(string name, string weldmentProfilePath)

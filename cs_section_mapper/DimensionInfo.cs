@@ -1,18 +1,7 @@
 using System.Collections.Generic;
-using System.Reflection.Emit;
-using System.Runtime.Remoting;
-using Newtonsoft.Json.Linq;
-using Newtonsoft.Json;
-using cs_section_mapper.util;
-using cs_section_mapper.factory;
 
 namespace cs_section_mapper
 {
-    public class Class1
-    {
-      
-    }
-
     /// <summary>
     /// Pairs a shape family name with dimension values keyed by short names such as "h", "BFw" or
     /// "t"; which keys appear depends on the shape.

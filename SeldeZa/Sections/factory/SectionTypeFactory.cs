@@ -23,7 +23,7 @@ namespace SeldeZa.Sections.factory
                 case "USA":
                     return new AmericanSectionHelper(weldmentProfilePath);
                 case "Canada":
-                    return new CanadianSecttionHelper(weldmentProfilePath);
+                    return new CanadianSectionHelper(weldmentProfilePath);
 
                 default: return new CustomSectionHelper(weldmentProfilePath);
             }
