@@ -27,9 +27,9 @@ namespace SeldeZa.Sections
               
                 // The parent folder name is the family name passed to shape detection.
                 string SOLIDWORKS_section_type = data[data.Length - 2]; // type like I Beam...
-                var _client = SectionTypeFactory.GetSectionHelper(solidWorksHelper._region,section);
+                var sectionHelper = SectionTypeFactory.GetSectionHelper(solidWorksHelper.Region,section);
                 string sectionName = secName.Replace(".sldlfp", "").Replace(".SLDLFP", "");
-                cs_section_mapper.DimensionInfo sectionDims = _client.GetSectionWiseDims(sectionName, "", SOLIDWORKS_section_type);
+                cs_section_mapper.DimensionInfo sectionDims = sectionHelper.GetSectionWiseDims(sectionName, "", SOLIDWORKS_section_type);
             }
             Debug.Print(seldezaName);
         }

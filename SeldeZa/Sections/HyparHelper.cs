@@ -39,7 +39,7 @@ namespace SeldeZa.Sections
 
             // Gives a (region, standard, shape group) triple used as three nested keys into the
             // sections JSON.
-            return (MapRegionAndType().Item1, MapRegionAndType().Item2,
+            return (region, type,
                 MapShape(name));
         }
 

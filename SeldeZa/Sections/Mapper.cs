@@ -15,7 +15,7 @@ namespace SeldeZa.Sections
         /// is missing or invalid, type initialisation fails.
         /// </summary>
         private static readonly string _path = Path.Combine(Path.GetDirectoryName(
-            Assembly.GetExecutingAssembly().Location), "sections.json").ToString();
+            Assembly.GetExecutingAssembly().Location), "sections.json");
 
         private static JObject Json { get; }
             = JObject.Parse(File.ReadAllText(_path));
@@ -97,7 +97,7 @@ namespace SeldeZa.Sections
         internal static bool ValueEquals(double value1, double value2, double tol = 1e-6)
         => IsClose(value1 - value2, tol);
         internal static bool IsClose(double value, double tol = 1e-6)
-        => Math.Abs((double)(value - 0.0)) < tol;
+        => Math.Abs(value) < tol;
         public bool HasExistingMapping(string sourceName, out string seldezaName)
             => MappedSections.TryGetValue(sourceName, out seldezaName);
 

@@ -24,7 +24,7 @@ namespace SeldeZa.Sections
         private const string UK = "UK";
         private const string Europe = "Europe";
         private const string Australia = "Australia";
-        public string _region { get; }
+        public string Region { get; }
         private const string W = "W";
         private const string RHS = "RHS";
         private const string SHS = "SHS";
@@ -61,7 +61,7 @@ namespace SeldeZa.Sections
         /// The region is fixed once from the path, so every later lookup for this instance uses the
         /// same region.
         /// </summary>
-        public SolidWorksHelper(string weldmentProfilePath) { this.weldmentProfilePath = weldmentProfilePath; _region = GetRegion(weldmentProfilePath); }
+        public SolidWorksHelper(string weldmentProfilePath) { this.weldmentProfilePath = weldmentProfilePath; Region = GetRegion(weldmentProfilePath); }
 
         /// <summary>
         /// Only the "ISO" region is rejected; an empty region, where no key matched, still counts
@@ -69,7 +69,7 @@ namespace SeldeZa.Sections
         /// </summary>
         public override bool IsValidRegion()
         {
-            if (_region == "ISO")
+            if (Region == "ISO")
                 return false;
             return true;
         }
@@ -83,7 +83,7 @@ namespace SeldeZa.Sections
 
         private (string, string) MapRegionAndType()
         {
-            switch (_region)
+            switch (Region)
             {
                 case Australia:
                     // "C350" is tested before "C250", so a path holding both maps to the 300
@@ -115,7 +115,7 @@ namespace SeldeZa.Sections
 
         private string MapShape(string type, string name)
         {
-            var sectionHelper = SectionTypeFactory.GetSectionHelper(_region, weldmentProfilePath);
+            var sectionHelper = SectionTypeFactory.GetSectionHelper(Region, weldmentProfilePath);
             string shape = null;
             if (sectionHelper == null)
             {
@@ -128,7 +128,7 @@ namespace SeldeZa.Sections
         }
         private string MapShape(string name)
         {
-            var sectionHelper = SectionTypeFactory.GetSectionHelper(_region, weldmentProfilePath);
+            var sectionHelper = SectionTypeFactory.GetSectionHelper(Region, weldmentProfilePath);
             if (sectionHelper == null)
             {
                 return "";
@@ -195,7 +195,7 @@ namespace SeldeZa.Sections
         {
             static double deviation(double candidate, double reference) => Math.Abs(candidate - reference) / reference;
             // The factory never returns null, so the helper is always present here.
-            var sectionHelper = SectionTypeFactory.GetSectionHelper(_region, weldmentProfilePath);
+            var sectionHelper = SectionTypeFactory.GetSectionHelper(Region, weldmentProfilePath);
             string profile = sectionHelper.GetProfile(name, weldmentProfilePath);
             var typename = sectionHelper.GetType();
             var shape = sectionHelper.MapShape(typename, name);
@@ -489,50 +489,50 @@ namespace SeldeZa.Sections
             {
                 // A missing key at any level gives null or throws inside the try. Either way this
                 // falls through to the Australian aliases and then to the region helper.
-                sections = (JToken)Json[path.Item1][path.Item2][path.Item3];
+                sections = Json[path.Item1][path.Item2][path.Item3];
                 if (sections == null)
                 {
                     if (path.Item1 == "Australian")
                     {
                         if (path.Item3.Contains("Circular hollow sections (250)"))
                         {
-                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["CHS (Grade 250)"];
+                            sections = Json[path.Item1]["Steel (300 Grade)"]["CHS (Grade 250)"];
                         }
                         else if (path.Item3.Contains("Circular hollow sections (350)"))
                         {
-                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["CHS (Grade 350)"];
+                            sections = Json[path.Item1]["Steel (300 Grade)"]["CHS (Grade 350)"];
                         }
                         else if (path.Item3.Contains("CHS (Grade 250)"))
                         {
-                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["Circular hollow sections (250)"];
+                            sections = Json[path.Item1]["Steel (300 Grade)"]["Circular hollow sections (250)"];
                         }
                         else if (path.Item3.Contains("CHS (Grade 350)"))
                         {
-                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["Circular hollow sections (350)"];
+                            sections = Json[path.Item1]["Steel (300 Grade)"]["Circular hollow sections (350)"];
                         }
                         else if (path.Item3.Contains("Rect hollow sections (350)"))
                         {
-                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["Rect hollow sections (350)"];
+                            sections = Json[path.Item1]["Steel (300 Grade)"]["Rect hollow sections (350)"];
                         }
                         else if (path.Item3.Contains("Rect hollow sections (450)"))
                         {
-                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["Rect hollow sections (450)"];
+                            sections = Json[path.Item1]["Steel (300 Grade)"]["Rect hollow sections (450)"];
                         }
                         else if (path.Item3.Contains("RHS (Grade 350)"))
                         {
-                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["RHS (Grade 350)"];
+                            sections = Json[path.Item1]["Steel (300 Grade)"]["RHS (Grade 350)"];
                         }
                         else if (path.Item3.Contains("RHS (Grade 450)"))
                         {
-                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["RHS (Grade 450)"];
+                            sections = Json[path.Item1]["Steel (300 Grade)"]["RHS (Grade 450)"];
                         }
                         else if (path.Item3.Contains("SHS (Grade 350)"))
                         {
-                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["SHS (Grade 350)"];
+                            sections = Json[path.Item1]["Steel (300 Grade)"]["SHS (Grade 350)"];
                         }
                         else if (path.Item3.Contains("SHS (Grade 450)"))
                         {
-                            sections = (JToken)Json[path.Item1]["Steel (300 Grade)"]["SHS (Grade 450)"];
+                            sections = Json[path.Item1]["Steel (300 Grade)"]["SHS (Grade 450)"];
                         }
 
                     }
@@ -542,7 +542,7 @@ namespace SeldeZa.Sections
                 {
                     if (path.Item1 == "Australian")
                     {
-                        sections = (JToken)Json[path.Item1]["Steel (250 Grade)"][path.Item3];
+                        sections = Json[path.Item1]["Steel (250 Grade)"][path.Item3];
                     }
                 }
             }
@@ -555,7 +555,7 @@ namespace SeldeZa.Sections
             if (sections == null)
 
             {
-                var sectionHelper = SectionTypeFactory.GetSectionHelper(_region, weldmentProfilePath);
+                var sectionHelper = SectionTypeFactory.GetSectionHelper(Region, weldmentProfilePath);
                 sections = sectionHelper.GetSections(path, Json);
             }
             return sections;

@@ -195,28 +195,28 @@ namespace SeldeZa.Sections.Country
         /// [2, 2, 0.25]. Every part adds a trailing "x". Names with no "x" give an empty array.
         /// </summary>
         private static double[] ParseSection(string section) {
-            var str = "";
+            var newName = "";
             if (section.ToLower().Contains("x"))
             {
-                var strs = section.Split('x', 'X');
-                foreach (var s in strs)
+                var splittedSections = section.Split('x', 'X');
+                foreach (var sectionText in splittedSections)
                 {
-                    if (s.Contains("/"))
+                    if (sectionText.Contains("/"))
                     {
-                        var arr = s.Split('/');
-                        Console.WriteLine("first" + arr[0]);
-                        Console.WriteLine(arr[1]);
-                        var value = (double.Parse(arr[0], CultureInfo.InvariantCulture) / double.Parse(arr[1], CultureInfo.InvariantCulture));
-                        var tostring = value.ToString(CultureInfo.InvariantCulture);
-                        str = str + tostring + "x";
+                        var fractions = sectionText.Split('/');
+                        Console.WriteLine("first" + fractions[0]);
+                        Console.WriteLine(fractions[1]);
+                        var decimalValue = (double.Parse(fractions[0], CultureInfo.InvariantCulture) / double.Parse(fractions[1], CultureInfo.InvariantCulture));
+                        var decimalStr = decimalValue.ToString(CultureInfo.InvariantCulture);
+                        newName = newName + decimalStr + "x";
                     }
                     else
                     {
-                        str = str +s + "x";
+                        newName = newName +sectionText + "x";
                     }
                 }
             }
-            double[] dims = Regex.Split(str, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match =>
+            double[] dims = Regex.Split(newName, @"[^0-9.]+").Where(c => c != "." && c.Trim() != "").Select(match =>
             {
                 return double.Parse(match, CultureInfo.InvariantCulture);
             }).ToArray();
@@ -256,7 +256,7 @@ namespace SeldeZa.Sections.Country
                 // Every other shape gives null.
                 if (path.Item3 == CustomSectionHelper.AMERICAN_EQUAL_ANGLES)
                 {
-                    sections = (JToken)Json[path.Item1][path.Item2]["Equal angles"];
+                    sections = Json[path.Item1][path.Item2]["Equal angles"];
                 }
             }
             catch (Exception)
