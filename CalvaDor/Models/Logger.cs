@@ -16,7 +16,7 @@ namespace CalvaDor.Models
         /// C:\a\b gives C:\a.
         /// </summary>
         public static string firstParent = Directory.GetParent(Directory.GetCurrentDirectory()) == null
-                ? Directory.GetCurrentDirectory().ToString()
+                ? Directory.GetCurrentDirectory()
                 : Directory.GetParent(Directory.GetCurrentDirectory()).ToString(); // Eg: "C:\", so that we don't have to call GetParent again.
         #endregion
         #region Instance properties
