@@ -134,31 +134,31 @@ namespace ZalviVio.Components.Analysis
         }
         private void LabelExtremeMomentValues(string resultType, dynamic force, Point3d nodePosition0,Point3d nodePosition100, double scalarFactor)
         {
-            double maxVal2 = double.MinValue, minVal2 = double.MaxValue;
+            double maxValue = double.MinValue, minValue = double.MaxValue;
             double maxPos = 0, minPos = 0;
 
             foreach (var val in force.Value)
             {
-                double docPosVal = double.Parse(val.Name, CultureInfo.InvariantCulture);
+                double stationPercent = double.Parse(val.Name, CultureInfo.InvariantCulture);
 
                 // Each value is either an array, where only the first element is used, or a plain
                 // scalar. Keys must parse as invariant doubles, otherwise double.Parse throws.
-                double valnum = (double)(val.Value.Type == JTokenType.Array ? val.Value[0].Value : val.Value.Value);
-                if (valnum > maxVal2)
+                double stationValue = val.Value.Type == JTokenType.Array ? val.Value[0].Value : val.Value.Value;
+                if (stationValue > maxValue)
                 {
-                    maxVal2 = valnum;
-                    maxPos = docPosVal;
+                    maxValue = stationValue;
+                    maxPos = stationPercent;
                 }
-                if (valnum < minVal2)
+                if (stationValue < minValue)
                 {
-                    minVal2 = valnum;
-                    minPos = docPosVal;
+                    minValue = stationValue;
+                    minPos = stationPercent;
                 }
             }
 
             // Values within 1e-6 of zero get no label. On an all-zero or all-negative member,
-            // maxVal2 stays at or below this threshold, so no "+" label is drawn.
-            if (maxVal2 > 1e-6)
+            // maxValue stays at or below this threshold, so no "+" label is drawn.
+            if (maxValue > 1e-6)
             {
                 var maxPoint = nodePosition0 + (nodePosition100 - nodePosition0) * (maxPos / 100);
                 // The label is offset only for the two bending moment result types, Y for moment_y
@@ -166,27 +166,27 @@ namespace ZalviVio.Components.Analysis
                 // line.
                 if (resultType == "member_bending_moment_y")
                 {
-                    maxPoint.Y += maxVal2 * scalarFactor;
+                    maxPoint.Y += maxValue * scalarFactor;
                 }
                 else if (resultType == "member_bending_moment_z")
                 {
-                    maxPoint.Z += maxVal2 * scalarFactor;
+                    maxPoint.Z += maxValue * scalarFactor;
                 }
-                AddTextAtPoint(maxPoint, $"+{maxVal2:F2} ", System.Drawing.Color.Blue, scalarFactor, resultType);
+                AddTextAtPoint(maxPoint, $"+{maxValue:F2} ", System.Drawing.Color.Blue, scalarFactor, resultType);
             }
-            if (minVal2 < -1e-6)
+            if (minValue < -1e-6)
             {
                 var minPoint = nodePosition0 + (nodePosition100 - nodePosition0) * (minPos / 100);
                 if (resultType == "member_bending_moment_y")
                 {
-                    minPoint.Y += minVal2 * scalarFactor; // Apply scaling on the Y-axis
+                    minPoint.Y += minValue * scalarFactor; // Apply scaling on the Y-axis
                 }
                 else if (resultType == "member_bending_moment_z")
                 {
-                    minPoint.Z += minVal2 * scalarFactor; // Apply scaling on the Z-axis
+                    minPoint.Z += minValue * scalarFactor; // Apply scaling on the Z-axis
                 }
 
-                AddTextAtPoint(minPoint, $"{minVal2:F2} ", System.Drawing.Color.Blue, scalarFactor, resultType);
+                AddTextAtPoint(minPoint, $"{minValue:F2} ", System.Drawing.Color.Blue, scalarFactor, resultType);
             }
         }
         private ObjectAttributes LayerAttributes(string resultType)
@@ -208,15 +208,12 @@ namespace ZalviVio.Components.Analysis
             if (layer == null)
             {
                 // Create a new layer and assign the result color
-                var newLayer = new Layer { Name = layerName, Color = resultColor };
-                layer = newLayer;
+                layer = new Layer { Name = layerName, Color = resultColor };
                 layer = doc.Layers[doc.Layers.Add(layer)];
             }
 
             // Create object attributes and assign the layer
-            var attributes = new ObjectAttributes { LayerIndex = layer.Index };
-
-            return attributes;
+            return new ObjectAttributes { LayerIndex = layer.Index };
         }
 
         /// Draws an arrow for visualization purposes.
@@ -228,11 +225,6 @@ namespace ZalviVio.Components.Analysis
 
             // Draw the main line of the arrow, scaled by the Scale Factor input
             var line = new Line(start, start + direction * scaleFactor);
-            var attributes = new ObjectAttributes
-            {
-                ColorSource = ObjectColorSource.ColorFromObject,
-                ObjectColor = color
-            };
 
             RhinoDoc.ActiveDoc.Objects.AddLine(line, LayerAttributes(layerName, color));
 
@@ -309,8 +301,7 @@ namespace ZalviVio.Components.Analysis
                 // Check if the JSON file exists and read its contents
                 if (File.Exists(jsonFilePath))
                 {
-                    string jsonContent = File.ReadAllText(jsonFilePath);
-                    cachedAnalysisJson = jsonContent;
+                    cachedAnalysisJson = File.ReadAllText(jsonFilePath);
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, $"Loaded analysis results from {jsonFilePath}");
                 }
             }

@@ -29,7 +29,7 @@ namespace ZalviVio.Components.Analysis
             {
                 // Retrieve inputs
                 string analysisJSON = string.Empty;
-                string nodeId = string.Empty;
+                string loadCombination = string.Empty;
                 string resultType = string.Empty;
                 double scalarFactor = 1.0; // Default to 1.0
                 if (!DA.GetData(0, ref analysisJSON))
@@ -44,7 +44,7 @@ namespace ZalviVio.Components.Analysis
                         return;
                     }
                 }
-                if (!DA.GetData(1, ref nodeId) || !DA.GetData(2, ref resultType))
+                if (!DA.GetData(1, ref loadCombination) || !DA.GetData(2, ref resultType))
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Please provide valid inputs.");
                     return;
@@ -65,7 +65,7 @@ namespace ZalviVio.Components.Analysis
 
 
                 // Pull mod file for frame and support geometry 
-                string doc = Path.GetDirectoryName(OnPingDocument().FilePath) ?? Path.GetTempPath();
+                string folder = Path.GetDirectoryName(OnPingDocument().FilePath) ?? Path.GetTempPath();
                 string modName = Path.GetFileNameWithoutExtension(OnPingDocument().DisplayName);
                 // The display name carries a trailing "*" while the document has unsaved changes,
                 // so it is removed before building the file name; otherwise the saved model file
@@ -74,20 +74,19 @@ namespace ZalviVio.Components.Analysis
                 {
                     modName = modName.Replace("*", "");
                 }
-                string folder = doc;
                 // The model file must sit in the same folder as the document (the temp folder while
                 // it is unsaved) and be named after it with "_mod_input.json" appended, e.g.
                 // "Frame.gh" reads "Frame_mod_input.json". A missing file throws, and the catch below
                 // reports it as an error.
-                var mod = File.ReadAllText(folder + Path.DirectorySeparatorChar + modName + "_mod_input.json");
-                var modj = JsonConvert.DeserializeObject<dynamic>(mod);
+                var modelJson = File.ReadAllText(folder + Path.DirectorySeparatorChar + modName + "_mod_input.json");
+                var model = JsonConvert.DeserializeObject<dynamic>(modelJson);
 
-                NodeParser np = new NodeParser(modj);
-                MemberParser mp = new MemberParser(modj);
+                NodeParser np = new NodeParser(model);
+                MemberParser mp = new MemberParser(model);
 
                 // The longest member length, taken over the parsed nodes, is passed to
                 // ApplyMinimumOffset for reaction and displacement values.
-                double max = mp.GetMaxMemberLength(np.Nodes);
+                double maxMemberLength = mp.GetMaxMemberLength(np.Nodes);
 
                 // Deserialize the analysis results JSON
                 dynamic analysisResults = JsonConvert.DeserializeObject(analysisJSON);
@@ -118,10 +117,10 @@ namespace ZalviVio.Components.Analysis
                                 dynamic runObject = (JObject)run.Value;
 
                                 // Each top-level property of the results is one load case or
-                                // combination, and only the one whose "name" equals the NodeId
+                                // combination, and only the one whose "name" equals the LoadCombination
                                 // input is drawn. If none match, nothing is drawn and both outputs
                                 // are empty lists.
-                                if (runObject["name"].ToString() == nodeId)
+                                if (runObject["name"].ToString() == loadCombination)
                                 {
                                     // Extract reactions fx, fy, fz, mx, my, mz for this node
                                     string reactionKey = "";
@@ -155,7 +154,7 @@ namespace ZalviVio.Components.Analysis
                                         // The offset value is used both for the arrow vector and
                                         // for the label text, so the label shows the adjusted
                                         // value rather than the raw reaction.
-                                        reactionValue = ApplyMinimumOffset(reactionValue, max);
+                                        reactionValue = ApplyMinimumOffset(reactionValue, maxMemberLength);
 
                                         Vector3d reactionVector = new Vector3d(0, 0, 0);
                                         if (resultType == "reactions_fx")
@@ -241,7 +240,7 @@ namespace ZalviVio.Components.Analysis
                             {
                                 dynamic runObject = (JObject)run.Value;
 
-                                if (runObject["name"].ToString() == nodeId)
+                                if (runObject["name"].ToString() == loadCombination)
                                 {
 
                                     // Display Modified Positions
@@ -265,8 +264,8 @@ namespace ZalviVio.Components.Analysis
                                         double displacement0 = member.Value["0.0"].Value;
                                         double displacement100 = member.Value["100.0"].Value;
 
-                                        displacement0 = ApplyMinimumOffset(displacement0, max);
-                                        displacement100 = ApplyMinimumOffset(displacement100, max);
+                                        displacement0 = ApplyMinimumOffset(displacement0, maxMemberLength);
+                                        displacement100 = ApplyMinimumOffset(displacement100, maxMemberLength);
 
                                         double memberLength = nodePosition0.DistanceTo(nodePosition100);
                                         // Scales so that the larger end displacement moves the
@@ -281,7 +280,7 @@ namespace ZalviVio.Components.Analysis
 
                                         // The last segment of the result type gives the axis, e.g.
                                         // "member_displacements_z" yields "z".
-                                        string component = resultType.Split('_').Last().ToString().ToLower();
+                                        string component = resultType.Split('_').Last().ToLower();
                                         ApplyDisplacement(
                                             ref displacedPosition0,
                                             ref displacedPosition100,
@@ -326,16 +325,16 @@ namespace ZalviVio.Components.Analysis
                             {
                                 dynamic runObject = (JObject)run.Value;
 
-                                if (runObject["name"].ToString() == nodeId)
+                                if (runObject["name"].ToString() == loadCombination)
                                 {
                                     // Extract values for member results
 
                                     // Check for member forces results
-                                    string force_result_type = resultType.Replace("member_", "");
+                                    string forceResultKey = resultType.Replace("member_", "");
 
                                     // Force results are keyed without the "member_" prefix, e.g.
                                     // "member_shear_force_y" reads "shear_force_y".
-                                    foreach (var force in runObject["member_forces"][force_result_type])
+                                    foreach (var force in runObject["member_forces"][forceResultKey])
                                     {
                                         // Display based on result type
                                         int forceMemberNumber = Convert.ToInt32(force.Name);
@@ -399,9 +398,9 @@ namespace ZalviVio.Components.Analysis
                                                 // The property name is the station along the member
                                                 // as a percentage from 0 to 100, parsed with the
                                                 // invariant culture.
-                                                double xValueInMeters = double.Parse(position.Name, CultureInfo.InvariantCulture); // Position on member as a percentage from 0 to 100
+                                                double stationPercent = double.Parse(position.Name, CultureInfo.InvariantCulture); // Position on member as a percentage from 0 to 100
 
-                                                Point3d newPosition = nodePosition0 + (nodePosition100 - nodePosition0) * (xValueInMeters / 100);
+                                                Point3d newPosition = nodePosition0 + (nodePosition100 - nodePosition0) * (stationPercent / 100);
                                                 // A station value may be a single number or an
                                                 // array, and for an array only its first element is
                                                 // used.
@@ -476,9 +475,9 @@ namespace ZalviVio.Components.Analysis
                                             // Add displaced points
                                             foreach (var position in force.Value)
                                             {
-                                                double xValueInMeters = double.Parse(position.Name, CultureInfo.InvariantCulture); // Position on member as a percentage from 0 to 100
+                                                double stationPercent = double.Parse(position.Name, CultureInfo.InvariantCulture); // Position on member as a percentage from 0 to 100
 
-                                                Point3d newPosition = nodePosition0 + (nodePosition100 - nodePosition0) * (xValueInMeters / 100);
+                                                Point3d newPosition = nodePosition0 + (nodePosition100 - nodePosition0) * (stationPercent / 100);
                                                 double moment = position.Value.Type == JTokenType.Array ? position.Value[0].Value : position.Value.Value;
                                                 // Bending diagrams are offset by the ScalarFactor
                                                 // input in model units per unit of moment, not by
