@@ -11,6 +11,7 @@ using Rhino.Geometry;
 using CalvaDor.Models;
 using CalvaDor;
 using ZalviVio.CalvaDor;
+using ZalviVio.Constants;
 using ZalviVio.Models;
 using System;
 using System.Collections.Generic;
@@ -93,7 +94,7 @@ namespace ZalviVio.Components
                 // document. With three distinct nodes it stands at 4, and that is the first id
                 // handed to a new member endpoint below.
                 int startPointIndex = 1;
-                nodes = NodeUtil.GetAllNodes(this.OnPingDocument(), (string)null);
+                nodes = NodeUtil.GetAllNodes(this.OnPingDocument(), null);
                 foreach (Node node in nodes)
                 {
                     // Duplicate nodes keep the id of their first occurrence. The map relies on
@@ -109,30 +110,18 @@ namespace ZalviVio.Components
                 }
                 List<Section> allSections = SectionUtil.GetAllSections(this.OnPingDocument(), this.InstanceGuid);
                 Dictionary<int, Section> sections = new Dictionary<int, Section>();
-                int index1 = 1;
+                int sectionIndex = 1;
                 foreach (Section section in allSections)
                 {
                     // Sections are numbered from 1 in the order the utility returns them, so their
                     // keys depend on that order.
-                    sections.Add(index1, section);
-                    ++index1;
+                    sections.Add(sectionIndex, section);
+                    ++sectionIndex;
                 }
-                SkyCivModelObject ski = (SkyCivModelObject)null;
-                PlatePressure platePressure = (PlatePressure)null;
-                Dictionary<string, PlatePressure> platePressDict = (Dictionary<string, PlatePressure>)null;
-                Dictionary<string, SelfWeight> selfWeightDict = new Dictionary<string, SelfWeight>();
-                List<Material> materialsList = (List<Material>)null;
                 int count1 = 1;
                 GH_Structure<IGH_Goo> support_tree = new GH_Structure<IGH_Goo>();
                 List<Support> supports_rhino = new List<Support>();
                 Dictionary<int, Support> supports = new Dictionary<int, Support>();
-                Dictionary<string, Plate> objects = new Dictionary<string, Plate>();
-                Dictionary<string, PL> pointLoadMap = new Dictionary<string, PL>();
-                Dictionary<string, DL> distLoadMap = new Dictionary<string, DL>();
-                List<Node> tempList = (List<Node>)null;
-                int index2 = 1;
-                List<int> elements = new List<int>();
-                Dictionary<string, int> elementIndex = new Dictionary<string, int>();
                 DA.GetDataTree<IGH_Goo>(0, out members_tree);
                 DA.GetDataTree<IGH_Goo>(1, out plate_tree);
                 DA.GetDataTree<IGH_Goo>(2, out support_tree);
@@ -146,8 +135,8 @@ namespace ZalviVio.Components
                 skyPointLoads.AddRange(point_load_tree.AllData(true).Select(goo => (CalvaDorPointLoadDefinition)((GH_ObjectWrapper)goo).Value));
 
 
-                ski = new SkyCivModelObject();
-                ski.Sections = (IDictionary<int, Section>)sections;
+                SkyCivModelObject model = new SkyCivModelObject();
+                model.Sections = sections;
 
                 if (members_tree != null && !members_tree.IsEmpty)
                 {
@@ -156,10 +145,10 @@ namespace ZalviVio.Components
                         List<IGH_Goo> branch = members_tree.Branches[i];
                         for (int j = 0; j < branch.Count; ++j)
                         {
-                            IGH_Goo igHgoo = branch[j];
+                            IGH_Goo goo = branch[j];
                             // Each item must be a GH_ObjectWrapper holding a Member. Any other goo
                             // throws on the cast.
-                            Member member = (Member)((GH_ObjectWrapper)igHgoo).Value;
+                            Member member = (Member)((GH_ObjectWrapper)goo).Value;
                             members_rhino.Add(member);
                         }
                     }
@@ -172,34 +161,34 @@ namespace ZalviVio.Components
                     // A member endpoint that matches a known node reuses that node's id. An unseen
                     // endpoint gets the next startPointIndex and is appended to both the map and
                     // the list, so later members and plates at the same point share one id.
-                    if (!nodeIndexMap.TryGetValue(((Member)member).CoordA, out nodeId1))
+                    if (!nodeIndexMap.TryGetValue(member.CoordA, out nodeId1))
                     {
-                        if (!nodeIndexMap.ContainsKey(((Member)member).CoordA))
+                        if (!nodeIndexMap.ContainsKey(member.CoordA))
                         {
-                            nodeIndexMap.Add(((Member)member).CoordA, startPointIndex);
-                            ((Member)member).CoordA.Index = startPointIndex;
-                            nodes.Add(((Member)member).CoordA);
-                            ((Member)member).NodeA = startPointIndex;
+                            nodeIndexMap.Add(member.CoordA, startPointIndex);
+                            member.CoordA.Index = startPointIndex;
+                            nodes.Add(member.CoordA);
+                            member.NodeA = startPointIndex;
                             ++startPointIndex;
                         }
                     }
                     else
-                        ((Member)member).NodeA = nodeId1;
+                        member.NodeA = nodeId1;
                     // The B end follows the same rule as the A end. It runs after the A end, so a
                     // member whose two ends coincide gets a single id.
-                    if (!nodeIndexMap.TryGetValue(((Member)member).CoordB, out nodeId2))
+                    if (!nodeIndexMap.TryGetValue(member.CoordB, out nodeId2))
                     {
-                        if (!nodeIndexMap.ContainsKey(((Member)member).CoordB))
+                        if (!nodeIndexMap.ContainsKey(member.CoordB))
                         {
-                            nodeIndexMap.Add(((Member)member).CoordB, startPointIndex);
-                            ((Member)member).NodeB = startPointIndex;
-                            ((Member)member).CoordB.Index = startPointIndex;
-                            nodes.Add(((Member)member).CoordB);
+                            nodeIndexMap.Add(member.CoordB, startPointIndex);
+                            member.NodeB = startPointIndex;
+                            member.CoordB.Index = startPointIndex;
+                            nodes.Add(member.CoordB);
                             ++startPointIndex;
                         }
                     }
                     else
-                        ((Member)member).NodeB = nodeId2;
+                        member.NodeB = nodeId2;
                     // Members are keyed by their own Index. When two members share an Index, the
                     // first is kept and the rest are left out of the model.
                     if (!members.ContainsKey(member.Index))
@@ -208,8 +197,8 @@ namespace ZalviVio.Components
                         members.Add(member.Index, member);
                     }
                 }
-                ski.Members = (IDictionary<int, Member>)members;
-                int index3 = 1;
+                model.Members = members;
+                int supportIndex = 1;
                 if (support_tree != null && !support_tree.IsEmpty)
                 {
                     for (int i = 0; i < support_tree.Branches.Count; ++i)
@@ -217,8 +206,8 @@ namespace ZalviVio.Components
                         List<IGH_Goo> branch = support_tree.Branches[i];
                         for (int j = 0; j < branch.Count; ++j)
                         {
-                            IGH_Goo igHgoo = branch[j];
-                            Support support = (Support)((GH_ObjectWrapper)igHgoo).Value;
+                            IGH_Goo goo = branch[j];
+                            Support support = (Support)((GH_ObjectWrapper)goo).Value;
                             supports_rhino.Add(support);
                         }
                     }
@@ -227,10 +216,10 @@ namespace ZalviVio.Components
                 {
                     // Supports are numbered from 1 in input order, flattening the branches in
                     // sequence, whatever index they carried before.
-                    supports.Add(index3, support);
-                    ++index3;
+                    supports.Add(supportIndex, support);
+                    ++supportIndex;
                 }
-                ski.Supports = (IDictionary<int, Support>)supports;
+                model.Supports = supports;
                 if (plate_tree != null && !plate_tree.IsEmpty)
                 {
                     for (int i = 0; i < plate_tree.Branches.Count; ++i)
@@ -238,8 +227,8 @@ namespace ZalviVio.Components
                         List<IGH_Goo> branch = plate_tree.Branches[i];
                         for (int j = 0; j < branch.Count; ++j)
                         {
-                            IGH_Goo igHgoo = branch[j];
-                            Plate plate = (Plate)((GH_ObjectWrapper)igHgoo).Value;
+                            IGH_Goo goo = branch[j];
+                            Plate plate = (Plate)((GH_ObjectWrapper)goo).Value;
                             plates_rhino.Add(plate);
                         }
                     }
@@ -298,15 +287,14 @@ namespace ZalviVio.Components
                     plates.Add(count1, plate);
                     ++count1;
                 }
-                ski.Plates = (IDictionary<int, Plate>)plates;
-                int count2 = 1;
+                model.Plates = plates;
+                int pointLoadIndex = 1;
                 int nid = 0;
                 foreach (CalvaDorPointLoadDefinition loadDefinition in skyPointLoads)
                 {
-                    PL pl = new PL();
-                    pl.Index = loadDefinition.Index;
-                    pl.type = loadDefinition.Type;
-                    PL pointLoad = pl;
+                    PL pointLoad = new PL();
+                    pointLoad.Index = loadDefinition.Index;
+                    pointLoad.type = loadDefinition.Type;
                     // For the "Node" and "NodeCoord" subtypes the position is looked up by
                     // coordinate. TryGetValue sets nid to 0 when no node matches, so an unmatched
                     // point load is written with node 0.
@@ -328,10 +316,10 @@ namespace ZalviVio.Components
                     pointLoad.load_group = loadDefinition.LoadGroup;
                     // Point loads are numbered from 1 in iteration order. The definition's own
                     // Index is kept only inside the stored load.
-                    pointLoads.Add(count2, pointLoad);
-                    ++count2;
+                    pointLoads.Add(pointLoadIndex, pointLoad);
+                    ++pointLoadIndex;
                 }
-                ski.PointLoads = (IDictionary<int, PL>)pointLoads;
+                model.PointLoads = pointLoads;
                 if (moment_tree != null && !moment_tree.IsEmpty)
                 {
                     for (int i = 0; i < moment_tree.Branches.Count; ++i)
@@ -339,13 +327,13 @@ namespace ZalviVio.Components
                         List<IGH_Goo> branch = moment_tree.Branches[i];
                         for (int j = 0; j < branch.Count; ++j)
                         {
-                            IGH_Goo igHgoo = branch[j];
-                            CalvaDorMomentDefinition momentDefinition = (CalvaDorMomentDefinition)((GH_ObjectWrapper)igHgoo).Value;
+                            IGH_Goo goo = branch[j];
+                            CalvaDorMomentDefinition momentDefinition = (CalvaDorMomentDefinition)((GH_ObjectWrapper)goo).Value;
                             skyMoments.Add(momentDefinition);
                         }
                     }
                 }
-                int count3 = 1;
+                int momentIndex = 1;
                 int nodeId = 0;
                 foreach (CalvaDorMomentDefinition momentDefinition in skyMoments)
                 {
@@ -367,10 +355,10 @@ namespace ZalviVio.Components
                     moment.YMag = momentDefinition.YMag;
                     moment.ZMag = momentDefinition.ZMag;
                     moment.LoadGroup = momentDefinition.LoadGroup;
-                    moments.Add(count3, moment);
-                    ++count3;
+                    moments.Add(momentIndex, moment);
+                    ++momentIndex;
                 }
-                ski.Moments = (IDictionary<int, Moment>)moments;
+                model.Moments = moments;
                 if (dist_load_tree != null && !dist_load_tree.IsEmpty)
                 {
                     for (int i = 0; i < dist_load_tree.Branches.Count; ++i)
@@ -378,22 +366,22 @@ namespace ZalviVio.Components
                         List<IGH_Goo> branch = dist_load_tree.Branches[i];
                         for (int j = 0; j < branch.Count; ++j)
                         {
-                            IGH_Goo igHgoo = branch[j];
-                            DL dl = (DL)((GH_ObjectWrapper)igHgoo).Value;
+                            IGH_Goo goo = branch[j];
+                            DL dl = (DL)((GH_ObjectWrapper)goo).Value;
                             distLoads_rhino.Add(dl);
                         }
                     }
                 }
-                int count4 = 1;
+                int distLoadIndex = 1;
                 foreach (DL dl in distLoads_rhino)
                 {
                     // Distributed loads and area loads are numbered from 1 in flattened input
                     // order.
-                    distLoads.Add(count4, dl);
-                    ++count4;
+                    distLoads.Add(distLoadIndex, dl);
+                    ++distLoadIndex;
                 }
-                ski.DistributedLoads = (IDictionary<int, DL>)distLoads;
-                int count5 = 1;
+                model.DistributedLoads = distLoads;
+                int areaLoadIndex = 1;
                 if (area_load_tree != null && !area_load_tree.IsEmpty)
                 {
                     for (int i = 0; i < area_load_tree.Branches.Count; ++i)
@@ -401,19 +389,19 @@ namespace ZalviVio.Components
                         List<IGH_Goo> branch = area_load_tree.Branches[i];
                         for (int j = 0; j < branch.Count; ++j)
                         {
-                            IGH_Goo igHgoo = branch[j];
-                            AreaLoad areaLoad = (AreaLoad)((GH_ObjectWrapper)igHgoo).Value;
+                            IGH_Goo goo = branch[j];
+                            AreaLoad areaLoad = (AreaLoad)((GH_ObjectWrapper)goo).Value;
                             areaLoads_rhino.Add(areaLoad);
                         }
                     }
                 }
                 foreach (AreaLoad areaLoad in areaLoads_rhino)
                 {
-                    areaLoads.Add(count5, areaLoad);
-                    ++count5;
+                    areaLoads.Add(areaLoadIndex, areaLoad);
+                    ++areaLoadIndex;
                 }
-                ski.AreaLoads = (IDictionary<int, dynamic>)areaLoads;
-                int count6 = 1;
+                model.AreaLoads = areaLoads;
+                int platePressureIndex = 1;
                 if (platePress_tree != null && !platePress_tree.IsEmpty)
                 {
                     for (int i = 0; i < platePress_tree.Branches.Count; ++i)
@@ -421,48 +409,48 @@ namespace ZalviVio.Components
                         List<IGH_Goo> branch = platePress_tree.Branches[i];
                         for (int j = 0; j < branch.Count; ++j)
                         {
-                            IGH_Goo igHgoo = branch[j];
-                            PlatePressure platePressure1 = (PlatePressure)((GH_ObjectWrapper)igHgoo).Value;
+                            IGH_Goo goo = branch[j];
+                            PlatePressure platePressure = (PlatePressure)((GH_ObjectWrapper)goo).Value;
                             // Plate pressures get their number while the tree is read, from 1
                             // across all branches.
-                            platePress.Add(count6, platePressure1);
-                            ++count6;
+                            platePress.Add(platePressureIndex, platePressure);
+                            ++platePressureIndex;
                         }
                     }
                 }
-                ski.PlatePressures = (IDictionary<int, PlatePressure>)platePress;
-                int count7 = 1;
+                model.PlatePressures = platePress;
+                int selfWeightIndex = 1;
                 foreach (SelfWeight selfWeight in selfweight_rhino)
                 {
-                    selfweight.Add(count7, selfWeight);
-                    ++count7;
+                    selfweight.Add(selfWeightIndex, selfWeight);
+                    ++selfWeightIndex;
                 }
-                ski.SelfWeight = (IDictionary<int, SelfWeight>)selfweight;
+                model.SelfWeight = selfweight;
                 List<Material> allMaterials = MaterialUtil.GetAllMaterials(this.OnPingDocument());
                 Dictionary<int, Material> materials = new Dictionary<int, Material>();
-                int num1 = 1;
+                int materialIndex = 1;
                 foreach (Material material in allMaterials)
                 {
                     // Materials are numbered from 1 in the order the document utility returns
                     // them.
-                    materials.Add(num1, material);
-                    ++num1;
+                    materials.Add(materialIndex, material);
+                    ++materialIndex;
                 }
-                ski.Materials = (IDictionary<int, Material>)materials;
-                ski.LoadCombinations = LCUtil.GetAllLoadCombinations(this.OnPingDocument());
-                Dictionary<int, Node> dictionary1 = new Dictionary<int, Node>();
+                model.Materials = materials;
+                model.LoadCombinations = LCUtil.GetAllLoadCombinations(this.OnPingDocument());
+                Dictionary<int, Node> nodesByIndex = new Dictionary<int, Node>();
                 // Nodes are keyed by their Index. When several nodes share an Index, only the
                 // first in list order is written to the model.
                 foreach (var item in nodes.Select((value, i) => new { i, value }))
                 {
                     var node = item.value;
                     var index = node.Index;
-                    if (!dictionary1.ContainsKey(index))
+                    if (!nodesByIndex.ContainsKey(index))
                     {
-                        dictionary1.Add(index, node);
+                        nodesByIndex.Add(index, node);
                     }
                 }
-                ski.Nodes = (IDictionary<int, Node>)dictionary1;
+                model.Nodes = nodesByIndex;
                 Settings setting = new Settings();
                 // The vertical axis applied in the settings form is used; without applied settings
                 // it follows the active view's construction plane. A plane normal
@@ -473,20 +461,19 @@ namespace ZalviVio.Components
                 String checkAxis = Math.Abs(zAxis.Z) > Math.Abs(zAxis.Y) ? "Z" : "Y";
                 setting.VerticalAxis = ((SettingsFormData)DataStorage.Retrieve("settingsFormData"))?.VerticalAxis ?? checkAxis;
                 setting.Units = new APIUnits(new SettingsUtil().GetUnitSystemObject(this.OnPingDocument()).Name);
-                ski.Settings = setting;
+                model.Settings = setting;
 
                 // The model goes out as one indented JSON string on the Model output.
-                string skyCivModelData = Newtonsoft.Json.JsonConvert.SerializeObject((object)ski, Newtonsoft.Json.Formatting.Indented);
+                string skyCivModelData = Newtonsoft.Json.JsonConvert.SerializeObject(model, Newtonsoft.Json.Formatting.Indented);
 
 
-                CalvaDorClient calvaDor = new CalvaDorClient();
-                DA.SetData("Model", (object)skyCivModelData);
+                DA.SetData("Model", skyCivModelData);
             }
             catch (Exception ex)
             {
                 // The rethrow keeps only the message and the stack trace as text. The original
                 // exception type is lost, so callers cannot catch on it.
-                throw new Exception(string.Format("Exception: {0} Trace: {1}", (object)ex.Message, (object)ex.StackTrace));
+                throw new Exception(string.Format("Exception: {0} Trace: {1}", ex.Message, ex.StackTrace));
             }
         }
 
@@ -525,18 +512,18 @@ namespace ZalviVio.Components
 
         public bool checkPointForEquality(List<Point3d> list, NodeCoordinates coordinates)
         {
-            bool flag = false;
+            bool found = false;
             foreach (Point3d point3d in list)
             {
                 // Points match when every axis differs by strictly less than 0.12. A difference of
                 // exactly 0.12 on any axis is not a match. The first match ends the search.
-                if ((double)Math.Abs(coordinates.x - point3d.X) < 0.12 && (double)Math.Abs(coordinates.y - point3d.Y) < 0.12 && (double)Math.Abs(coordinates.z - point3d.Z) < 0.12)
+                if (Math.Abs(coordinates.x - point3d.X) < MathConstants.Tol && Math.Abs(coordinates.y - point3d.Y) < MathConstants.Tol && Math.Abs(coordinates.z - point3d.Z) < MathConstants.Tol)
                 {
-                    flag = true;
-                    return flag;
+                    found = true;
+                    return found;
                 }
             }
-            return flag;
+            return found;
         }
 
         /// <summary>
@@ -550,7 +537,7 @@ namespace ZalviVio.Components
             {
                 var node = item.value;
                 var key = item.i;
-                if ((double)Math.Abs(node.X - point.X) < 0.12 && (double)Math.Abs(node.Y - point.Y) < 0.12 && (double)Math.Abs(node.Z - point.Z) < 0.12)
+                if (Math.Abs(node.X - point.X) < MathConstants.Tol && Math.Abs(node.Y - point.Y) < MathConstants.Tol && Math.Abs(node.Z - point.Z) < MathConstants.Tol)
                 {
                     str = key.ToString();
                     break;
@@ -563,8 +550,7 @@ namespace ZalviVio.Components
 
         public List<Material> GetMaterials()
         {
-            string materialFile = null;
-            materialFile = MaterialUtil.GetMaterialJson();
+            string materialFile = MaterialUtil.GetMaterialJson();
             // A null material file shows a message box and yields an empty list. The method does
             // not throw in that case.
             if (materialFile == null)
