@@ -7,7 +7,6 @@ using CalvaDor.Models;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using TransitionFileContent = System.Collections.Generic.List<string>;
 using Grasshopper.Kernel.Special;
 
 namespace ZalviVio.Components;
@@ -31,15 +30,14 @@ public abstract class BaseComponent : GH_Component
     protected GH_ValueList CustomValueLists(string NickName, string Name, int InputIndex, string[] ItemArr, Boolean attachValList = false, Boolean NickNameIgnore = false)
     {
         GH_ValueList valueList = new GH_ValueList();
-        var param = (GH_Component)this;
         // Set true whenever the list must be rewritten: always when NickNameIgnore is set,
         // otherwise only when the first source's NickName differs from NickName.
         bool FoundNickNameDifference = false;
         if (NickNameIgnore == false)
         {
-            if (param.Params.Input[InputIndex].Sources.Count > 0)
+            if (Params.Input[InputIndex].Sources.Count > 0)
             {
-                FoundNickNameDifference = param.Params.Input[InputIndex].Sources[0].NickName != NickName;
+                FoundNickNameDifference = Params.Input[InputIndex].Sources[0].NickName != NickName;
             }
         }
         else
@@ -51,44 +49,44 @@ public abstract class BaseComponent : GH_Component
         {
             // A new value list is created and wired in only when the input has no source yet; an
             // existing source is never replaced.
-            if (param.Params.Input[InputIndex].Sources.Count == 0)
+            if (Params.Input[InputIndex].Sources.Count == 0)
             {
                 float Multiplier = 11.0f;
-                GH_ValueList value_List_Lists = new GH_ValueList();
-                value_List_Lists.CreateAttributes();
+                GH_ValueList newValueList = new GH_ValueList();
+                newValueList.CreateAttributes();
                 // Places the new list 200 units left of the component, stepping 40 units down per
                 // input index and lifted by Multiplier; for example, index 2 at pivot Y 100 gives
                 // y = 100 + 80 - 11 = 169.
-                float x = (float)param.Attributes.Pivot.X - 200;
-                float y = (float)param.Attributes.Pivot.Y + (InputIndex * 40) - Multiplier;
+                float x = Attributes.Pivot.X - 200;
+                float y = Attributes.Pivot.Y + (InputIndex * 40) - Multiplier;
                 System.Drawing.PointF pt = new System.Drawing.PointF(x, y);
 
-                value_List_Lists.Attributes.Pivot = pt;
+                newValueList.Attributes.Pivot = pt;
 
-                value_List_Lists.ListItems.Clear();
+                newValueList.ListItems.Clear();
                 foreach (var item in ItemArr)
                 {
                     // Each item's expression is the item wrapped in double quotes, so a selected
                     // item such as Steel yields the text "Steel".
-                    value_List_Lists.ListItems.Add(new GH_ValueListItem(item, string.Format(@"""{0}""", item)));
+                    newValueList.ListItems.Add(new GH_ValueListItem(item, string.Format(@"""{0}""", item)));
                 }
 
 
-                param.OnPingDocument().AddObject(value_List_Lists, false);
+                OnPingDocument().AddObject(newValueList, false);
 
-                param.Params.Input[InputIndex].AddSource(value_List_Lists);
+                Params.Input[InputIndex].AddSource(newValueList);
                 // Collects data right away so this input reads from the new list without waiting
                 // for another connection change.
-                param.Params.Input[InputIndex].CollectData();
+                Params.Input[InputIndex].CollectData();
             }
         }
 
         // The type check limits the rewrite to a source that is exactly a GH_ValueList; any other
         // source falls through to the else branches.
-        if ((param.Params.Input[InputIndex].Sources.Count > 0) && (FoundNickNameDifference == true)
-             && valueList.GetType() == param.Params.Input[InputIndex].Sources[0].GetType())
+        if ((Params.Input[InputIndex].Sources.Count > 0) && (FoundNickNameDifference == true)
+             && valueList.GetType() == Params.Input[InputIndex].Sources[0].GetType())
         {
-            valueList = param.Params.Input[InputIndex].Sources[0] as GH_ValueList;
+            valueList = Params.Input[InputIndex].Sources[0] as GH_ValueList;
             // The old items are cleared first, so the list holds exactly ItemArr afterwards and
             // entries that are no longer valid disappear.
             valueList.ListItems.Clear();
@@ -101,11 +99,11 @@ public abstract class BaseComponent : GH_Component
             }
             return valueList;
         }
-        else if (param.Params.Input[InputIndex].Sources.Count > 0
-                        && param.Params.Input[InputIndex].Sources[0].NickName == NickName
-                        && valueList.GetType() == param.Params.Input[InputIndex].Sources[0].GetType())
+        else if (Params.Input[InputIndex].Sources.Count > 0
+                        && Params.Input[InputIndex].Sources[0].NickName == NickName
+                        && valueList.GetType() == Params.Input[InputIndex].Sources[0].GetType())
         {
-            valueList = param.Params.Input[InputIndex].Sources[0] as GH_ValueList;
+            valueList = Params.Input[InputIndex].Sources[0] as GH_ValueList;
             return valueList;
         }
         else
@@ -123,14 +121,13 @@ public abstract class BaseComponent : GH_Component
     protected GH_ValueList CustomValueLists(string NickName, string Name, int InputIndex, Dictionary<int, string> ItemDict)
     {
         
-        var param = (GH_Component)this;
         GH_ValueList valueList = new GH_ValueList();
 
-        if ((param.Params.Input[InputIndex].Sources.Count > 0)
-            && (param.Params.Input[InputIndex].Sources[0].NickName != NickName)
-            && valueList.GetType() == param.Params.Input[InputIndex].Sources[0].GetType())
+        if ((Params.Input[InputIndex].Sources.Count > 0)
+            && (Params.Input[InputIndex].Sources[0].NickName != NickName)
+            && valueList.GetType() == Params.Input[InputIndex].Sources[0].GetType())
         {
-            valueList = param.Params.Input[InputIndex].Sources[0] as GH_ValueList;
+            valueList = Params.Input[InputIndex].Sources[0] as GH_ValueList;
             valueList.ListItems.Clear();
             valueList.ListMode = GH_ValueListMode.DropDown;
             valueList.Name = Name;
@@ -142,11 +139,11 @@ public abstract class BaseComponent : GH_Component
             }
             return valueList;
         }
-        else if (param.Params.Input[InputIndex].Sources.Count > 0
-                && param.Params.Input[InputIndex].Sources[0].NickName == NickName
-                && valueList.GetType() == param.Params.Input[InputIndex].Sources[0].GetType())
+        else if (Params.Input[InputIndex].Sources.Count > 0
+                && Params.Input[InputIndex].Sources[0].NickName == NickName
+                && valueList.GetType() == Params.Input[InputIndex].Sources[0].GetType())
         {
-            valueList = param.Params.Input[InputIndex].Sources[0] as GH_ValueList;
+            valueList = Params.Input[InputIndex].Sources[0] as GH_ValueList;
             return valueList;
         }
         else
