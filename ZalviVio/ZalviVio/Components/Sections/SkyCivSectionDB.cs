@@ -151,11 +151,7 @@ namespace ZalviVio.Components.Sections
             if (country != "" && family != "" && shape != "" && size != "")
             {
                 string Properties = "For properties, please visit http://beamdimensions.com/ and take a look for the selected section.";
-                string s1 = country;
-                string s2 = family;
-                string s3 = shape;
-                string s4 = size;
-                string[] s = new string[] { s1, s2, s3, s4 };
+                string[] s = new string[] { country, family, shape, size };
                 // Material is optional: without one the section carries material id 0.
                 if (!DA.GetData(4, ref material)) material = new Material();
                 if (material != null)
@@ -185,18 +181,17 @@ namespace ZalviVio.Components.Sections
         {
             if (countrySelected != "Please Select")
             {
-                string txt_dir = null;
-                txt_dir = SectionUtil.GetSectionFamilyJson(countrySelected);
-                if (txt_dir == null)
+                string catalogJson = SectionUtil.GetSectionFamilyJson(countrySelected);
+                if (catalogJson == null)
                 {
                     System.Windows.Forms.MessageBox.Show(countrySelected + ".json is not found. ");
                     return;
                 }
-                JObject g1 = JObject.Parse(txt_dir);
+                JObject catalog = JObject.Parse(catalogJson);
                 // Walks first-child three times to reach the object whose property names are the
                 // families. It assumes every level exists and is non-empty; otherwise First()
                 // throws.
-                JToken[] sections = ((IEnumerable<JToken>)(((JProperty)((IEnumerable<JToken>)(((IEnumerable<JToken>)((JToken)g1).Children()).First().Children()).First().Children()).First()).Value.Children())).ToArray<JToken>();
+                JToken[] sections = ((JProperty)catalog.Children().First().Children().First().Children().First()).Value.Children().ToArray();
                 List<string> f = new List<string>();
                 f.Add("Please Select");
                 foreach (JProperty key in sections)
@@ -217,24 +212,22 @@ namespace ZalviVio.Components.Sections
         {
             if (familySelected != "Please Select" && codeSelected != "Please Select")
             {
-                string txt_dir = null;
-                txt_dir = SectionUtil.GetSectionFamilyJson(familySelected);
-                if (txt_dir == null)
+                string catalogJson = SectionUtil.GetSectionFamilyJson(familySelected);
+                if (catalogJson == null)
                 {
                     System.Windows.Forms.MessageBox.Show(familySelected + ".json is not found. ");
                     return;
                 }
 
-                JObject g1 = JObject.Parse(txt_dir);
-                JToken[] family = ((IEnumerable<JToken>)(((JProperty)((IEnumerable<JToken>)(((IEnumerable<JToken>)((JToken)g1).Children()).First().Children()).First().Children()).First()).Value.Children())).ToArray<JToken>();
-                string[] StrArrayShape = new string[family.Length + 1];
+                JObject catalog = JObject.Parse(catalogJson);
+                JToken[] family = ((JProperty)catalog.Children().First().Children().First().Children().First()).Value.Children().ToArray();
                 List<string> f = new List<string>();
                 f.Add("Please Select");
                 foreach (JProperty fam in family)
                 {
                     if (fam.Name.Equals(codeSelected))
                     {
-                        JToken[] fami = ((IEnumerable<JToken>)((JProperty)fam).Value.Children()).ToArray<JToken>();
+                        JToken[] fami = fam.Value.Children().ToArray();
                         foreach (JProperty w in fami)
                         {
                             f.Add(w.Name);
@@ -242,7 +235,7 @@ namespace ZalviVio.Components.Sections
                     }
                 }
 
-                StrArrayShape = f.ToArray();
+                string[] StrArrayShape = f.ToArray();
                 CustomValueLists("Shape", "Shape", 2, StrArrayShape, true, true);
             }
         }
@@ -256,13 +249,13 @@ namespace ZalviVio.Components.Sections
         {
             if (family != "Please Select" && codeSelected != "Please Select" && shapeSelected != "Please Select")
             {
-                var txt_dir = SectionUtil.GetSectionFamilyJson(family);
-                if (txt_dir == null)
+                var catalogJson = SectionUtil.GetSectionFamilyJson(family);
+                if (catalogJson == null)
                 {
                     System.Windows.Forms.MessageBox.Show(family + ".json is not found. ");
                     return;
                 }
-                JObject jsonData = JObject.Parse(txt_dir);
+                JObject jsonData = JObject.Parse(catalogJson);
 
                 // Drops the wrapper properties named data and response, so only paths into the
                 // catalogue body are considered.
@@ -305,16 +298,15 @@ namespace ZalviVio.Components.Sections
         /// </summary>
         private string GetSectionProperties(string familySelected, string codeSelected, string shapeSelected, string profileSelected)
         {
-            string txt_dir = null;
-            txt_dir = SectionUtil.GetSectionPropertiesJson(familySelected, codeSelected, shapeSelected);
-            if (txt_dir == null)
+            string catalogJson = SectionUtil.GetSectionPropertiesJson(familySelected, codeSelected, shapeSelected);
+            if (catalogJson == null)
             {
                 System.Windows.Forms.MessageBox.Show(familySelected + ".json is not found. ");
                 return "";
             }
-            JObject g1 = JObject.Parse(txt_dir);
+            JObject catalog = JObject.Parse(catalogJson);
             string response = "";
-            var profileGet = g1.Properties().FirstOrDefault(p => p.Name.Contains(profileSelected));
+            var profileGet = catalog.Properties().FirstOrDefault(p => p.Name.Contains(profileSelected));
             if (profileGet != null)
             {
                 var dimensions = profileGet.Value["dimensions"];
