@@ -109,7 +109,7 @@ namespace ZalviVio.Components.Analysis
             try
             {
 
-                string DEFAULT_ANALYSIS_TYPE = GlobalConstants.ANALYSIS_TYPE_LINEAR;
+                string selectedAnalysisType = GlobalConstants.ANALYSIS_TYPE_LINEAR;
                 // This attaches the value list to input index 1, AnalysisType, so its labels match
                 // the keys in analysisMapping.
                 CustomValueLists("AnalysisType", "AnalysisType", 1, analysisValArr, false, false);
@@ -131,13 +131,12 @@ namespace ZalviVio.Components.Analysis
 
                 // analysisMapping is keyed by the display labels, such as "Linear Static +
                 // Buckling", and by the plain type strings like "buckling". Any other text leaves
-                // DEFAULT_ANALYSIS_TYPE at the linear default.
+                // selectedAnalysisType at the linear default.
                 if (analysisType != null && analysisMapping.ContainsKey(analysisType))
                 {
-                    DEFAULT_ANALYSIS_TYPE = analysisMapping[analysisType];
+                    selectedAnalysisType = analysisMapping[analysisType];
                 }
 
-                SkyCivWebClient client = new SkyCivWebClient(apiUrl);
 
                 // Settings kept in DataStorage take precedence over the config file. The file is
                 // read only when nothing is stored, with DB_PATH checked before LOCAL_DB_PATH.
@@ -171,7 +170,7 @@ namespace ZalviVio.Components.Analysis
                 // Generate request object
                 APIInputData apiInputData = new APIInputData();
                 apiInputData.JsonModel = jsonModel;
-                apiInputData.AnalysisType = DEFAULT_ANALYSIS_TYPE;
+                apiInputData.AnalysisType = selectedAnalysisType;
                 apiInputData.UserName = settingsFormData.UserName;
                 apiInputData.Source = "grasshopper";
                 apiInputData.Key = settingsFormData.ApiKey;
@@ -180,11 +179,6 @@ namespace ZalviVio.Components.Analysis
                 SkyCivRequestObject generatedRequestBody = GenerateAnalysisRequestObject(apiInputData);
                 CalvaDorResponse calvaDorResponse = null;
 
-                List<Point3d> nodesPts = null;
-                List< Vector3d> vectorList = null;
-
-                var cancellationTokenSourceAnalysis = new CancellationTokenSource();
-                var token = cancellationTokenSourceAnalysis.Token;
 
                 // The 5 is a timeout in minutes, because PostForAnalysis passes it to
                 // TimeSpan.FromMinutes.
@@ -628,8 +622,6 @@ namespace ZalviVio.Components.Analysis
             try
             {
                 // Perform analysis
-                string ANALYSIS = " Please Wait ...............";
-                string ANALYSIS_WAITING = "Performing Analysis ";
                 string status = null;
                 string responseData = null;
                 JObject respJsonObject = null;
@@ -637,7 +629,6 @@ namespace ZalviVio.Components.Analysis
                 status = calvaDorResponse.Status;
                 responseData = calvaDorResponse.ResponseData;
                 respJsonObject = calvaDorResponse.RespJsonObject;
-                string sessionId = calvaDorResponse.LastSessionId;
 
 
                 // Output files are named after the open document and placed beside it, or in the
@@ -657,7 +648,7 @@ namespace ZalviVio.Components.Analysis
                     Directory.CreateDirectory(directory); // Create the directory if it doesn't exist
                 }
 
-                string _filePath = directory + Path.DirectorySeparatorChar + jsonFilename;
+                string filePath = directory + Path.DirectorySeparatorChar + jsonFilename;
 
                 // Files are written only when the overall status is ZERO. Otherwise nothing is
                 // written and analysisFileName is left unchanged.
@@ -673,9 +664,9 @@ namespace ZalviVio.Components.Analysis
                             {
                                 string solveMsg = respJsonObject[GlobalConstants.FUNCTIONS][i][GlobalConstants.MSG].ToObject<string>() + respJsonObject[GlobalConstants.FUNCTIONS][i][GlobalConstants.COMMENTS].ToString();
 
-                                string analysisFilename = _filePath.Replace(".json", "_analysis.json");
-                                File.WriteAllText(analysisFilename, responseData);
-                                analysisFileName = analysisFilename;
+                                string analysisPath = filePath.Replace(".json", "_analysis.json");
+                                File.WriteAllText(analysisPath, responseData);
+                                analysisFileName = analysisPath;
                             }
                             // Save IPJSON in a modelJson variable that can be used in further requests.
                             if (GlobalConstants.FUNCTION_S3D_MODEL_GET.Equals(respJsonObject[GlobalConstants.FUNCTIONS][i][GlobalConstants.FUNCTION].ToString()))
@@ -683,7 +674,7 @@ namespace ZalviVio.Components.Analysis
                                 // This is the model as returned by the server. It is saved as the
                                 // modified input for later requests.
                                 var modelJson = respJsonObject[GlobalConstants.FUNCTIONS][i][GlobalConstants.DATA].ToString();
-                                ModifiedIpJsonFileName = _filePath.Replace(".json", "_mod_input.json");
+                                ModifiedIpJsonFileName = filePath.Replace(".json", "_mod_input.json");
                                 File.WriteAllText(ModifiedIpJsonFileName, modelJson);
 
                             }
@@ -697,9 +688,9 @@ namespace ZalviVio.Components.Analysis
                                 // status is ZERO, independent of the solve status.
                                 if (statusToCheck != null && GlobalConstants.ZERO.Equals(statusToCheck))
                                 {
-                                    var modelJson = respJsonObject[GlobalConstants.FUNCTIONS][i][GlobalConstants.DATA].ToString();
-                                    var outputJson = _filePath.Replace(".json", "_result_output.json");
-                                    File.WriteAllText(outputJson, modelJson);
+                                    var reportJson = respJsonObject[GlobalConstants.FUNCTIONS][i][GlobalConstants.DATA].ToString();
+                                    var outputPath = filePath.Replace(".json", "_result_output.json");
+                                    File.WriteAllText(outputPath, reportJson);
                                 }
 
                             }
