@@ -149,7 +149,6 @@ namespace ZalviVio.Components.AreaLoads
                 else if (param.NickName.ToLower().Equals(PRESSURE_MAG.ToLower()))
                 {
                     double Mag = 0;
-                    string Mags = "0";
 
                     DA.GetData(param.NickName, ref Mag);
                     area_loadObj.Mag = Mag;
@@ -384,7 +383,6 @@ namespace ZalviVio.Components.AreaLoads
         {
             base.AppendAdditionalComponentMenuItems(menu);
 
-            var properties = this.GetType().GetProperties();
             // Each item passes its label to AreaLoadSelection. The label text is the value stored
             // in AreaLoadType.
             Menu_AppendItem(menu, ONE_WAY_AL, AreaLoadSelection, true, false);

@@ -52,12 +52,12 @@ namespace ZalviVio.Components.LC
         protected override void SolveInstance(IGH_DataAccess DA)
         {
 
-            List<string> lctString = new List<string>();
-            DA.GetDataList(1, lctString);
+            List<string> comboJsons = new List<string>();
+            DA.GetDataList(1, comboJsons);
 
             var loadCaseDict = new Dictionary<int, dynamic>();
             var count = loadCaseDict.Count;
-            foreach (var item in lctString)
+            foreach (var item in comboJsons)
             {
                 // Each string is parsed separately. A null result, such as from an empty string or
                 // the JSON literal null, is skipped, and malformed JSON throws.
@@ -67,16 +67,16 @@ namespace ZalviVio.Components.LC
                 {
                     // The cast assumes the entry is a JSON object; a top-level array or scalar
                     // throws here instead of being skipped.
-                    JToken checkIfExist = ((JObject)output)["name"];
+                    JToken nameToken = ((JObject)output)["name"];
 
                     bool keyMatch = false;
                     // An entry without a "name" key never matches anything, so every such entry is
                     // added.
-                    if ((object)checkIfExist != null)
+                    if (nameToken != null)
                     {
-                        string nameA = checkIfExist.ToString();
+                        string name = nameToken.ToString();
 
-                        if (nameA != null)
+                        if (name != null)
                         {
                             foreach (var lcCase in loadCaseDict)
                             {
@@ -84,14 +84,14 @@ namespace ZalviVio.Components.LC
                                 // "Name" value equals this name exactly. The comparison is ordinal
                                 // and case-sensitive, so "LC1" and "lc1" are both kept.
                                 if (lcCase.Value != null && lcCase.Value["name"] != null
-                                                              && lcCase.Value["name"].ToString().Equals(nameA))
+                                                              && lcCase.Value["name"].ToString().Equals(name))
                                 {
                                     keyMatch = true;
                                     break;
                                 }
 
                                 else if (lcCase.Value != null && lcCase.Value["Name"] != null
-                                    && lcCase.Value["Name"].ToString().Equals(nameA))
+                                    && lcCase.Value["Name"].ToString().Equals(name))
                                 {
                                     keyMatch = true;
                                     break;

@@ -37,10 +37,8 @@ namespace ZalviVio.Components.LC
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            List<string> LoadGroups = new List<string>();
             string criteria = "";
             string name = "";
-            List<string> functionList = new List<string>();
 
             if (!DA.GetData(0, ref name)) return;
             if (!DA.GetData(1, ref criteria)) return;

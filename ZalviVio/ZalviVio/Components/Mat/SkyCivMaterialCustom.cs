@@ -66,7 +66,7 @@ namespace ZalviVio.Components.Mat
             string Class = "Steel";
             string Name = "";
             double Density = 0.0;
-            double Young_Modulus = 0.0;
+            double youngModulus = 0.0;
             double Poisson = 0.0;
             double YieldStrength = 0.0;
             double Fu = 0.0; // Ultimate strength
@@ -77,15 +77,15 @@ namespace ZalviVio.Components.Mat
             // above act as fallbacks.
             DA.GetData(0, ref Class);
             DA.GetData(1, ref Name);
-            DA.GetData(2, ref Young_Modulus);
+            DA.GetData(2, ref youngModulus);
             DA.GetData(3, ref Density);
             DA.GetData(4, ref Poisson);
             DA.GetData(5, ref YieldStrength);
             DA.GetData(6, ref Fu);
 
-            Material myMaterial = new Material(1, Name, Young_Modulus, Density, Poisson, YieldStrength, Fu, Class);
+            Material material = new Material(1, Name, youngModulus, Density, Poisson, YieldStrength, Fu, Class);
 
-            DA.SetData(0, myMaterial);
+            DA.SetData(0, material);
             // Numbers it among the document's materials, as SkyCivMaterialDB's lookup does.
             Util.MaterialUtil.GetAllMaterials(OnPingDocument());
         }

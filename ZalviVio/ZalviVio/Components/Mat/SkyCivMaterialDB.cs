@@ -53,13 +53,6 @@ namespace ZalviVio.Components.Mat
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            string Name = "";
-            double Density = 0;
-            double Young_Modulus = 0;
-            double Poisson = 0;
-            double YieldStrength = 0;
-            double Fu = 0;
-            string Class = null;
 
             // When the catalogue cannot be read, both outputs stay unset and the message box
             // appears again on every solve.
@@ -94,9 +87,9 @@ namespace ZalviVio.Components.Mat
 
                 // A material already in the document with the same name replaces the catalogue
                 // copy on output 0. The later SetData overwrites the earlier one.
-                List<Material> rhinomaterials = MaterialUtil.GetAllMaterials(OnPingDocument());
+                List<Material> documentMaterials = MaterialUtil.GetAllMaterials(OnPingDocument());
 
-                Material foundMaterial = rhinomaterials.Find(x => x.Name == material.Name);
+                Material foundMaterial = documentMaterials.Find(x => x.Name == material.Name);
 
                 if (foundMaterial != null)
                 {
@@ -106,8 +99,8 @@ namespace ZalviVio.Components.Mat
 
                 // The properties text is the JSON of whichever material was finally output, so it
                 // reflects the document copy when one exists.
-                string JsonObject = JsonConvert.SerializeObject(material);
-                DA.SetData(1, JsonObject);
+                string propertiesJson = JsonConvert.SerializeObject(material);
+                DA.SetData(1, propertiesJson);
             }
         }
 
@@ -124,7 +117,6 @@ namespace ZalviVio.Components.Mat
 
         public override bool Read(GH_IO.Serialization.GH_IReader reader)
         {
-            int OutputCount = 0;
             // Files written without the key keep an empty selection and produce no output until a
             // material is chosen again.
             if (reader.ItemExists("MatDBId_V2"))

@@ -83,13 +83,12 @@ namespace ZalviVio.Components.Members
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             double rot = 0.0;
-            string memberType = "Continuous";
             string fixityA = "FFFFFF";
             string fixityB = "FFFFFF";
             GH_ObjectWrapper offsetA = new GH_ObjectWrapper();
             GH_ObjectWrapper offsetB = new GH_ObjectWrapper();
             MemberAttrs mAttrs = new MemberAttrs();
-            string mirrorLeft = "No";
+            string mirror = "No";
             string disableNLEffects = "No";
 
             if (!DA.GetData(0, ref rot)) return;
@@ -98,15 +97,15 @@ namespace ZalviVio.Components.Members
             // Offsets are optional; an unread offset stays zero.
             DA.GetData(3, ref offsetA);
             DA.GetData(4, ref offsetB);
-            if (!DA.GetData(5, ref mirrorLeft)) return;
-            string[] Mirror = { "No", "y-axis", "z-axis", "y-axis and z-axis" };
+            if (!DA.GetData(5, ref mirror)) return;
+            string[] mirrorOptions = { "No", "y-axis", "z-axis", "y-axis and z-axis" };
             // Replaces the text inputs with dropdowns of their allowed values; the values used
             // this solve were read before this.
-            CustomValueLists("Mirror", "M", 5, Mirror, false, false);
+            CustomValueLists("Mirror", "M", 5, mirrorOptions, false, false);
 
             if (!DA.GetData(6, ref disableNLEffects)) return;
-            string[] NLEffects = { "No", "Yes" };
-            CustomValueLists("Disable Non-Linear Effects", "DNLE", 6, NLEffects, false, false);
+            string[] nlEffectsOptions = { "No", "Yes" };
+            CustomValueLists("Disable Non-Linear Effects", "DNLE", 6, nlEffectsOptions, false, false);
 
             // Offsets default to zero on all three axes and always stay three elements long, which
             // the member components index.
@@ -185,7 +184,7 @@ namespace ZalviVio.Components.Members
             mAttrs.OffsetA = offsetAList;
             mAttrs.OffsetB = offsetBList;
             // An unlisted mirror label leaves Mirror null, since the lookup has no fallback.
-            mAttrs.Mirror = GetMirrorValue(mirrorLeft);
+            mAttrs.Mirror = GetMirrorValue(mirror);
             // The non-linear flag is stored as the display label ("No"/"Yes"), not run through
             // NLEMap.
             mAttrs.DisableNLEffects = disableNLEffects;

@@ -88,7 +88,6 @@ namespace ZalviVio.Components.Members
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            List<GH_ObjectWrapper> nodes = new List<GH_ObjectWrapper>();
             List<GH_Brep> breps = new List<GH_Brep>();
             List<Line> lines = new List<Line>();
             List<GH_Curve> curves = new List<GH_Curve>();
@@ -104,16 +103,16 @@ namespace ZalviVio.Components.Members
             String memberSpec = "Frame";
             DA.GetData(2, ref memberSpec);
 
-            string[] MemberSpec = { "Frame", "Custom", "Truss", "Mini" };
-            CustomValueLists("Member Spec", "MS", 2, MemberSpec, false, false);
+            string[] memberSpecs = { "Frame", "Custom", "Truss", "Mini" };
+            CustomValueLists("Member Spec", "MS", 2, memberSpecs, false, false);
 
             // This fallback spelling is not a dictionary key; it only matters if the read fails,
             // and the lookup then falls back to "continuous".
             string memberType = "Continuous";
             DA.GetData(3, ref memberType);
 
-            string[] MemberType = { "Normal", "Continous", "Cable", "Rigid Link", "Compression Member", "Tension Member", "Joist Member" };
-            CustomValueLists("MemberType", "MT", 3, MemberType, false, false);
+            string[] memberTypes = { "Normal", "Continous", "Cable", "Rigid Link", "Compression Member", "Tension Member", "Joist Member" };
+            CustomValueLists("MemberType", "MT", 3, memberTypes, false, false);
 
             DA.GetData(4, ref mAttrs);
 
@@ -123,7 +122,6 @@ namespace ZalviVio.Components.Members
                 for (int i = 0; i < pathCount; i++)
                 {
                     List<IGH_Goo> branch = brepLineCurve.Branches[i];
-                    GH_Path path = brepLineCurve.Paths[i];
                     for (int k = 0; k < branch.Count; k++)
                     {
                         IGH_Goo item = branch[k];
@@ -138,8 +136,8 @@ namespace ZalviVio.Components.Members
                             }
                             else if (tp == typeof(GH_Line))
                             {
-                                GH_Line temp_line_gh = (GH_Line)item;
-                                lines.Add(temp_line_gh.Value);
+                                GH_Line lineGoo = (GH_Line)item;
+                                lines.Add(lineGoo.Value);
                             }
                             else if (tp == typeof(GH_Curve))
                             {
@@ -147,12 +145,12 @@ namespace ZalviVio.Components.Members
                             }
                             else if (tp == typeof(GH_Arc))
                             {
-                                GH_Arc temp_arc_gh = (GH_Arc)item;
+                                GH_Arc arcGoo = (GH_Arc)item;
                                 // An arc is split at its midpoint into two straight members; a
                                 // quarter circle becomes two chords of 45 degrees each.
-                                if (temp_arc_gh != null)
+                                if (arcGoo != null)
                                 {
-                                    Arc arc = temp_arc_gh.Value;
+                                    Arc arc = arcGoo.Value;
 
                                     Point3d startPoint = arc.StartPoint;
                                     Point3d midPoint = arc.MidPoint;
@@ -246,8 +244,8 @@ namespace ZalviVio.Components.Members
                 Node endNodeCoordinates = new Node(currentLine.ToX, currentLine.ToY, currentLine.ToZ);
 
                 // A segment matches in either direction, so A-B and B-A count as the same member.
-                int nodeExists = allMembers.FindIndex(em => CompareMemberNodes(em, startNodeCoordinates, endNodeCoordinates));
-                if (nodeExists == -1)
+                int existingIndex = allMembers.FindIndex(em => CompareMemberNodes(em, startNodeCoordinates, endNodeCoordinates));
+                if (existingIndex == -1)
                 {
                     Member m = new Member();
                     m.Index = ++index;
@@ -273,8 +271,8 @@ namespace ZalviVio.Components.Members
                     // Also drops duplicates within this solve, such as an edge shared by two brep
                     // faces. The index was already incremented, so a skipped duplicate leaves a
                     // gap in numbering.
-                    nodeExists = members.FindIndex(em => CompareMemberNodes(em, startNodeCoordinates, endNodeCoordinates));
-                    if (nodeExists == -1)
+                    existingIndex = members.FindIndex(em => CompareMemberNodes(em, startNodeCoordinates, endNodeCoordinates));
+                    if (existingIndex == -1)
                     {
                         members.Add(m);
                     }

@@ -72,14 +72,11 @@ namespace ZalviVio.Components.Members
 
             protected override void SolveInstance(IGH_DataAccess DA)
             {
-                List<GH_ObjectWrapper> nodes = new List<GH_ObjectWrapper>();
-                List<GH_Brep> breps = new List<GH_Brep>();
                 List<Line> lines = new List<Line>();
-                List<GH_Curve> curves = new List<GH_Curve>();
-                GH_Structure<IGH_Goo> ghpts = new GH_Structure<IGH_Goo>();
+                GH_Structure<IGH_Goo> pointsTree = new GH_Structure<IGH_Goo>();
 
-                // A missing or empty tree leaves ghpts with no branches and the output list empty.
-                DA.GetDataTree(0, out ghpts);
+                // A missing or empty tree leaves pointsTree with no branches and the output list empty.
+                DA.GetDataTree(0, out pointsTree);
 
                 // Defaults stand when no attributes are wired; the offset reads further down index
                 // OffsetA and OffsetB at 0 to 2, so those arrays must hold three values.
@@ -92,32 +89,30 @@ namespace ZalviVio.Components.Members
                 // If no spec can be read, the solve stops and no members are output.
                 if (!DA.GetData(2, ref memberSpec)) return;
 
-                string[] MemberSpec = { "Frame", "Custom", "Truss", "Mini" };
+                string[] memberSpecs = { "Frame", "Custom", "Truss", "Mini" };
                 // Turns the spec input into a dropdown of the four allowed values; the value
                 // itself was already read above.
-                CustomValueLists("Member Spec", "MS", 2, MemberSpec, false, false);
+                CustomValueLists("Member Spec", "MS", 2, memberSpecs, false, false);
 
                 DA.GetData(3, ref mAttrs);
 
-                if (ghpts != null)
+                if (pointsTree != null)
                 {
-                    int pathCount = ghpts.Branches.Count;
-                    List<Point3d> searchCoordArr = new List<Point3d>();
+                    int pathCount = pointsTree.Branches.Count;
 
                     for (int i = 0; i < pathCount; i++)
                     {
-                        List<IGH_Goo> branch = ghpts.Branches[i];
-                        GH_Path path = ghpts.Paths[i];
+                        List<IGH_Goo> branch = pointsTree.Branches[i];
                         for (int k = 0; k < branch.Count; k++)
                         {
                             // Only curves whose geometry is a LineCurve become members; other
                             // curve kinds in this input are ignored.
                             if (branch[k].TypeName == "Curve")
                             {
-                                GH_Curve temp_line_ghc = (GH_Curve)branch[k];
-                                if (temp_line_ghc.Value is LineCurve)
+                                GH_Curve curve = (GH_Curve)branch[k];
+                                if (curve.Value is LineCurve)
                                 {
-                                    lines.Add(((LineCurve)temp_line_ghc.Value).Line);
+                                    lines.Add(((LineCurve)curve.Value).Line);
                                 }
                             }
 

@@ -54,15 +54,13 @@ namespace ZalviVio.Components.Moments
             List<double> xAxisMag = new List<double>();
             List<double> yAxisMag = new List<double>();
             List<double> zAxisMag = new List<double>();
-            string refTypeVal = "Global";
-            string unitType = "%";
+            string distanceType = "%";
             List<double> positionList=new List<double>();
 
             // Stops with no output when no members arrive.
             if (!DA.GetDataList(0, members))
                 return;
-            // The global reference type is never used below.
-            DA.GetData<string>(1, ref unitType);
+            DA.GetData<string>(1, ref distanceType);
             DA.GetDataList(2, positionList);
             DA.GetDataList(3, xAxisMag);
             DA.GetDataList(4, yAxisMag);
@@ -92,16 +90,16 @@ namespace ZalviVio.Components.Moments
                 List<Member> docMembers = Util.BeamUtil.GetAllMembers(OnPingDocument());
                 List<CalvaDor.CalvaDorMomentDefinition> momentList = new List<CalvaDor.CalvaDorMomentDefinition>();
                 // Starts at 0, so moment ids are numbered from 1.
-                int idmemb = momentList.Count;
+                int momentId = momentList.Count;
 
                 for (int i = 0; i < IdCount; i++)
                 {
                     // The id is incremented before the duplicate check, so a skipped duplicate
                     // still uses up an id and leaves a gap.
-                    var moment = new CalvaDor.CalvaDorMomentDefinition(++idmemb, "m", 0, xAxisMag[i], yAxisMag[i], zAxisMag[i], loadGroup[i])
+                    var moment = new CalvaDor.CalvaDorMomentDefinition(++momentId, "m", 0, xAxisMag[i], yAxisMag[i], zAxisMag[i], loadGroup[i])
                     {
                         Member = Util.BeamUtil.MemberId(members[i], docMembers, out Member found),
-                        Position = Util.BeamUtil.Percent(positionList[i], unitType, found)
+                        Position = Util.BeamUtil.Percent(positionList[i], distanceType, found)
                     };
                     // Only the first moment for each member id is kept; later entries for the same
                     // member are dropped.

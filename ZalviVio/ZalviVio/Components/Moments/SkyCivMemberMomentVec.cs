@@ -116,9 +116,7 @@ namespace ZalviVio.Components.Moments {
             return base.Write(writer);
         }
         public override bool Read(GH_IO.Serialization.GH_IReader reader) {
-            bool baseResult = base.Read(reader);
-
-            return baseResult;
+            return base.Read(reader);
         }
 
         /// <summary>

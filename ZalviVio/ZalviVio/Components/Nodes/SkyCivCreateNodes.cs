@@ -42,12 +42,9 @@ namespace ZalviVio.Components.Nodes
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-           List<Grasshopper.Kernel.Types.GH_ObjectWrapper> ptList = new List<Grasshopper.Kernel.Types.GH_ObjectWrapper>();
           
             Grasshopper.Kernel.Data.GH_Structure<Grasshopper.Kernel.Types.IGH_Goo> PointsTree = new Grasshopper.Kernel.Data.GH_Structure<Grasshopper.Kernel.Types.IGH_Goo>();
             List<Grasshopper.Kernel.Types.GH_Point> points = new List<Grasshopper.Kernel.Types.GH_Point>();
-            List<Rhino.Geometry.Line> linesList = new List<Rhino.Geometry.Line>();
-            List<Grasshopper.Kernel.Types.GH_Curve> curveList = new List<Grasshopper.Kernel.Types.GH_Curve>();
 
             DA.GetDataTree(0, out PointsTree);
             foreach (Guid id in addedPoints)
@@ -73,12 +70,12 @@ namespace ZalviVio.Components.Nodes
                         }
                         else if (objType == typeof(GH_String))
                         {
-                            GH_String gh_point = (GH_String)((object)obj);
+                            GH_String text = (GH_String)obj;
                             // Each line of a panel string is treated as one point, written as
                             // "{x,y,z}".
-                            string[] gHPoints = ((GH_String)((object)obj)).Value.ToString().Split(new[] { '\r', '\n' });
+                            string[] lines = text.Value.Split(new[] { '\r', '\n' });
 
-                            foreach (string item in gHPoints)
+                            foreach (string item in lines)
                             {
                                 if (item == null || item == "")
                                     continue;
@@ -89,8 +86,8 @@ namespace ZalviVio.Components.Nodes
                                     // The line must contain at least three comma-separated
                                     // numbers. Fewer throws an index error, non-numeric parts
                                     // throw on parse, and extra parts are ignored.
-                                    string[] angleCsv = newPt.Split(',');
-                                    Rhino.Geometry.Point3d pt = new Point3d(double.Parse(angleCsv[0], CultureInfo.InvariantCulture), double.Parse(angleCsv[1], CultureInfo.InvariantCulture), double.Parse(angleCsv[2], CultureInfo.InvariantCulture));
+                                    string[] coordinates = newPt.Split(',');
+                                    Rhino.Geometry.Point3d pt = new Point3d(double.Parse(coordinates[0], CultureInfo.InvariantCulture), double.Parse(coordinates[1], CultureInfo.InvariantCulture), double.Parse(coordinates[2], CultureInfo.InvariantCulture));
 
                                     if(pt.IsValid)
                                     {

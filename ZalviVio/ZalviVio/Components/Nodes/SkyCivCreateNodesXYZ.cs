@@ -44,12 +44,6 @@ namespace ZalviVio.Components.Nodes
             Grasshopper.Kernel.Data.GH_Structure<Grasshopper.Kernel.Types.IGH_Goo> YPoints = new Grasshopper.Kernel.Data.GH_Structure<Grasshopper.Kernel.Types.IGH_Goo>();
             Grasshopper.Kernel.Data.GH_Structure<Grasshopper.Kernel.Types.IGH_Goo> ZPoints = new Grasshopper.Kernel.Data.GH_Structure<Grasshopper.Kernel.Types.IGH_Goo>();
           
-            List<GH_ObjectWrapper> ptList = new List<Grasshopper.Kernel.Types.GH_ObjectWrapper>();
-            List<GH_ObjectWrapper> ptList1 = new List<Grasshopper.Kernel.Types.GH_ObjectWrapper>();
-            List<GH_ObjectWrapper> ptList2 = new List<Grasshopper.Kernel.Types.GH_ObjectWrapper>();
-            List<GH_Point> points = new List<Grasshopper.Kernel.Types.GH_Point>();
-            List<Line> linesList = new List<Line>();
-            List<GH_Curve> curveList = new List<GH_Curve>();
 
             DA.GetDataTree(0, out XPoints);
             DA.GetDataTree(1, out YPoints);
@@ -126,13 +120,13 @@ namespace ZalviVio.Components.Nodes
                     }
                      else if (objType == typeof(GH_String))
                      {
-                        GH_String gh_point = (GH_String)((object)obj);
+                        GH_String text = (GH_String)obj;
                        
                         // Panel text may hold several values, one per line. Splitting on both CR
                         // and LF leaves empty entries for CRLF, which the check below skips.
-                        string[] points = ((GH_String)((object)obj)).Value.ToString().Split(new[] { '\r', '\n' });
+                        string[] lines = text.Value.Split(new[] { '\r', '\n' });
 
-                        foreach (string item in points)
+                        foreach (string item in lines)
                         {
                             if (item == null || item == "")
                                 continue;

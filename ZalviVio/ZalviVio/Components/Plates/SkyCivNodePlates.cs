@@ -94,7 +94,6 @@ namespace ZalviVio.Components.Plates
             Rhino.Geometry.PlaneSurface srf =
                 new PlaneSurface(plane, new Interval(0, coords[0].DistanceTo(coords[1])), new Interval(0, coords[1].DistanceTo(coords[2])));
 
-            Grasshopper.Kernel.Types.GH_Surface gH_Surface = new GH_Surface((Surface)srf);
 
             // Adding the surface modifies the active Rhino document, so it persists beyond this
             // component's solution.

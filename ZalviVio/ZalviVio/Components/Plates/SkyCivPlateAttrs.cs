@@ -59,12 +59,12 @@ namespace ZalviVio.Components.Plates
             double drillingStiffnessFactor = 1;
 
             // The diaphragm flag is passed on as text, defaulting to "No" when unconnected.
-            string dia = "No";
+            string diaphragm = "No";
             DA.GetData(0, ref membraneThickness);
             DA.GetData(1, ref bendingThickness);
             DA.GetData(2, ref shearThickness);
             DA.GetData(3, ref rotationZ);
-            DA.GetData(4, ref dia);
+            DA.GetData(4, ref diaphragm);
             DA.GetData(5, ref offset);
             DA.GetData(6, ref drillingStiffnessFactor);
 
@@ -74,7 +74,7 @@ namespace ZalviVio.Components.Plates
 
             plateAttrs.RotationZ = rotationZ;
             plateAttrs.Offset = offset;
-            plateAttrs.Diaphragm = dia;
+            plateAttrs.Diaphragm = diaphragm;
             plateAttrs.DrillStiffFact = drillingStiffnessFactor;
             DA.SetData(0, plateAttrs);
 

@@ -72,7 +72,7 @@ namespace ZalviVio.Components.PointLoads
                 nodeCoords = new List<Node>();
                 foreach (Point3d pt in nodes)
                 {
-                    var nodeCoord = new Node((double)pt.X, (double)pt.Y, (double)pt.Z);
+                    var nodeCoord = new Node(pt.X, pt.Y, pt.Z);
                     nodeCoords.Add(nodeCoord);
                 }
             }
@@ -91,7 +91,7 @@ namespace ZalviVio.Components.PointLoads
                 nodeCoords = new List<Node>();
                 foreach (GH_Point pt in nodes)
                 {
-                    var nodeCoord = new Node((double)pt.Value.X, (double)pt.Value.Y, (double)pt.Value.Z);
+                    var nodeCoord = new Node(pt.Value.X, pt.Value.Y, pt.Value.Z);
                     nodeCoords.Add(nodeCoord);
                 }
             }

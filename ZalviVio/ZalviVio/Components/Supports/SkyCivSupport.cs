@@ -66,23 +66,23 @@ namespace ZalviVio.Components.Supports
             DA.GetData(3, ref direction);
 
             //By default it is set to node load type i.e. Load on Node.
-            String nodeLoadType = "node";
+            String supportType = "node";
             if (type != null)
             {
                 Type loadType = type.Value.GetType();
 
                 if (loadType == typeof(GH_String))
                 {
-                    String ddValueIndex = ((GH_String)type.Value).ToString();
-                    if (ddValueIndex != null && ddValueIndex != "")
+                    String typeName = ((GH_String)type.Value).ToString();
+                    if (typeName != null && typeName != "")
                     {
-                        switch (ddValueIndex)
+                        switch (typeName)
                         {
                             case "Node":
-                                nodeLoadType = "node";
+                                supportType = "node";
                                 break;
                             case "Line":
-                                nodeLoadType = "line";
+                                supportType = "line";
                                 break;
                         }
                     }
@@ -255,9 +255,9 @@ namespace ZalviVio.Components.Supports
                         allNodeIds = allNodeIds.Distinct().ToList<int>();
                     }
 
-                    // nodeLoadType stays "node" for any type value other than the text "Line",
+                    // supportType stays "node" for any type value other than the text "Line",
                     // including non-text inputs.
-                    if (nodeLoadType == "node")
+                    if (supportType == "node")
                     {
                         foreach (int nodeId in allNodeIds)
                         {
@@ -270,7 +270,7 @@ namespace ZalviVio.Components.Supports
                             allSupports.Add(support);
                         }
                     }
-                    else if (nodeLoadType == "line")
+                    else if (supportType == "line")
                     {
                         // A line support is built for every input item, whatever its kind, so a
                         // node-id input with type "Line" also produces a line support from those
