@@ -9,10 +9,8 @@ using Rhino.Geometry;
 using CalvaDor.Models;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Security.Policy;
 using Grasshopper.Kernel.Special;
 using Grasshopper.Documentation;
-using Grasshopper.Kernel.Expressions;
 
 namespace ZalviVio.Components.Members
 {

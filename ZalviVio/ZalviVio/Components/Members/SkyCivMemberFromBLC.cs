@@ -10,7 +10,6 @@ using Rhino.Geometry.Collections;
 using CalvaDor.Models;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Security.Policy;
 
 namespace ZalviVio.Components.Members
 {

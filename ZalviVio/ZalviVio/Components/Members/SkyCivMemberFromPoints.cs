@@ -10,7 +10,6 @@ using CalvaDor.Models;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Security.Policy;
 
 namespace ZalviVio.Components.Members
 {

@@ -9,7 +9,6 @@ using Rhino.Geometry;
 using Rhino.Collections;
 using Rhino;
 
-using System.Net.Http;
 using System.Windows.Forms;
 using ZalviVio.Models;
 using System.Linq;
@@ -19,7 +18,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using static Newtonsoft.Json.Formatting;
 using ZalviVio.Util;
-using System.Net.Http.Headers;
 using Rhino.Geometry.Collections;
 
 namespace ZalviVio.Components.Meshing

@@ -4,7 +4,6 @@ using Rhino.Geometry;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using ZalviVio.CalvaDor;
 using ZalviVio.Properties;
 using CalvaDor.Models;

@@ -8,7 +8,6 @@ using Rhino.UI;
 using CalvaDor.Models;
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Design;
 using System.Linq;
 using Constants;
 using ZalviVio.Models;

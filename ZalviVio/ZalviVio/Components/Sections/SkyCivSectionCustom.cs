@@ -14,7 +14,6 @@ using Material = CalvaDor.Models.Material;
 using Constants;
 using Grasshopper.Kernel.Data;
 using System.Windows.Forms;
-using System.Linq.Expressions;
 
 namespace ZalviVio.Components.Sections
 {
