@@ -88,7 +88,7 @@ namespace ZalviVio.Components.Moments
 
             // Collect all the node IDs
             List<int> inputNodeIDs = null;
-            List<global::CalvaDor.Models.Node> inputNodesNew = null;
+            List<global::CalvaDor.Models.Node> nodeCoordinates = null;
 
             // Only the first item decides how the whole list is read. Every later item goes
             // through the same dynamic access, so all items must be of that first item's type.
@@ -101,40 +101,40 @@ namespace ZalviVio.Components.Moments
             }
 
             // This is a separate if rather than an else-if. For an int list none of these branches
-            // match, so inputNodesNew stays null and IdCount falls back to the node-id count.
+            // match, so nodeCoordinates stays null and IdCount falls back to the node-id count.
             if ( inputNodes[0].GetType() == typeof(Point3d) )
             {
                 nodeType = "NodeCoord";
-                inputNodesNew = new List<global::CalvaDor.Models.Node>();
+                nodeCoordinates = new List<global::CalvaDor.Models.Node>();
 
                 foreach( var node in inputNodes)
                 {
-                    inputNodesNew.Add(new global::CalvaDor.Models.Node(node.X, node.Y, node.Z));
+                    nodeCoordinates.Add(new global::CalvaDor.Models.Node(node.X, node.Y, node.Z));
                 }
             }
             else if ( inputNodes[0].GetType() == typeof(Grasshopper.Kernel.Types.GH_Point))
             {
                 nodeType = "NodeCoord";
-                inputNodesNew = new List<global::CalvaDor.Models.Node>();
+                nodeCoordinates = new List<global::CalvaDor.Models.Node>();
 
                 foreach (var node in inputNodes)
                 {
-                    inputNodesNew.Add(new global::CalvaDor.Models.Node(node.Value.X, node.Value.Y, node.Value.Z));
+                    nodeCoordinates.Add(new global::CalvaDor.Models.Node(node.Value.X, node.Value.Y, node.Value.Z));
                 }
             }
             else if (inputNodes[0].GetType() == typeof(global::CalvaDor.Models.Node))
             {
                 nodeType = "Node";
-                inputNodesNew = new List<global::CalvaDor.Models.Node>();
+                nodeCoordinates = new List<global::CalvaDor.Models.Node>();
 
                 foreach (var node in inputNodes)
                 {
-                    inputNodesNew.Add(node);
+                    nodeCoordinates.Add(node);
                 }
             }
 
             // Get count of node
-            IdCount = inputNodeIDs != null ? inputNodeIDs.Count : inputNodesNew != null ? inputNodesNew.Count : 0;     
+            IdCount = inputNodeIDs != null ? inputNodeIDs.Count : nodeCoordinates != null ? nodeCoordinates.Count : 0;     
 
             momI = ProcessListForDefaults(momI, 0d);
             momJ = ProcessListForDefaults(momJ, 0d);
@@ -143,8 +143,8 @@ namespace ZalviVio.Components.Moments
             loadGroup = ProcessListForDefaults(loadGroup, "LG");
 
             List<CalvaDorMomentDefinition> outputMomentList = new List<CalvaDorMomentDefinition> { };
-            // The list is empty here, so count starts at 0 and the first moment gets id 1.
-            int count = outputMomentList.Count;
+            // The list is empty here, so momentId starts at 0 and the first moment gets id 1.
+            int momentId = outputMomentList.Count;
 
             // Every list is indexed by i up to IdCount, so after default processing each list must
             // hold at least IdCount entries.
@@ -154,7 +154,7 @@ namespace ZalviVio.Components.Moments
                 // so the output is an empty list.
                 if (nodeType == "NodeId")
                 {
-                    CalvaDorMomentDefinition moment = new CalvaDorMomentDefinition(++count, "n", inputNodeIDs[i], momI[i], momJ[i], momK[i], loadGroup[i]);
+                    CalvaDorMomentDefinition moment = new CalvaDorMomentDefinition(++momentId, "n", inputNodeIDs[i], momI[i], momJ[i], momK[i], loadGroup[i]);
 
                     moment.SubType = nodeType;
                     moment.Type = "n";
@@ -170,7 +170,7 @@ namespace ZalviVio.Components.Moments
                 }
                 else if (nodeType == "NodeCoord")
                 {
-                    CalvaDorMomentDefinition moment = new CalvaDorMomentDefinition(++count, "n", inputNodesNew[i].X, inputNodesNew[i].Y, inputNodesNew[i].Z, momI[i], momJ[i], momK[i], loadGroup[i]);
+                    CalvaDorMomentDefinition moment = new CalvaDorMomentDefinition(++momentId, "n", nodeCoordinates[i].X, nodeCoordinates[i].Y, nodeCoordinates[i].Z, momI[i], momJ[i], momK[i], loadGroup[i]);
 
                     moment.SubType = nodeType;
                     moment.Type = "n";
@@ -185,7 +185,7 @@ namespace ZalviVio.Components.Moments
                 }
                 else if (nodeType == "Node")
                 {
-                    CalvaDorMomentDefinition moment = new CalvaDorMomentDefinition(++count, "n", inputNodesNew[i].X, inputNodesNew[i].Y, inputNodesNew[i].Z, momI[i], momJ[i], momK[i], loadGroup[i]);
+                    CalvaDorMomentDefinition moment = new CalvaDorMomentDefinition(++momentId, "n", nodeCoordinates[i].X, nodeCoordinates[i].Y, nodeCoordinates[i].Z, momI[i], momJ[i], momK[i], loadGroup[i]);
                     moment.SubType = nodeType;
                     moment.Type = "n";
 

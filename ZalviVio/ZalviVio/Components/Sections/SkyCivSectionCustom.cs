@@ -327,18 +327,18 @@ namespace ZalviVio.Components.Sections
                 // The new index is one past the count of existing sections; with 3 found, the
                 // index is 4.
                 int index = sectionList.Count;
-                Section sectionFin = new Section();
-                sectionFin.Name = sectionName;
-                sectionFin.Index = ++index;
-                sectionFin.SectionSubItem = subItem;
-                if (material != null) sectionFin.MaterialId = material.Index;
+                Section section = new Section();
+                section.Name = sectionName;
+                section.Index = ++index;
+                section.SectionSubItem = subItem;
+                if (material != null) section.MaterialId = material.Index;
                 int indexFound = sectionList.FindIndex(x => x.Name == sectionName);
                 // The section is only added when no existing section has the same name.
                 if (indexFound == -1)
                 {
-                    sectionList.Add(sectionFin);
+                    sectionList.Add(section);
                 }
-                DA.SetData(0, sectionFin);
+                DA.SetData(0, section);
             }
             catch (Exception)
             {

@@ -55,7 +55,7 @@ namespace ZalviVio.Components.Supports
             string stiffType = null;
             double stiffVal = 0;
 
-            var jsonOutput = "";
+            var restraintCode = "";
             GH_ObjectWrapper iTx = new GH_ObjectWrapper();
             GH_ObjectWrapper iTy = new GH_ObjectWrapper();
             GH_ObjectWrapper iTz = new GH_ObjectWrapper();
@@ -83,7 +83,7 @@ namespace ZalviVio.Components.Supports
 
             // Start from the Tx character; the Y_TRANS branch appends to it, the others overwrite
             // it.
-            jsonOutput = TxVal;
+            restraintCode = TxVal;
 
             if(spring == true)
             {
@@ -94,44 +94,44 @@ namespace ZalviVio.Components.Supports
                 {
                     // Y_TRANS puts the spring in the second position, e.g. F,F,F,R,R,R gives
                     // "FSFRRR".
-                    jsonOutput +=  "S" + TzVal + RxVal + RyVal + RzVal;
+                    restraintCode +=  "S" + TzVal + RxVal + RyVal + RzVal;
                 }
                 else if(stiffType == "Y_ROT")
                 {
                     // Y_ROT puts the spring in the fifth position, e.g. "FFFRSR".
-                    jsonOutput =  TxVal + TyVal + TzVal + RxVal + "S" + RzVal;
+                    restraintCode =  TxVal + TyVal + TzVal + RxVal + "S" + RzVal;
                 }
                 else if (stiffType == "Z_TRANS")
                 {
                     // Z_TRANS puts the spring in the third position, e.g. "FFSRRR".
-                    jsonOutput =  TxVal + TyVal + "S" + RxVal + RyVal + RzVal;
+                    restraintCode =  TxVal + TyVal + "S" + RxVal + RyVal + RzVal;
                 }
                 else if (stiffType == "Z_ROT")
                 {
                     // Z_ROT puts the spring in the sixth position, e.g. "FFFRRS".
-                    jsonOutput =  TxVal + TyVal + TzVal + RxVal + RyVal;
-                    jsonOutput +=  "S";
+                    restraintCode =  TxVal + TyVal + TzVal + RxVal + RyVal;
+                    restraintCode +=  "S";
                 }
                 else
                 {
                     // With spring on but an unknown or empty stiffness type, the code is built
                     // with no spring position.
-                    jsonOutput =  TxVal + TyVal + TzVal + RxVal + RyVal + RzVal;
+                    restraintCode =  TxVal + TyVal + TzVal + RxVal + RyVal + RzVal;
                 }
             }
             else
             {
-                jsonOutput =  TxVal + TyVal + TzVal + RxVal + RyVal + RzVal;
+                restraintCode =  TxVal + TyVal + TzVal + RxVal + RyVal + RzVal;
             }
 
             //set output
-            DA.SetData(0, jsonOutput);
+            DA.SetData(0, restraintCode);
 
-            CalvaDorRestraintObject sRestraint = new CalvaDorRestraintObject();
-            sRestraint.RestraintCode = jsonOutput;
+            CalvaDorRestraintObject restraint = new CalvaDorRestraintObject();
+            restraint.RestraintCode = restraintCode;
             // Stiffness value is passed on even when spring is off; its default is 0.
-            sRestraint.StiffnessVal = stiffVal;
-            DA.SetData(1, sRestraint);
+            restraint.StiffnessVal = stiffVal;
+            DA.SetData(1, restraint);
         }
 
         protected override System.Drawing.Bitmap Icon => Properties.Resources.DOF_6;
