@@ -8,7 +8,6 @@ using Rhino.UI;
 using CalvaDor.Models;
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Design;
 using System.Linq;
 using Constants;
 using ZalviVio.Models;
@@ -131,7 +130,6 @@ namespace ZalviVio.Components.Plates
             Rhino.Geometry.PlaneSurface srf =
                 new PlaneSurface(plane, new Interval(0, coords[0].DistanceTo(coords[1])), new Interval(0, coords[1].DistanceTo(coords[2])));
 
-            Grasshopper.Kernel.Types.GH_Surface gH_Surface = new GH_Surface((Surface)srf);
 
             // Adding to the document changes the Rhino model itself, so each call leaves another
             // surface behind.
