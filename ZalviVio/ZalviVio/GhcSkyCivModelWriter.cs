@@ -84,9 +84,7 @@ namespace ZalviVio
                     username = account;
                 }
 
-                var MODEL_PATH = PathConstants.MODEL_OUPUT_JSON_PATH;
-                var customFilePath = String.Format(MODEL_PATH, username);
-                customPath = customFilePath;
+                customPath = String.Format(PathConstants.MODEL_OUPUT_JSON_PATH, username);
 
             }
 

@@ -77,8 +77,7 @@ namespace ZalviVio
                 // ------------------------------------------------------------------------------------------
                 // Get already existing nodes from the grasshopper workspace
 
-                List<NodeCoordinates> existingNodeCoordinates = NodeUtil.GetAllNodesForPoint2Beam(this.OnPingDocument());
-                var allNodeCoordinates = (List<NodeCoordinates>)existingNodeCoordinates;
+                List<NodeCoordinates> allNodeCoordinates = NodeUtil.GetAllNodesForPoint2Beam(this.OnPingDocument());
                 // ------------------------------------------------------------------------------------------
 
                 GH_Path path;

@@ -9,7 +9,6 @@ using GH_IO.Serialization;
 using Newtonsoft.Json;
 using CalvaDor;
 using Rhino.Geometry;
-using CalvaDor;
 using CalvaDor.Models;
 using Constants;
 using ZalviVioUtil;
@@ -111,8 +110,7 @@ namespace ZalviVio
                 // Beam end nodes are numbered by their index in this document-wide node list;
                 // "not found" (-1) leaves the node out of the beam's node
                 // dictionary.
-                var nodesForPoint2Beam = NodeUtil.GetAllNodesForPoint2Beam(OnPingDocument());
-                var nodesList = nodesForPoint2Beam;
+                var nodesList = NodeUtil.GetAllNodesForPoint2Beam(OnPingDocument());
 
                 GH_Structure<IGH_Goo> firstTree = new GH_Structure<IGH_Goo>();
                 string pathName = "Points";

@@ -224,19 +224,19 @@ namespace ZalviVio
 
             // For the default entries this gives "0/-1/0/LG", which becomes the output's name and
             // nickname.
-            string SelfWeight = selfweight.XMag.ToString() + "/" + selfweight.YMag.ToString() + "/" + selfweight.ZMag.ToString() + "/" + selfweight.LoadGroup;
+            string outputName = selfweight.XMag.ToString() + "/" + selfweight.YMag.ToString() + "/" + selfweight.ZMag.ToString() + "/" + selfweight.LoadGroup;
             // Existing output data is cleared before the new value is set, so only the new value
             // remains. The form is then closed, and the solution is expired so SolveInstance runs
             // again and outputs the new value.
             Params.Output[0].ClearData();
-            ((Param_GenericObject)((IGH_ActiveObject)Params.Output[0])).Name = (SelfWeight);
-            ((Param_GenericObject)((IGH_ActiveObject)Params.Output[0])).NickName = (SelfWeight);
+            Params.Output[0].Name = outputName;
+            Params.Output[0].NickName = outputName;
             ((Param_GenericObject)Params.Output[0]).SetPersistentData(new object[] { SelfWeightObj });
             
 
             (sender as Control).FindForm().DialogResult = DialogResult.OK;
 
-            ((GH_DocumentObject)this).ExpireSolution(true);
+            ExpireSolution(true);
         }
     }
 }

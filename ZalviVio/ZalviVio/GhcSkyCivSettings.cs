@@ -114,7 +114,7 @@ namespace ZalviVio
             skyCivSettingsForm.ApplyButton.Click += ApplyChangedSettings;
             skyCivSettingsForm.HelpLink.LinkClicked += HelpLinkClicked;
             // The settings form is modal, so this call blocks until the user closes it.
-            DialogResult diagForm = skyCivSettingsForm.ShowDialog();
+            skyCivSettingsForm.ShowDialog();
           
 
         }
