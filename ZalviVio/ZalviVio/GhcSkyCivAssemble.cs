@@ -1,4 +1,5 @@
 using Constants;
+using ZalviVio.Constants;
 using GH_IO.Serialization;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
@@ -678,7 +679,7 @@ namespace ZalviVio
             bool isequal = false;
             foreach (var item in list)
             {
-                if (Math.Abs(coordinates.x - item.X) < 0.12 && Math.Abs(coordinates.y - item.Y) < 0.12 && Math.Abs(coordinates.z - item.Z) < 0.12)
+                if (Math.Abs(coordinates.x - item.X) < MathConstants.Tol && Math.Abs(coordinates.y - item.Y) < MathConstants.Tol && Math.Abs(coordinates.z - item.Z) < MathConstants.Tol)
                 {
                     isequal = true;
                     return isequal;
@@ -698,9 +699,9 @@ namespace ZalviVio
             {
                 NodeCoordinates nodeCoordToCheck = value;
                 int currentIndex = i;
-                if (Math.Abs(nodeCoordToCheck.x - point.X) < 0.12
-                    && Math.Abs(nodeCoordToCheck.y - point.Y) < 0.12
-                    && Math.Abs(nodeCoordToCheck.z - point.Z) < 0.12)
+                if (Math.Abs(nodeCoordToCheck.x - point.X) < MathConstants.Tol
+                    && Math.Abs(nodeCoordToCheck.y - point.Y) < MathConstants.Tol
+                    && Math.Abs(nodeCoordToCheck.z - point.Z) < MathConstants.Tol)
                 {
                     return currentIndex.ToString();
                 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Constants;
+using ZalviVio.Constants;
 using Grasshopper.Kernel;
 using ZalviVio.CalvaDor;
 using GhcSkyCivPlugin;
@@ -656,8 +657,8 @@ namespace ZalviVio
             {
                 // Each axis is compared separately with a 0.12 tolerance. The accepted region is a
                 // box, not a sphere, and the first point within it wins.
-                if (Math.Abs(coordinates.x - point3d.X) < 0.12 && Math.Abs(coordinates.y - point3d.Y) < 0.12 &&
-                    Math.Abs(coordinates.z - point3d.Z) < 0.12)
+                if (Math.Abs(coordinates.x - point3d.X) < MathConstants.Tol && Math.Abs(coordinates.y - point3d.Y) < MathConstants.Tol &&
+                    Math.Abs(coordinates.z - point3d.Z) < MathConstants.Tol)
                 {
                     b = true;
                     return b;
@@ -676,8 +677,8 @@ namespace ZalviVio
             {
                 Node tmp = i.value;
                 int idx = i.i;
-                if (Math.Abs(tmp.X - point.X) < 0.12 && Math.Abs(tmp.Y - point.Y) < 0.12
-                    && Math.Abs(tmp.Z - point.Z) < 0.12)
+                if (Math.Abs(tmp.X - point.X) < MathConstants.Tol && Math.Abs(tmp.Y - point.Y) < MathConstants.Tol
+                    && Math.Abs(tmp.Z - point.Z) < MathConstants.Tol)
                 {
                     retval = idx.ToString();
                     break;
