@@ -81,11 +81,11 @@ namespace ZalviVio
                 var allNodesBeam = new Dictionary<Node, string>();
 
                 var allSupport = new Dictionary<string, string>();
-                SkyCivModelObject modelOjects            = null;
+                SkyCivModelObject modelObject            = null;
                 CalvaDorPressureDefinition pressureDef  = null;
                 Dictionary<string, CalvaDorPressureDefinition> pressureDict = null;
 
-                var supportJsonDic  = new Dictionary<string, CalvaDorSelfWeight>();
+                var selfWeightDict  = new Dictionary<string, CalvaDorSelfWeight>();
                 List<Material> materials = null;
                 var count       = 1;
                 var pointCounts = 1;
@@ -93,7 +93,7 @@ namespace ZalviVio
                 var weightCount = 1;
 
                 var supportList = new List<CalvaDorSupportObj>();
-                var supportsDict = new Dictionary<string, CalvaDorPlateDefinition>();
+                var plateDict = new Dictionary<string, CalvaDorPlateDefinition>();
                 var pointsLoads  = new Dictionary<string, CalvaDorPointLoadDefinition>();
                 var distLoads    = new Dictionary<string, CalvaDorDistLoadDefinition>();
 
@@ -192,10 +192,10 @@ namespace ZalviVio
                     // plate.
                     if (param.Name.Contains("PlatePressures"))
                     {
-                        string nameSupport                 = "PlatePressures";
-                        if (DA.GetData(nameSupport, ref pressureDict))
+                        string namePressures                 = "PlatePressures";
+                        if (DA.GetData(namePressures, ref pressureDict))
                         {
-                            DA.GetData(nameSupport, ref pressureDict);
+                            DA.GetData(namePressures, ref pressureDict);
                             pressCounter++;
                         }
                     }
@@ -234,7 +234,7 @@ namespace ZalviVio
 
                                 // One entry is added per plate, keyed by a running number
                                 // starting at 1; each later receives its node string and pressure.
-                                supportsDict.Add(pointCounter.ToString(), pair.Value);
+                                plateDict.Add(pointCounter.ToString(), pair.Value);
                                 pointCounter++;
 
                             }
@@ -254,7 +254,7 @@ namespace ZalviVio
                             DA.GetData(textFromGH, ref selfWeight);
                             // Each SelfWeight input is read by its own name and keyed by the
                             // running count, so a second input adds its own entry.
-                            supportJsonDic.Add(weightCount.ToString(), selfWeight);
+                            selfWeightDict.Add(weightCount.ToString(), selfWeight);
                             weightCount++;
                         }
 
@@ -287,7 +287,7 @@ namespace ZalviVio
                                 var tempNode = new global::CalvaDor.CalvaDorNodes();
                                 tempNode.nodes = currentBeam.calvaDorNodes.nodes;
                                 var tempMembers = new Dictionary<string, Member>();
-                                int uniqueCoutner = 1;
+                                int memberNodeCount = 1;
                                 foreach (var currentMember in currentBeam.Members)
                                 {
                                     // Members whose two ends are the same node have zero length
@@ -309,7 +309,7 @@ namespace ZalviVio
                                             tempMembers.Add(tempMember.NodeA.ToString() + "," + tempMember.NodeB.ToString(), tempMember);
                                         }
 
-                                        uniqueCoutner++;
+                                        memberNodeCount++;
                                     }
 
                                 }
@@ -328,16 +328,16 @@ namespace ZalviVio
 
                     if (param.Name.Contains("PointLoads"))
                     {
-                        string nameBeam         = "PointLoads" + pointCounts;
-                        Grasshopper.Kernel.Types.GH_ObjectWrapper ptn = null;
-                        if (DA.GetData(nameBeam, ref ptn))
+                        string namePointLoads         = "PointLoads" + pointCounts;
+                        Grasshopper.Kernel.Types.GH_ObjectWrapper wrapper = null;
+                        if (DA.GetData(namePointLoads, ref wrapper))
                         {
-                            DA.GetData(nameBeam, ref ptn);
+                            DA.GetData(namePointLoads, ref wrapper);
 
-                            if (ptn?.Value != null)
+                            if (wrapper?.Value != null)
                             {
                                 NodeCoordinates pointToCheck = new NodeCoordinates(0.0, 0.0, 0.0);
-                                var             listPoint   = (Dictionary<string, CalvaDorPointLoadDefinition>)ptn.Value;
+                                var             listPoint   = (Dictionary<string, CalvaDorPointLoadDefinition>)wrapper.Value;
                                 foreach (var pair in listPoint)
                                 {
                                     // Load positions are rounded to two decimals, with halves going
@@ -368,15 +368,15 @@ namespace ZalviVio
 
                     if (param.Name.Contains("DistLoads"))
                     {
-                        string nameBeam         = "DistLoads" + distCounts;
-                        Grasshopper.Kernel.Types.GH_ObjectWrapper ptn = null;
-                        if (DA.GetData(nameBeam, ref ptn))
+                        string nameDistLoads         = "DistLoads" + distCounts;
+                        Grasshopper.Kernel.Types.GH_ObjectWrapper wrapper = null;
+                        if (DA.GetData(nameDistLoads, ref wrapper))
                         {
-                            DA.GetData(nameBeam, ref ptn);
+                            DA.GetData(nameDistLoads, ref wrapper);
 
-                            if (ptn?.Value != null)
+                            if (wrapper?.Value != null)
                             {
-                                var listPoint = (Dictionary<string, CalvaDorDistLoadDefinition>)ptn.Value;
+                                var listPoint = (Dictionary<string, CalvaDorDistLoadDefinition>)wrapper.Value;
                                 foreach (KeyValuePair<string, CalvaDorDistLoadDefinition> keyValue in listPoint)
                                 {
                                     distLoads.Add(distId.ToString(), keyValue.Value);
@@ -393,7 +393,7 @@ namespace ZalviVio
                 }
 
 
-                modelOjects = new SkyCivModelObject();
+                modelObject = new SkyCivModelObject();
                 var tempMemberDict  = new Dictionary<string, Member>();
                 var matList      = new Dictionary<int, Material>();
 
@@ -406,7 +406,7 @@ namespace ZalviVio
                 {
                     modifiedNodes = new List<Node>();
                 }
-                var tempScDict = new Dictionary<int, global::CalvaDor.Models.Section>();
+                var sectionDict = new Dictionary<int, global::CalvaDor.Models.Section>();
 
 
                 foreach (var currentMemBeams in memberBeams)
@@ -443,7 +443,7 @@ namespace ZalviVio
 
                     // Only the first beam using a section id decides that section's material.
                     // Later beams with the same section keep the first material.
-                    if (!tempScDict.ContainsKey(currentXsecId))
+                    if (!sectionDict.ContainsKey(currentXsecId))
                     {
                         var sectionObject = new global::CalvaDor.Models.Section
                         {
@@ -451,7 +451,7 @@ namespace ZalviVio
                             LoadSection = new[] { currentXSec[0], currentXSec[1], currentXSec[2], xSectionName },
                             MaterialId = currentMaterial
                         };
-                        tempScDict.Add(currentXsecId, sectionObject);
+                        sectionDict.Add(currentXsecId, sectionObject);
                     }
                 }
 
@@ -477,7 +477,7 @@ namespace ZalviVio
 
                 tempMemberDict = currentMembers;
 
-                var listKeys = supportsDict.Keys.ToList();
+                var listKeys = plateDict.Keys.ToList();
 
                 var currentPlateDef = new Dictionary<string, CalvaDorPressureDefinition>();
                 int counter = 1;
@@ -493,20 +493,20 @@ namespace ZalviVio
 
                 foreach (var item in listKeys)
                 {
-                    var plateDef = supportsDict[item];
+                    var plateDef = plateDict[item];
                     var tempDef  = new CalvaDorPressureDefinition();
 
-                    var nodel = nodeList.ToList();
+                    var nodesCopy = nodeList.ToList();
 
                     // Plate corners are matched to nodeList by exact equality. A corner that is
                     // not found becomes "-1" in the node string.
-                    node0 = nodel.FindIndex(x => x.Equals(plateDef.NodeCoordinatesA)).ToString();
-                    node1 = nodel.FindIndex(x => x.Equals(plateDef.NodeCoordinatesB)).ToString();
-                    node2 = nodel.FindIndex(x => x.Equals(plateDef.NodeCoordinatesC)).ToString();
+                    node0 = nodesCopy.FindIndex(x => x.Equals(plateDef.NodeCoordinatesA)).ToString();
+                    node1 = nodesCopy.FindIndex(x => x.Equals(plateDef.NodeCoordinatesB)).ToString();
+                    node2 = nodesCopy.FindIndex(x => x.Equals(plateDef.NodeCoordinatesC)).ToString();
 
                     if (plateDef.Quad)
                     {
-                        node3      = nodel.FindIndex(x => x.Equals(plateDef.NodeCoordinatesD)).ToString();
+                        node3      = nodesCopy.FindIndex(x => x.Equals(plateDef.NodeCoordinatesD)).ToString();
                         plateDef.Nodes = node0 + "," + node1 + "," + node2 + "," + node3;
                     }
                     else
@@ -514,7 +514,7 @@ namespace ZalviVio
                         plateDef.Nodes = node0 + "," + node1 + "," + node2;
                     }
 
-                    supportsDict[item] = plateDef;
+                    plateDict[item] = plateDef;
 
                     if (pressureDef != null)
                     {
@@ -523,7 +523,7 @@ namespace ZalviVio
                         tempDef.ZMag     = pressureDef.ZMag;
                         tempDef.Axes     = pressureDef.Axes;
                         tempDef.LoadGroup = pressureDef.LoadGroup;
-                        // PlateId is the key of the plate entry from supportsDict, which counts
+                        // PlateId is the key of the plate entry from plateDict, which counts
                         // whole plates.
                         tempDef.PlateId   = Int32.Parse(item);
 
@@ -535,8 +535,8 @@ namespace ZalviVio
 
                 var units = new SettingsUtil().GetUnitSystemObject(this.OnPingDocument());
 
-                modelOjects.Sections = tempScDict;
-                modelOjects.Materials = matList;
+                modelObject.Sections = sectionDict;
+                modelObject.Materials = matList;
 
 
 
@@ -545,14 +545,14 @@ namespace ZalviVio
 
                 // Members are renumbered from 1 in dictionary insertion order, replacing the
                 // string keys used for de-duplication.
-                int cn = 1;
+                int memberNumber = 1;
                 foreach (var element in tempMemberDict)
                 {
-                    dicMembers.Add(cn, element.Value);
-                    cn++;
+                    dicMembers.Add(memberNumber, element.Value);
+                    memberNumber++;
                 }
 
-                var dic  = new Dictionary<string, CalvaDorDistLoadDefinition>();
+                var distLoadCopies  = new Dictionary<string, CalvaDorDistLoadDefinition>();
 
                 if (distLoads != null)
                 {
@@ -561,26 +561,25 @@ namespace ZalviVio
                     foreach (var key in keysDist)
                     {
                         var tempDef = distLoads[key].DeepCopy();
-                        dic.Add(key, tempDef);
+                        distLoadCopies.Add(key, tempDef);
                     }
                 }
 
-                modelOjects.Members = dicMembers;
+                modelObject.Members = dicMembers;
                 foreach (var support in supportList)
                     foreach (var point in support.PointList)
-                        modelOjects.Supports.Add(modelOjects.Supports.Count + 1, new Support(modelOjects.Supports.Count + 1, int.Parse(CheckPointForEquality(point, nodeList)), support.Restraint_code));
-                foreach (var plate in supportsDict)
-                    modelOjects.Plates.Add(int.Parse(plate.Key), new global::CalvaDor.Models.Plate { nodes = plate.Value.Nodes.Split(',').Select(int.Parse).ToArray(), MaterialId = plate.Value.MaterialId, Thickness = plate.Value.Thickness, is_meshed = plate.Value.Meshed, rotZ = plate.Value.RotZ, Type = plate.Value.Type, Offset = plate.Value.Offset, State = plate.Value.State });
-                modelOjects.PointLoads = pointsLoads.ToDictionary(p => int.Parse(p.Key), p => new global::CalvaDor.Models.PL { type = p.Value.Type, Node = p.Value.Node, Member = p.Value.Member, position = p.Value.Position, X_mag = p.Value.XMag, Y_mag = p.Value.YMag, Z_mag = p.Value.ZMag, load_group = p.Value.LoadGroup });
-                modelOjects.DistributedLoads = JsonConvert.DeserializeObject<Dictionary<int, global::CalvaDor.Models.DL>>(JsonConvert.SerializeObject(dic));
-                modelOjects.PlatePressures = JsonConvert.DeserializeObject<Dictionary<int, global::CalvaDor.Models.PlatePressure>>(JsonConvert.SerializeObject(currentPlateDef));
-                modelOjects.SelfWeight = JsonConvert.DeserializeObject<Dictionary<int, global::CalvaDor.Models.SelfWeight>>(JsonConvert.SerializeObject(supportJsonDic));
+                        modelObject.Supports.Add(modelObject.Supports.Count + 1, new Support(modelObject.Supports.Count + 1, int.Parse(CheckPointForEquality(point, nodeList)), support.Restraint_code));
+                foreach (var plate in plateDict)
+                    modelObject.Plates.Add(int.Parse(plate.Key), new global::CalvaDor.Models.Plate { nodes = plate.Value.Nodes.Split(',').Select(int.Parse).ToArray(), MaterialId = plate.Value.MaterialId, Thickness = plate.Value.Thickness, is_meshed = plate.Value.Meshed, rotZ = plate.Value.RotZ, Type = plate.Value.Type, Offset = plate.Value.Offset, State = plate.Value.State });
+                modelObject.PointLoads = pointsLoads.ToDictionary(p => int.Parse(p.Key), p => new global::CalvaDor.Models.PL { type = p.Value.Type, Node = p.Value.Node, Member = p.Value.Member, position = p.Value.Position, X_mag = p.Value.XMag, Y_mag = p.Value.YMag, Z_mag = p.Value.ZMag, load_group = p.Value.LoadGroup });
+                modelObject.DistributedLoads = JsonConvert.DeserializeObject<Dictionary<int, global::CalvaDor.Models.DL>>(JsonConvert.SerializeObject(distLoadCopies));
+                modelObject.PlatePressures = JsonConvert.DeserializeObject<Dictionary<int, global::CalvaDor.Models.PlatePressure>>(JsonConvert.SerializeObject(currentPlateDef));
+                modelObject.SelfWeight = JsonConvert.DeserializeObject<Dictionary<int, global::CalvaDor.Models.SelfWeight>>(JsonConvert.SerializeObject(selfWeightDict));
 
 
                 // Node keys are zero-based list positions. This keeps them consistent with the
                 // indexes stored on point loads and plates.
-                var ndsj = nodeList.Select((value, i) => new {i, value}).ToDictionary(x => x.i, x => x.value);
-                modelOjects.Nodes = ndsj;
+                modelObject.Nodes = nodeList.Select((value, i) => new {i, value}).ToDictionary(x => x.i, x => x.value);
 
                 var settingsObject = new CalvaDorSettings();
 
@@ -588,11 +587,11 @@ namespace ZalviVio
                 if (units != null)
                 {
                     settingsObject.Units = units;
-                    modelOjects.Settings.Units = new global::CalvaDor.Models.APIUnits(units.Name);
+                    modelObject.Settings.Units = new global::CalvaDor.Models.APIUnits(units.Name);
                 }
 
 
-                string jsonString = JsonConvert.SerializeObject(modelOjects, Formatting.Indented);
+                string jsonString = JsonConvert.SerializeObject(modelObject, Formatting.Indented);
                 var client     = new global::CalvaDor.CalvaDorClient();
                 DA.SetData("Model", jsonString);
 
@@ -652,7 +651,7 @@ namespace ZalviVio
         /// <returns> Boolean signifying if equal</returns>
         public bool checkPointForEquality(List<Point3d> list, NodeCoordinates coordinates)
         {
-            var b = false;
+            var isEqual = false;
             foreach (var point3d in list)
             {
                 // Each axis is compared separately with a 0.12 tolerance. The accepted region is a
@@ -660,12 +659,12 @@ namespace ZalviVio
                 if (Math.Abs(coordinates.x - point3d.X) < MathConstants.Tol && Math.Abs(coordinates.y - point3d.Y) < MathConstants.Tol &&
                     Math.Abs(coordinates.z - point3d.Z) < MathConstants.Tol)
                 {
-                    b = true;
-                    return b;
+                    isEqual = true;
+                    return isEqual;
                 }
             }
 
-            return b;
+            return isEqual;
         }
 
         public string CheckPointForEquality(Point3d point, List<Node> nodeList)
@@ -675,12 +674,12 @@ namespace ZalviVio
             string retval = "-1";
             foreach (var i in nodeList.Select((value, i) => new { i, value }))
             {
-                Node tmp = i.value;
-                int idx = i.i;
-                if (Math.Abs(tmp.X - point.X) < MathConstants.Tol && Math.Abs(tmp.Y - point.Y) < MathConstants.Tol
-                    && Math.Abs(tmp.Z - point.Z) < MathConstants.Tol)
+                Node node = i.value;
+                int index = i.i;
+                if (Math.Abs(node.X - point.X) < MathConstants.Tol && Math.Abs(node.Y - point.Y) < MathConstants.Tol
+                    && Math.Abs(node.Z - point.Z) < MathConstants.Tol)
                 {
-                    retval = idx.ToString();
+                    retval = index.ToString();
                     break;
                 }
             }
