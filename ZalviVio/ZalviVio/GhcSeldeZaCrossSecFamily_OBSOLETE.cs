@@ -454,10 +454,10 @@ namespace ZalviVio
                         {
                             int startIndex = p.Key.IndexOf("['") + 2;
                             int endIndex = p.Key.IndexOf("']");
-                            int cspt = endIndex - startIndex;
+                            int length = endIndex - startIndex;
                             // Holds the first bracketed name in the path; nothing in this method
                             // uses it.
-                            string crosssection_param = p.Key.Substring(startIndex, cspt);
+                            string crosssection_param = p.Key.Substring(startIndex, length);
                             // Each matched property must be a string array; any other value type
                             // makes the cast yield null and the call throw.
                             var arrayValue = (p.Value as JArray).ToObject<string[]>();
@@ -480,8 +480,8 @@ namespace ZalviVio
         {
             // The new output takes position count+1; with 2 params already present it becomes
             // index 3 and is labelled "(3)".
-            int selectedIndex = Params.Count();
-            string selectedText = (string)familyBox.SelectedItem;
+            int paramCount = Params.Count();
+            string familyText = (string)familyBox.SelectedItem;
             string codeName = (string)codeBox.SelectedItem;
             string shapeText = (string)shapeBox.SelectedItem;
             string sizeText = (string)sizeBox.SelectedItem;
@@ -489,19 +489,19 @@ namespace ZalviVio
 
             (sender as Control).FindForm().DialogResult = DialogResult.OK;
 
-            // Short label, e.g. "S355(7)::W8x10(3)"; value1 adds the family, code and shape to it.
-            string value = (materialText + "::" + sizeText) + "(" + (selectedIndex + 1).ToString() + ")";
-            string value1 = (materialText + "::" + selectedText + "::" + codeName + "::" + shapeText + "::" + sizeText) + "(" + (selectedIndex + 1).ToString() + ")";
+            // Short label, e.g. "S355(7)::W8x10(3)"; fullValue adds the family, code and shape to it.
+            string value = (materialText + "::" + sizeText) + "(" + (paramCount + 1).ToString() + ")";
+            string fullValue = (materialText + "::" + familyText + "::" + codeName + "::" + shapeText + "::" + sizeText) + "(" + (paramCount + 1).ToString() + ")";
 
-            var _output_Param = new Param_GenericObject();
-            _output_Param.Optional = true;
-            _output_Param.Name = value;
-            _output_Param.NickName = value;
-            _output_Param.SetPersistentData(new object[] { value1 });
+            var outputParam = new Param_GenericObject();
+            outputParam.Optional = true;
+            outputParam.Name = value;
+            outputParam.NickName = value;
+            outputParam.SetPersistentData(new object[] { fullValue });
             dataList.Add(value);
             // Add throws if this key already exists.
-            DataDict.Add(selectedIndex + 1, value1);
-            Params.RegisterOutputParam(_output_Param, selectedIndex + 1);
+            DataDict.Add(paramCount + 1, fullValue);
+            Params.RegisterOutputParam(outputParam, paramCount + 1);
             Params.OnParametersChanged();
             // Recomputes at once so the new output shows its value straight away.
             ExpireSolution(true);

@@ -68,11 +68,11 @@ namespace ZalviVio
         private void SelectMaterialThickness(object sender, EventArgs e)
         {
 
-            System.Windows.Forms.Form f1 = new System.Windows.Forms.Form();
-            f1.Width = 400;
-            f1.Height = 400;
-            f1.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
-            GH_WindowsFormUtil.CenterFormOnCursor(f1, true);
+            System.Windows.Forms.Form form = new System.Windows.Forms.Form();
+            form.Width = 400;
+            form.Height = 400;
+            form.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
+            GH_WindowsFormUtil.CenterFormOnCursor(form, true);
             System.Windows.Forms.Button button = new System.Windows.Forms.Button();
 
             Label materialLabel = new Label();
@@ -94,7 +94,7 @@ namespace ZalviVio
             materialBox.Top = 50;
 
             // Must run after the combo box exists, since it fills that box.
-            getMaterialData();
+            GetMaterialData();
             
             Label thicknessLabel = new Label();
             thicknessLabel.Location = new System.Drawing.Point(50, 80);
@@ -112,15 +112,15 @@ namespace ZalviVio
             button.Height = 32;
             button.Left = 50;
             // Places the button 50 pixels above the bottom of the client area.
-            button.Top = f1.ClientSize.Height - button.Height - 50;
+            button.Top = form.ClientSize.Height - button.Height - 50;
 
-            f1.Controls.Add(materialLabel);
-            f1.Controls.Add(materialBox);
-            f1.Controls.Add(thicknessLabel);
-            f1.Controls.Add(thicknessTextBox);
-            f1.Controls.Add(button);
+            form.Controls.Add(materialLabel);
+            form.Controls.Add(materialBox);
+            form.Controls.Add(thicknessLabel);
+            form.Controls.Add(thicknessTextBox);
+            form.Controls.Add(button);
 
-            f1.ShowDialog();
+            form.ShowDialog();
         }
 
         private void SelectButtonClicked(object sender,
@@ -244,7 +244,7 @@ namespace ZalviVio
         /// Fills the combo box as "name(id)" from the material JSON, skipping null or empty
         /// entries.
         /// </summary>
-        private void getMaterialData()
+        private void GetMaterialData()
         {
 
             materialBox.Text = "";

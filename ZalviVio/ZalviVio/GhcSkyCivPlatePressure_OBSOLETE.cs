@@ -114,8 +114,8 @@ namespace ZalviVio
             var chunk = reader.FindChunk("CustomPlatePressureData");
             if (chunk.ItemExists("PlatePressure"))
             {
-                var khazi = chunk.GetString("PlatePressure");
-                this.PlatePressures = JsonConvert.DeserializeObject<Dictionary<string, CalvaDorPressureDefinition>>(khazi);
+                var serializedPlatePressure = chunk.GetString("PlatePressure");
+                this.PlatePressures = JsonConvert.DeserializeObject<Dictionary<string, CalvaDorPressureDefinition>>(serializedPlatePressure);
             }
             return base.Read(reader);
         }
@@ -160,10 +160,10 @@ namespace ZalviVio
             var applyButton = new Button();
            
 
-            var skc = new SettingsUtil();
+            var settingsUtil = new SettingsUtil();
             // Only the label units come from the document settings; the typed numbers are stored
             // as entered, with no unit conversion.
-            var units = skc.GetUnitSystemObject(OnPingDocument());
+            var units = settingsUtil.GetUnitSystemObject(OnPingDocument());
 
             var xMagLabel = new Label();
             xMagLabel.Location = new System.Drawing.Point(50, 30);
@@ -291,16 +291,16 @@ namespace ZalviVio
             // The key is the parameter count, which is 1 here (one output, no inputs), so the key
             // is always "1".
             var index = this.Params.Count();
-            var d1 = new CalvaDorPressureDefinition();
-            d1.XMag = xMag;
-            d1.YMag = yMag;
-            d1.ZMag = zMag;
-            d1.LoadGroup = loadGroupBox.Text;
+            var pressure = new CalvaDorPressureDefinition();
+            pressure.XMag = xMag;
+            pressure.YMag = yMag;
+            pressure.ZMag = zMag;
+            pressure.LoadGroup = loadGroupBox.Text;
             // Lower-cased to match what the dialog prefill above expects when title casing it
             // back.
-            d1.Axes = CultureInfo.CurrentCulture.TextInfo.ToLower(axisBox.SelectedItem.ToString());
+            pressure.Axes = CultureInfo.CurrentCulture.TextInfo.ToLower(axisBox.SelectedItem.ToString());
             PlatePressures.Clear();
-            PlatePressures.Add(index.ToString(), d1);
+            PlatePressures.Add(index.ToString(), pressure);
             (sender as Control).FindForm().DialogResult = System.Windows.Forms.DialogResult.OK;
             // Persistent data is set on the output parameter as well as being returned from
             // SolveInstance; ExpireSolution(true) reruns the solution so downstream components see

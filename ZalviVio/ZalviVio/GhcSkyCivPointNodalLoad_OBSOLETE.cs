@@ -53,14 +53,14 @@ namespace ZalviVio
 
         private void ApplyLoadsOnNodes(object sender, EventArgs e)
         { 
-            Form result = new Form();
-            result.Width = 700;
-            result.Height = 400;
-            result.StartPosition = FormStartPosition.Manual;
-            result.Text = "Point Nodal Loads";
-            GH_WindowsFormUtil.CenterFormOnCursor(result, true);
-            Button button1 = new Button();
-            button1.Click += new EventHandler(ApplyButtonClicked);
+            Form form = new Form();
+            form.Width = 700;
+            form.Height = 400;
+            form.StartPosition = FormStartPosition.Manual;
+            form.Text = "Point Nodal Loads";
+            GH_WindowsFormUtil.CenterFormOnCursor(form, true);
+            Button applyButton = new Button();
+            applyButton.Click += new EventHandler(ApplyButtonClicked);
             Label nodeLabel = new Label();
             nodeLabel.Location = new Point(50, 18);
             nodeLabel.Size = new Size(99, 18);
@@ -116,13 +116,13 @@ namespace ZalviVio
             Dictionary<string, global::CalvaDor.Models.Node> nodeList = new Dictionary<string, global::CalvaDor.Models.Node>();
             foreach (GH_ObjectWrapper wrapper in Params.Input[0].VolatileData.AllData(true))
             {
-                global::CalvaDor.CalvaDorBeam b = (global::CalvaDor.CalvaDorBeam)wrapper.Value;
-                Dictionary<string, global::CalvaDor.Models.Node> nodes = b.calvaDorNodes.nodes;
-                foreach (KeyValuePair<string, global::CalvaDor.Models.Node> nds in nodes)
+                global::CalvaDor.CalvaDorBeam beam = (global::CalvaDor.CalvaDorBeam)wrapper.Value;
+                Dictionary<string, global::CalvaDor.Models.Node> nodes = beam.calvaDorNodes.nodes;
+                foreach (KeyValuePair<string, global::CalvaDor.Models.Node> node in nodes)
                 {
-                    if (!nodeList.ContainsKey(nds.Key))
+                    if (!nodeList.ContainsKey(node.Key))
                     {
-                        nodeList.Add(nds.Key, nds.Value);
+                        nodeList.Add(node.Key, node.Value);
                     }
                 }
             }
@@ -132,12 +132,12 @@ namespace ZalviVio
             var timesRepeatedList = nodeList.ToLookup(x => x.Value, x => x.Key)
                                     .Where(x => x.Count() > 1);
             
-            foreach (var lup in timesRepeatedList)
+            foreach (var group in timesRepeatedList)
             {
                 
                 // Aggregate starts from an empty string and prefixes every key with a comma, so
                 // "a" and "b" become ",a,b" and index 0 of the split is always empty.
-                var concatValue = lup.Aggregate("", (s, v) => s + "," + v);
+                var concatValue = group.Aggregate("", (s, v) => s + "," + v);
 
                 var prefix = concatValue.Split(',');
                 // The first real key of each duplicate group is kept and every other key with the
@@ -152,9 +152,9 @@ namespace ZalviVio
                 } 
             } 
 
-            foreach (KeyValuePair<string, global::CalvaDor.Models.Node> jkl in nodeList)
+            foreach (KeyValuePair<string, global::CalvaDor.Models.Node> node in nodeList)
             {
-                ListViewItem lvi = new ListViewItem(new string[] { jkl.Value.X.ToString(), jkl.Value.Y.ToString(), jkl.Value.Z.ToString() });
+                ListViewItem lvi = new ListViewItem(new string[] { node.Value.X.ToString(), node.Value.Y.ToString(), node.Value.Z.ToString() });
                 nodalListBox.Items.Add(lvi);
             }
             nodalListBox.Width = 220;
@@ -167,10 +167,10 @@ namespace ZalviVio
             nodalListBox.DrawSubItem += new DrawListViewSubItemEventHandler(nodalListBox_DrawSubItem);
             nodalListBox.DrawColumnHeader += new DrawListViewColumnHeaderEventHandler(nodalListBox_DrawColumnHeader);
 
-            button1.Text = "Apply Loads ";
-            button1.Width = 300;
-            button1.Height = 32;
-            button1.Left = 50;
+            applyButton.Text = "Apply Loads ";
+            applyButton.Width = 300;
+            applyButton.Height = 32;
+            applyButton.Left = 50;
             fxBox = new TextBox();
             fxBox.Location = new Point(370, 60);
             fxBox.Text = "0";
@@ -239,23 +239,23 @@ namespace ZalviVio
             }
             // Placed after the other layout so the button sits 50 pixels above the bottom of the
             // client area.
-            button1.Top = result.ClientSize.Height - button1.Height - 50; // Sets the apply button to the bottom of the form 
+            applyButton.Top = form.ClientSize.Height - applyButton.Height - 50; // Sets the apply button to the bottom of the form 
 
 
-            result.Controls.Add(nodeLabel);
-            result.Controls.Add(fxLabel);
-            result.Controls.Add(fxBox);
-            result.Controls.Add(fyLabel);
-            result.Controls.Add(fyBox);
-            result.Controls.Add(fzLabel);
-            result.Controls.Add(fzBox);
-            result.Controls.Add(loadGroupLabel);
-            result.Controls.Add(loadGroupBox);
-            result.Controls.Add(selectAll);
-            result.Controls.Add(divideAll);
-            result.Controls.Add(button1);
-            result.Controls.Add(nodalListBox);
-            result.ShowDialog(); // launches the main form
+            form.Controls.Add(nodeLabel);
+            form.Controls.Add(fxLabel);
+            form.Controls.Add(fxBox);
+            form.Controls.Add(fyLabel);
+            form.Controls.Add(fyBox);
+            form.Controls.Add(fzLabel);
+            form.Controls.Add(fzBox);
+            form.Controls.Add(loadGroupLabel);
+            form.Controls.Add(loadGroupBox);
+            form.Controls.Add(selectAll);
+            form.Controls.Add(divideAll);
+            form.Controls.Add(applyButton);
+            form.Controls.Add(nodalListBox);
+            form.ShowDialog(); // launches the main form
         }
         /// <summary>
         /// Sorts the list by the clicked column

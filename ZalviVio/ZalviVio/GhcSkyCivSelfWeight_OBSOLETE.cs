@@ -130,10 +130,10 @@ namespace ZalviVio
             FZLabel.Size = new Size(70, 30);
             FZLabel.Text = "Z Gravity";
 
-            Label loadGL = new Label();
-            loadGL.Location = new Point(290, 30);
-            loadGL.Size = new Size(70, 30);
-            loadGL.Text = "Load Group ";
+            Label loadGroupLabel = new Label();
+            loadGroupLabel.Location = new Point(290, 30);
+            loadGroupLabel.Size = new Size(70, 30);
+            loadGroupLabel.Text = "Load Group ";
 
             ApplyButton.Text = "Apply Self  Weight ";
             ApplyButton.Width = 300;
@@ -195,7 +195,7 @@ namespace ZalviVio
             SelfForm.Controls.Add(fyBox);
             SelfForm.Controls.Add(FZLabel);
             SelfForm.Controls.Add(fzBox);
-            SelfForm.Controls.Add(loadGL);
+            SelfForm.Controls.Add(loadGroupLabel);
             SelfForm.Controls.Add(loadGroupBox);
             SelfForm.Controls.Add(ApplyButton);
             // Blocks until the form closes. The Apply handler closes it by setting DialogResult.
