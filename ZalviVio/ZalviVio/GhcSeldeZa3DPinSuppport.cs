@@ -30,19 +30,19 @@ namespace ZalviVio
         }
 
         /// <summary>
-        /// Wraps all input points into one support object that uses the fixed spring code "FFFRRR".
+        /// Wraps all input points into one support object that uses the fixed restraint code "FFFRRR".
         /// </summary>
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             // This code is passed unchanged for every point, so all points get identical
             // restraints.
-            string springType = "FFFRRR";
+            string restraintCode = "FFFRRR";
             List<Point3d> listPoints = new List<Point3d>();
             // When no points are supplied the list stays empty, and a support with no points is
             // still output.
             DA.GetDataList("Point", listPoints);
 
-            CalvaDorSupportObj supportGh = new CalvaDorSupportObj(listPoints, springType);
+            CalvaDorSupportObj supportGh = new CalvaDorSupportObj(listPoints, restraintCode);
             DA.SetData("Support", supportGh);
         }
 

@@ -55,7 +55,7 @@ namespace ZalviVio
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             // One letter per degree of freedom, six in all.
-            string restrains = "FFFFFF";
+            string restraints = "FFFFFF";
             List<Point3d> ptList = new List<Point3d>();
 
             GH_Structure<GH_Point> ghPointTree = new GH_Structure<GH_Point>();
@@ -80,7 +80,7 @@ namespace ZalviVio
                 }
             }
 
-            CalvaDorSupportObj calvaDorSupport = new CalvaDorSupportObj(ptList, restrains);
+            CalvaDorSupportObj calvaDorSupport = new CalvaDorSupportObj(ptList, restraints);
             DA.SetData("Support", calvaDorSupport);
         }
 

@@ -54,11 +54,11 @@ namespace ZalviVio
         /// <param name="DA">The DA object is used to retrieve from inputs and store in outputs.</param>
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            string restrains = "FFFFRR";
+            string restraints = "FFFFRR";
             List<Point3d> ptList = new List<Point3d>();
             DA.GetDataList("Point", ptList);
 
-            CalvaDorSupportObj calvaDorSupport = new CalvaDorSupportObj(ptList, restrains);
+            CalvaDorSupportObj calvaDorSupport = new CalvaDorSupportObj(ptList, restraints);
             DA.SetData("Support", calvaDorSupport);
         }
 

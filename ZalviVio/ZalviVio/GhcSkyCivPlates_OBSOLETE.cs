@@ -130,9 +130,9 @@ namespace ZalviVio
             Dictionary<Point3d, int> verticesListDict = new Dictionary<Point3d, int>();
             int point3dId = 1;
 
-            foreach (var permutation in meshList)
+            foreach (var mesh in meshList)
             {
-                foreach (Point3f pointF3 in permutation.Vertices)
+                foreach (Point3f pointF3 in mesh.Vertices)
                 {
                     Point3d point3D = (Point3d)(pointF3);
                     verticesList.Add(point3D);
@@ -146,9 +146,9 @@ namespace ZalviVio
             }
 
 
-            foreach (var permutation in meshList)
+            foreach (var mesh in meshList)
             {
-                foreach (MeshFace face in permutation.Faces)
+                foreach (MeshFace face in mesh.Faces)
                 {
 
 
@@ -157,25 +157,25 @@ namespace ZalviVio
 
                     StringBuilder nodesBuilder = new StringBuilder();
 
-                    Node da = new Node(permutation.Vertices[face.A].X, permutation.Vertices[face.A].Y, permutation.Vertices[face.A].Z);
-                    Node db = new Node(permutation.Vertices[face.B].X, permutation.Vertices[face.B].Y, permutation.Vertices[face.B].Z);
-                    Node dc = new Node(permutation.Vertices[face.C].X, permutation.Vertices[face.C].Y, permutation.Vertices[face.C].Z);
+                    Node nodeA = new Node(mesh.Vertices[face.A].X, mesh.Vertices[face.A].Y, mesh.Vertices[face.A].Z);
+                    Node nodeB = new Node(mesh.Vertices[face.B].X, mesh.Vertices[face.B].Y, mesh.Vertices[face.B].Z);
+                    Node nodeC = new Node(mesh.Vertices[face.C].X, mesh.Vertices[face.C].Y, mesh.Vertices[face.C].Z);
 
                     // Face indices are local to each mesh, so two meshes can share the same index
                     // keys for different points.
                     if (!nodes.ContainsKey(face.A))
                     {
-                        nodes.Add(face.A, da);
+                        nodes.Add(face.A, nodeA);
                     }
 
                     if (!nodes.ContainsKey(face.B))
                     {
-                        nodes.Add(face.B, db);
+                        nodes.Add(face.B, nodeB);
                     }
 
                     if (!nodes.ContainsKey(face.C))
                     {
-                        nodes.Add(face.C, dc);
+                        nodes.Add(face.C, nodeC);
                     }
 
                     // A triangle face in RhinoCommon has C equal to D, so exactly one of these two
@@ -195,7 +195,7 @@ namespace ZalviVio
                     if (face.IsQuad)
                     {
 
-                        Node dd = new Node(permutation.Vertices[face.D].X, permutation.Vertices[face.D].Y, permutation.Vertices[face.D].Z);
+                        Node nodeD = new Node(mesh.Vertices[face.D].X, mesh.Vertices[face.D].Y, mesh.Vertices[face.D].Z);
                         nodesBuilder = nodesBuilder.Append(face.A)
                         .Append(",")
                         .Append(face.B)
@@ -206,20 +206,20 @@ namespace ZalviVio
 
                         if (!nodes.ContainsKey(face.D))
                         {
-                            nodes.Add(face.D, dd);
+                            nodes.Add(face.D, nodeD);
                         }
 
 
-                        skcPlate.NodeCoordinatesD = dd;
+                        skcPlate.NodeCoordinatesD = nodeD;
                         skcPlate.Quad = true;
                     }
 
 
 
 
-                    skcPlate.NodeCoordinatesA = da;
-                    skcPlate.NodeCoordinatesB = db;
-                    skcPlate.NodeCoordinatesC = dc;
+                    skcPlate.NodeCoordinatesA = nodeA;
+                    skcPlate.NodeCoordinatesB = nodeB;
+                    skcPlate.NodeCoordinatesC = nodeC;
 
 
 

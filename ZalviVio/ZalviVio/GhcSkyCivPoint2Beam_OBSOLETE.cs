@@ -161,7 +161,7 @@ namespace ZalviVio
                 foreach (Line line in lines)
                 {
                     int startNode = 0;
-                    int endNodeR = 0;
+                    int endNode = 0;
                     CalvaDorBeam calvaDorBeam = new CalvaDorBeam();
                     Dictionary<string, Node> nodeDictBeam = new Dictionary<string, Node>();
                     CalvaDorNodes calvaDorNodes = new CalvaDorNodes();
@@ -178,10 +178,10 @@ namespace ZalviVio
                     }
 
                     string indexOfEndNode = nodesList.FindIndex(x => x != null && x.Equals(endNodeCoordinates)).ToString();
-                    int.TryParse(indexOfEndNode, out endNodeR);
-                    if (!nodeDictBeam.ContainsValue(endNodeCoordinates) && endNodeR != -1)
+                    int.TryParse(indexOfEndNode, out endNode);
+                    if (!nodeDictBeam.ContainsValue(endNodeCoordinates) && endNode != -1)
                     {
-                        nodeDictBeam.Add(endNodeR.ToString(), endNodeCoordinates);
+                        nodeDictBeam.Add(endNode.ToString(), endNodeCoordinates);
                     }
 
 
@@ -192,23 +192,23 @@ namespace ZalviVio
                     Member calvaDorMember = new Member();
                     List<String> nodesForBeam = new List<string>(calvaDorNodes.nodes.Keys);
                     calvaDorMember.NodeA = startNode;
-                    calvaDorMember.NodeB = endNodeR;
+                    calvaDorMember.NodeB = endNode;
                     // The cross section string is split on "::" into at least five parts: material
                     // first, cross section id in the fifth part; fewer parts throw.
-                    var value = crossSection.Split(new string[] { "::" }, StringSplitOptions.RemoveEmptyEntries);
-                    string materialSection = value[0];
+                    var parts = crossSection.Split(new string[] { "::" }, StringSplitOptions.RemoveEmptyEntries);
+                    string materialSection = parts[0];
 
                     int begin = materialSection.IndexOf("(") + 1;
                     int end = materialSection.IndexOf(")");
                     string materialId = materialSection.Substring(materialSection.IndexOf("(") + 1, end - begin);
 
-                    string crossSectionSt = value[4];
+                    string crossSectionSt = parts[4];
                     begin = crossSectionSt.IndexOf("(") + 1;
                     end = crossSectionSt.IndexOf(")");
                     string csId = crossSectionSt.Substring(crossSectionSt.IndexOf("(") + 1, end - begin);
 
                     string crossSectionx = crossSectionSt.Substring(0, begin - 1);
-                    string[] crossSections = new string[] { value[1], value[2], value[3], value[4] };
+                    string[] crossSections = new string[] { parts[1], parts[2], parts[3], parts[4] };
                     // Int16.Parse throws above 32767 or on non-numeric text; the catch below
                     // rethrows it with the trace in the message.
                     calvaDorMember.SectionId = Int16.Parse(csId);

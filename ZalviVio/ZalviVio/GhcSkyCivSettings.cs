@@ -70,7 +70,7 @@ namespace ZalviVio
                 string us = reader.GetString("UnitSystem");
                 unitSystem = us;
                 unitsObj = new CalvaDorUnits(us);
-                WriteSettingsJson(unitsObj);
+                SetUnitsOutput(unitsObj);
             }
 
             return read;
@@ -85,10 +85,10 @@ namespace ZalviVio
             string us = (string)unitSysBox.SelectedItem;
             CalvaDorUnits unitsObj = new CalvaDorUnits(us);
             this.unitsObj = unitsObj;
-            WriteSettingsJson(unitsObj);
+            SetUnitsOutput(unitsObj);
         }
 
-        private void WriteSettingsJson(CalvaDorUnits unitObj)
+        private void SetUnitsOutput(CalvaDorUnits unitObj)
         {
 
             // Clearing first means the persistent data holds exactly one units object.
@@ -138,7 +138,7 @@ namespace ZalviVio
             string us = (string)unitSysBox.SelectedItem;
             unitSystem = us;
             unitsObj = new CalvaDorUnits(us);
-            WriteSettingsJson(unitsObj);
+            SetUnitsOutput(unitsObj);
             (sender as Control).FindForm().DialogResult = DialogResult.OK;
 
             // Forces component to recompute

@@ -44,10 +44,10 @@ namespace ZalviVio
 
             DA.GetDataList("Point", pointList);
 
-            CalvaDorSupportObj sk = new CalvaDorSupportObj(pointList, SpringValues);
+            CalvaDorSupportObj supportObj = new CalvaDorSupportObj(pointList, SpringValues);
             // Item access means one support object covers the whole point list, not one object per
             // point.
-            DA.SetData("Support", sk);
+            DA.SetData("Support", supportObj);
         }
 
         protected override System.Drawing.Bitmap Icon

@@ -47,9 +47,9 @@ namespace ZalviVio
             DA.GetDataList("Point", pointList);
 
 
-            CalvaDorSupportObj sk = new CalvaDorSupportObj(pointList, SpringValues);
+            CalvaDorSupportObj supportObj = new CalvaDorSupportObj(pointList, SpringValues);
             // A single support object is output for the whole list, not one per point.
-            DA.SetData("Support", sk);
+            DA.SetData("Support", supportObj);
         }
 
         protected override System.Drawing.Bitmap Icon
