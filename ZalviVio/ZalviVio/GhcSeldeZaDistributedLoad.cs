@@ -80,8 +80,8 @@ namespace ZalviVio
             distForm.Text = "Distributed Loads";
             Grasshopper.GUI.GH_WindowsFormUtil.CenterFormOnCursor(distForm, true);
 
-            Button returnButton = new Button();
-            returnButton.Click += new EventHandler(this.ApplyButtonClicked);
+            Button applyButton = new Button();
+            applyButton.Click += new EventHandler(this.ApplyButtonClicked);
 
             //Label
             Label pointLoadLabel_Member = new Label();
@@ -362,14 +362,14 @@ namespace ZalviVio
 
             }
 
-            returnButton.Text = "Apply Loads ";
+            applyButton.Text = "Apply Loads ";
 
-            returnButton.Width = 300;
-            returnButton.Height = 32;
-            returnButton.Left = 50;
+            applyButton.Width = 300;
+            applyButton.Height = 32;
+            applyButton.Left = 50;
             // The button is placed 50 pixels above the bottom of the client area. This is computed
             // before the controls are added, from the form's 400-pixel height set above.
-            returnButton.Top = distForm.ClientSize.Height - returnButton.Height - 50;
+            applyButton.Top = distForm.ClientSize.Height - applyButton.Height - 50;
 
             distForm.Controls.Add(pointLoadLabel_Member);
             distForm.Controls.Add(pointLoadLabel_xstart);
@@ -393,7 +393,7 @@ namespace ZalviVio
             distForm.Controls.Add(selectAll);
             distForm.Controls.Add(memberLoadAxisLabel);
             distForm.Controls.Add(axisBox);
-            distForm.Controls.Add(returnButton);
+            distForm.Controls.Add(applyButton);
             distForm.Controls.Add(nodalListBox);
 
             // The dialog is modal. The Apply handler sets DialogResult to OK, which closes the
@@ -579,23 +579,23 @@ namespace ZalviVio
         public override bool Write(GH_IO.Serialization.GH_IWriter writer)
         {
 
-            GH_IO.Serialization.GH_IWriter pointLoadData = writer.CreateChunk("CustomDistLoadData");
+            GH_IO.Serialization.GH_IWriter distLoadData = writer.CreateChunk("CustomDistLoadData");
             // The dictionary is stored as JSON text under its own chunk. Read must use the same
             // chunk and item names to restore it.
             string temp = JsonConvert.SerializeObject(distLoads);
-            pointLoadData.SetString("DistributedLoad", temp);
+            distLoadData.SetString("DistributedLoad", temp);
 
             return base.Write(writer);
         }
 
         public override bool Read(GH_IO.Serialization.GH_IReader reader)
         {
-            GH_IO.Serialization.GH_IReader pointLoadData = reader.FindChunk("CustomDistLoadData");
+            GH_IO.Serialization.GH_IReader distLoadData = reader.FindChunk("CustomDistLoadData");
             // Documents without this chunk, for example ones saved before any load was applied,
             // leave distLoads unchanged.
-            if (pointLoadData != null && pointLoadData.ItemExists("DistributedLoad"))
+            if (distLoadData != null && distLoadData.ItemExists("DistributedLoad"))
             {
-                string loadItem = pointLoadData.GetString("DistributedLoad");
+                string loadItem = distLoadData.GetString("DistributedLoad");
                 distLoads = JsonConvert.DeserializeObject<Dictionary<string, CalvaDorDistLoadDefinition>>(loadItem);
             }
 

@@ -471,10 +471,10 @@ namespace ZalviVio
                     // Later beams with the same id but another material do not change it.
                     if (!sections.ContainsKey(sectionId.ToString()))
                     {
-                        CalvaDorLoadSection apiloadsec = new CalvaDorLoadSection();
-                        apiloadsec.sectionArr = new string[] { crossSection[0], crossSection[1], crossSection[2], name };
-                        apiloadsec.MaterialId = materialId;
-                        sections.Add(sectionId.ToString(), apiloadsec);
+                        CalvaDorLoadSection loadSection = new CalvaDorLoadSection();
+                        loadSection.sectionArr = new string[] { crossSection[0], crossSection[1], crossSection[2], name };
+                        loadSection.MaterialId = materialId;
+                        sections.Add(sectionId.ToString(), loadSection);
                     }
 
                 }
@@ -663,9 +663,9 @@ namespace ZalviVio
             
             foreach (var (value, i) in nodeList.Select((value, i) => (value, i)))
             {
-                NodeCoordinates type = value;
+                NodeCoordinates node = value;
                 int currentIndex = i;
-                if (type.Equals(nodeCoordValue))
+                if (node.Equals(nodeCoordValue))
                     return currentIndex.ToString();
             }
             return "NotFound";

@@ -204,13 +204,13 @@ namespace ZalviVio
 
                     int startIndex = material.IndexOf("(") + 1;
                     int endIndex = material.IndexOf(")");
-                    string str = material.Substring(material.IndexOf("(") + 1, endIndex - startIndex);
+                    string materialId = material.Substring(material.IndexOf("(") + 1, endIndex - startIndex);
 
                     string crossSection = items[4];
 
                     startIndex = crossSection.IndexOf("(") + 1;
                     endIndex = crossSection.IndexOf(")");
-                    string result = crossSection.Substring(crossSection.IndexOf("(") + 1, endIndex - startIndex);
+                    string csId = crossSection.Substring(crossSection.IndexOf("(") + 1, endIndex - startIndex);
 
                     string csName = crossSection.Substring(0, startIndex - 1);
 
@@ -219,7 +219,7 @@ namespace ZalviVio
                     // The section id is the number inside the cross section's parentheses. For
                     // example 'W200 (12)' gives 12. Int16.Parse throws if the text is not numeric
                     // or is larger than 32767.
-                    member.sectionId = Int16.Parse(result);
+                    member.sectionId = Int16.Parse(csId);
 
                     membersDictionary.Add(currentMaxId.ToString(), member);
 

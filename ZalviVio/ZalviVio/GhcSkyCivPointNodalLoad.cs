@@ -84,10 +84,10 @@ namespace ZalviVio
             var applyButton = new Button();
             applyButton.Click += new EventHandler(ApplyButtonClicked);
 
-            Label applyLoads = new Label();
-            applyLoads.Location = new System.Drawing.Point(50, 18);
-            applyLoads.Size = new System.Drawing.Size(99, 18);
-            applyLoads.Text = $"Node Coordinates ";
+            Label nodeLabel = new Label();
+            nodeLabel.Location = new System.Drawing.Point(50, 18);
+            nodeLabel.Size = new System.Drawing.Size(99, 18);
+            nodeLabel.Text = $"Node Coordinates ";
 
 
             var unitsUtil = new SettingsUtil();
@@ -175,12 +175,12 @@ namespace ZalviVio
             foreach (var nodesSet in duplicates)
             {
                 // The aggregate starts with an empty string followed by a comma, so element 0 of
-                // the split is empty and data[1] is the first id in the group. Every other id in
+                // the split is empty and ids[1] is the first id in the group. Every other id in
                 // the group is removed.
-                string sd = nodesSet.Aggregate("", (s, v) => s + "," + v);
-                string[] data = sd.Split(',');
-                var valueToKeep = data[1].Trim();
-                foreach (var item in sd.Split(','))
+                string joinedIds = nodesSet.Aggregate("", (s, v) => s + "," + v);
+                string[] ids = joinedIds.Split(',');
+                var valueToKeep = ids[1].Trim();
+                foreach (var item in joinedIds.Split(','))
                 {
                     if (item.Equals(valueToKeep))
                         continue;
@@ -295,7 +295,7 @@ namespace ZalviVio
             // from the form height set above.
             applyButton.Top = form.ClientSize.Height - applyButton.Height - 50;
 
-            form.Controls.Add(applyLoads);
+            form.Controls.Add(nodeLabel);
             form.Controls.Add(fxLabel);
             form.Controls.Add(fxBox);
             form.Controls.Add(fyLabel);
