@@ -131,13 +131,13 @@ namespace ZalviVio
                 outputCount = reader.GetInt32("CrossSecFamOutputCount");
                 for (int count = 1; count <= outputCount; count++)
                 {
-                    Param_GenericObject temp = new Param_GenericObject();
+                    Param_GenericObject outputParam = new Param_GenericObject();
                     // Outputs are keyed from 1. After a fresh load DataDict is empty, so the
                     // lookup misses and item is null; the names then come from base.Read.
                     DataDict.TryGetValue(count, out string item);
-                    temp.Name = item;
-                    temp.NickName = item;
-                    Params.RegisterOutputParam(temp);
+                    outputParam.Name = item;
+                    outputParam.NickName = item;
+                    Params.RegisterOutputParam(outputParam);
                 }
             }
 

@@ -110,9 +110,9 @@ namespace ZalviVio
             bool hasSubscriber = false;
             // Searches for a panel already fed by this output so repeated solves do not add
             // another.
-            foreach (var grasshopObj in OnPingDocument().Objects)
+            foreach (var documentObject in OnPingDocument().Objects)
             {
-                GH_Panel panel = grasshopObj as GH_Panel;
+                GH_Panel panel = documentObject as GH_Panel;
                 if (panel != null)
                 {
                     foreach (var subscriber in panel.Sources)

@@ -410,15 +410,15 @@ namespace ZalviVio
         /// </summary>
         private void SelectAllCheckedChanged(object sender, EventArgs e)
         {
-            CheckBox val = sender as CheckBox;
-            if (val.Checked)
+            CheckBox checkBox = sender as CheckBox;
+            if (checkBox.Checked)
             {
                 foreach (ListViewItem item in nodalListBox.Items)
                 {
                     item.Selected = true;
                 }
             }
-            if (!val.Checked && nodalListBox.SelectedItems.Count == nodalListBox.Items.Count)
+            if (!checkBox.Checked && nodalListBox.SelectedItems.Count == nodalListBox.Items.Count)
             {
                 foreach (ListViewItem item in nodalListBox.Items)
                 {
@@ -429,7 +429,7 @@ namespace ZalviVio
 
         private void DivideAllCheckedChanged(object sender, EventArgs e)
         {
-            CheckBox val = sender as CheckBox;
+            CheckBox checkBox = sender as CheckBox;
         }
 
         protected override void SolveInstance(IGH_DataAccess DA)
