@@ -1,4 +1,5 @@
 using Constants;
+using ZalviVio.Constants;
 using GH_IO.Serialization;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Parameters;
@@ -470,10 +471,10 @@ namespace ZalviVio
                     // Later beams with the same id but another material do not change it.
                     if (!sections.ContainsKey(sectionId.ToString()))
                     {
-                        CalvaDorLoadSection apiloadsec = new CalvaDorLoadSection();
-                        apiloadsec.sectionArr = new string[] { crossSection[0], crossSection[1], crossSection[2], name };
-                        apiloadsec.MaterialId = materialId;
-                        sections.Add(sectionId.ToString(), apiloadsec);
+                        CalvaDorLoadSection loadSection = new CalvaDorLoadSection();
+                        loadSection.sectionArr = new string[] { crossSection[0], crossSection[1], crossSection[2], name };
+                        loadSection.MaterialId = materialId;
+                        sections.Add(sectionId.ToString(), loadSection);
                     }
 
                 }
@@ -662,9 +663,9 @@ namespace ZalviVio
             
             foreach (var (value, i) in nodeList.Select((value, i) => (value, i)))
             {
-                NodeCoordinates type = value;
+                NodeCoordinates node = value;
                 int currentIndex = i;
-                if (type.Equals(nodeCoordValue))
+                if (node.Equals(nodeCoordValue))
                     return currentIndex.ToString();
             }
             return "NotFound";
@@ -678,7 +679,7 @@ namespace ZalviVio
             bool isequal = false;
             foreach (var item in list)
             {
-                if (Math.Abs(coordinates.x - item.X) < 0.12 && Math.Abs(coordinates.y - item.Y) < 0.12 && Math.Abs(coordinates.z - item.Z) < 0.12)
+                if (Math.Abs(coordinates.x - item.X) < MathConstants.Tol && Math.Abs(coordinates.y - item.Y) < MathConstants.Tol && Math.Abs(coordinates.z - item.Z) < MathConstants.Tol)
                 {
                     isequal = true;
                     return isequal;
@@ -698,9 +699,9 @@ namespace ZalviVio
             {
                 NodeCoordinates nodeCoordToCheck = value;
                 int currentIndex = i;
-                if (Math.Abs(nodeCoordToCheck.x - point.X) < 0.12
-                    && Math.Abs(nodeCoordToCheck.y - point.Y) < 0.12
-                    && Math.Abs(nodeCoordToCheck.z - point.Z) < 0.12)
+                if (Math.Abs(nodeCoordToCheck.x - point.X) < MathConstants.Tol
+                    && Math.Abs(nodeCoordToCheck.y - point.Y) < MathConstants.Tol
+                    && Math.Abs(nodeCoordToCheck.z - point.Z) < MathConstants.Tol)
                 {
                     return currentIndex.ToString();
                 }

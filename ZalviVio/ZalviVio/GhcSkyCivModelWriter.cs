@@ -84,9 +84,7 @@ namespace ZalviVio
                     username = account;
                 }
 
-                var MODEL_PATH = PathConstants.MODEL_OUPUT_JSON_PATH;
-                var customFilePath = String.Format(MODEL_PATH, username);
-                customPath = customFilePath;
+                customPath = String.Format(PathConstants.MODEL_OUPUT_JSON_PATH, username);
 
             }
 
@@ -112,9 +110,9 @@ namespace ZalviVio
             bool hasSubscriber = false;
             // Searches for a panel already fed by this output so repeated solves do not add
             // another.
-            foreach (var grasshopObj in OnPingDocument().Objects)
+            foreach (var documentObject in OnPingDocument().Objects)
             {
-                GH_Panel panel = grasshopObj as GH_Panel;
+                GH_Panel panel = documentObject as GH_Panel;
                 if (panel != null)
                 {
                     foreach (var subscriber in panel.Sources)

@@ -130,10 +130,10 @@ namespace ZalviVio
             FZLabel.Size = new Size(70, 30);
             FZLabel.Text = "Z Gravity";
 
-            Label loadGL = new Label();
-            loadGL.Location = new Point(290, 30);
-            loadGL.Size = new Size(70, 30);
-            loadGL.Text = "Load Group ";
+            Label loadGroupLabel = new Label();
+            loadGroupLabel.Location = new Point(290, 30);
+            loadGroupLabel.Size = new Size(70, 30);
+            loadGroupLabel.Text = "Load Group ";
 
             ApplyButton.Text = "Apply Self  Weight ";
             ApplyButton.Width = 300;
@@ -195,7 +195,7 @@ namespace ZalviVio
             SelfForm.Controls.Add(fyBox);
             SelfForm.Controls.Add(FZLabel);
             SelfForm.Controls.Add(fzBox);
-            SelfForm.Controls.Add(loadGL);
+            SelfForm.Controls.Add(loadGroupLabel);
             SelfForm.Controls.Add(loadGroupBox);
             SelfForm.Controls.Add(ApplyButton);
             // Blocks until the form closes. The Apply handler closes it by setting DialogResult.
@@ -224,19 +224,19 @@ namespace ZalviVio
 
             // For the default entries this gives "0/-1/0/LG", which becomes the output's name and
             // nickname.
-            string SelfWeight = selfweight.XMag.ToString() + "/" + selfweight.YMag.ToString() + "/" + selfweight.ZMag.ToString() + "/" + selfweight.LoadGroup;
+            string outputName = selfweight.XMag.ToString() + "/" + selfweight.YMag.ToString() + "/" + selfweight.ZMag.ToString() + "/" + selfweight.LoadGroup;
             // Existing output data is cleared before the new value is set, so only the new value
             // remains. The form is then closed, and the solution is expired so SolveInstance runs
             // again and outputs the new value.
             Params.Output[0].ClearData();
-            ((Param_GenericObject)((IGH_ActiveObject)Params.Output[0])).Name = (SelfWeight);
-            ((Param_GenericObject)((IGH_ActiveObject)Params.Output[0])).NickName = (SelfWeight);
+            Params.Output[0].Name = outputName;
+            Params.Output[0].NickName = outputName;
             ((Param_GenericObject)Params.Output[0]).SetPersistentData(new object[] { SelfWeightObj });
             
 
             (sender as Control).FindForm().DialogResult = DialogResult.OK;
 
-            ((GH_DocumentObject)this).ExpireSolution(true);
+            ExpireSolution(true);
         }
     }
 }
