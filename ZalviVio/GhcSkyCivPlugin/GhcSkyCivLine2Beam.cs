@@ -65,10 +65,8 @@ namespace GhcSkyCivPlugin
             try
             {
                 int startNodeId = 1;
-                int tempEndId = 0;
                 int endMemberId = 0;
                 int startMemberId = 1;
-                MemberIdSettings ms = null;
                 // A known component reuses its recorded start and end member ids; otherwise it
                 // starts at the largest end id of any component, or at 1 if none exist, and
                 // records that start.
@@ -95,8 +93,7 @@ namespace GhcSkyCivPlugin
                 List<Line> lines = new List<Line>();
                 // Node ids are positions in this list, so every endpoint must be found in it;
                 // FindIndex gives -1 for a missing point.
-                List<Node> ar = NodeUtil.GetAllNodes(OnPingDocument(), null);
-                List<Node> masterNodeList = ar;
+                List<Node> allNodes = NodeUtil.GetAllNodes(OnPingDocument(), null);
 
                 List<CalvaDorBeam> beamList = new List<CalvaDorBeam>();
 
@@ -188,13 +185,13 @@ namespace GhcSkyCivPlugin
                     Node startNodeCoordinates = new Node(line.FromX, line.FromY, line.FromZ);
                     Node endNodeCoordinates = new Node(line.ToX, line.ToY, line.ToZ);
 
-                    tempStartNodeId = int.Parse(ar.FindIndex(x => x != null && x.Equals(startNodeCoordinates)).ToString());
+                    tempStartNodeId = allNodes.FindIndex(x => x != null && x.Equals(startNodeCoordinates));
                     
                     if(!nodeIndices.ContainsKey(tempStartNodeId.ToString()))
                     {
                         nodeIndices.Add(tempStartNodeId.ToString(), startNodeCoordinates);
                     }
-                    tempEndNodeId = int.Parse(ar.FindIndex(x => x != null && x.Equals(endNodeCoordinates)).ToString());
+                    tempEndNodeId = allNodes.FindIndex(x => x != null && x.Equals(endNodeCoordinates));
 
                     if (!nodeIndices.ContainsKey(tempEndNodeId.ToString()))
                     {
@@ -287,7 +284,6 @@ namespace GhcSkyCivPlugin
             if (reader.ItemExists("Count"))
             {
                 countLocation = reader.GetInt32("Count");
-                int tempBaseCount = countLocation;
                 // The component registers two inputs by default, so each count above 2 adds one
                 // line input; a count of 4 adds Line2 and Line3.
                 for (int i = countLocation; i > 2; i--)
