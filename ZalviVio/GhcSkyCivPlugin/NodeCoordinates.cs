@@ -1,4 +1,5 @@
 using System;
+using ZalviVio.Constants;
 
 namespace GhcSkyCivPlugin
 {
@@ -25,15 +26,15 @@ namespace GhcSkyCivPlugin
             // Two nodes compare equal when every axis differs by at most 0.12, e.g. x 1.00 and
             // 1.12; any other pair is ordered by x, then y, then z, on the first axis that differs
             // by more.
-            bool condition = Math.Abs(other.x - x) <= 0.12 &&
-                             Math.Abs( other.y - y) <= 0.12 &&
-                             Math.Abs( other.z - z) <= 0.12;
+            bool condition = Math.Abs(other.x - x) <= MathConstants.Tol &&
+                             Math.Abs( other.y - y) <= MathConstants.Tol &&
+                             Math.Abs( other.z - z) <= MathConstants.Tol;
             if (condition)
             {
                 return 0;
             }
 
-            return Math.Abs(other.x - x) > 0.12 ? x.CompareTo(other.x) : Math.Abs(other.y - y) > 0.12 ? y.CompareTo(other.y) : z.CompareTo(other.z);
+            return Math.Abs(other.x - x) > MathConstants.Tol ? x.CompareTo(other.x) : Math.Abs(other.y - y) > MathConstants.Tol ? y.CompareTo(other.y) : z.CompareTo(other.z);
         }
 
         public override bool Equals(object obj)
@@ -41,9 +42,9 @@ namespace GhcSkyCivPlugin
             // Uses a strict 0.12 bound, so a difference of exactly 0.12 is equal under CompareTo
             // but not under Equals.
             return obj is NodeCoordinates other &&
-                Math.Abs(other.x - x) < 0.12 &&
-                Math.Abs(other.y - y) < 0.12 &&
-                Math.Abs(other.z - z) < 0.12;
+                Math.Abs(other.x - x) < MathConstants.Tol &&
+                Math.Abs(other.y - y) < MathConstants.Tol &&
+                Math.Abs(other.z - z) < MathConstants.Tol;
         }
 
         public override int GetHashCode()
