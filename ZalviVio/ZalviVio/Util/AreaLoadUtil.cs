@@ -20,12 +20,10 @@ namespace ZalviVio.Util
     {
         public static List<AreaLoad> GetAllAreaLoads(GH_Document document, Guid instanceGuid)
         {
-            var AllAreaLoads = new List<AreaLoad>();
+            var allAreaLoads = new List<AreaLoad>();
 
             foreach (var obj in document.Objects)
             {
-                string name = obj.Name;
-
                 // Skips the calling component itself, so it never reads its own output while it is
                 // being solved.
                 if (instanceGuid == obj.InstanceGuid)
@@ -42,21 +40,21 @@ namespace ZalviVio.Util
 
                         if (param != null && !param.VolatileData.IsEmpty)
                         {
-                            var branchless = param.VolatileData.PathCount;
-                            for (var j = 0; j < branchless; j++)
+                            var pathCount = param.VolatileData.PathCount;
+                            for (var j = 0; j < pathCount; j++)
                             {
                                 var branch = param.VolatileData.get_Branch(j);
                                 // The branch is cast to a list of goo. A branch of any other
                                 // type throws here.
-                                var temp = (List<IGH_Goo>)(object)branch;
-                                for (int l = 0; l <= temp.Count - 1; l++)
+                                var values = (List<IGH_Goo>)branch;
+                                for (int l = 0; l <= values.Count - 1; l++)
                                 {
                                     // Items are filtered by their type name, so only goo that
                                     // reports itself as "Area Load" is kept.
-                                    if (temp[l].TypeName == "Area Load")
+                                    if (values[l].TypeName == "Area Load")
                                     {
-                                        var node = (AreaLoad)(object)temp[l];
-                                        AllAreaLoads.Add(node);
+                                        var areaLoad = (AreaLoad)values[l];
+                                        allAreaLoads.Add(areaLoad);
                                     }
                                 }
                             }
@@ -68,7 +66,7 @@ namespace ZalviVio.Util
 
 
             // The result is empty when no SkyCivAreaLoad component has data.
-            return AllAreaLoads;
+            return allAreaLoads;
         }
 
     }
