@@ -130,9 +130,8 @@ namespace CalvaDor
             // response is then requested and released.
             var request = (HttpWebRequest)WebRequest.Create("https://api.skyciv.com/v3");
             request.Method = "POST";
-            string API_OBJ =JsonConvert.SerializeObject(calvaDorObject);
-            var postData = API_OBJ;
-            var byteArray = System.Text.Encoding.UTF8.GetBytes(postData);
+            string json =JsonConvert.SerializeObject(calvaDorObject);
+            var byteArray = System.Text.Encoding.UTF8.GetBytes(json);
             request.ContentType = "application/json";
             request.ContentLength = byteArray.Length;
             var dataStream = request.GetRequestStream();
@@ -140,7 +139,7 @@ namespace CalvaDor
             dataStream.Close();
             string pathString = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "SC", "Family.json");
             Directory.CreateDirectory(Path.GetDirectoryName(pathString));
-            File.WriteAllText(pathString,API_OBJ);
+            File.WriteAllText(pathString,json);
             request.GetResponse().Close();
            
         }

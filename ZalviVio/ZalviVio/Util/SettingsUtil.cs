@@ -32,8 +32,7 @@ namespace ZalviVio.Util
         /// <returns></returns>
         public string GetVersion()
         {
-            String val = IniReadValue("plugin", "version");
-            return val;
+            return IniReadValue("plugin", "version");
         }
         public void IniWriteValue(string Section, string Key, string Value)
         {
@@ -45,12 +44,12 @@ namespace ZalviVio.Util
         public string IniReadValue(string Section, string Key)
         {
             string val = null;
-            string file_exist = null;
-            if (File.Exists(PathConstants.CONFIG_JSON_PATH)) { file_exist = PathConstants.CONFIG_JSON_PATH; }
-            else if (File.Exists(PathConstants.LOCAL_JSON_PATH)) { file_exist = PathConstants.LOCAL_JSON_PATH; }
+            string settingsPath = null;
+            if (File.Exists(PathConstants.CONFIG_JSON_PATH)) { settingsPath = PathConstants.CONFIG_JSON_PATH; }
+            else if (File.Exists(PathConstants.LOCAL_JSON_PATH)) { settingsPath = PathConstants.LOCAL_JSON_PATH; }
             else { return ""; }
             
-            string json = File.ReadAllText(file_exist);
+            string json = File.ReadAllText(settingsPath);
             dynamic jsonObject = JsonConvert.DeserializeObject(json);
             // A null or empty section reads the key from the top level of the JSON object.
             if (Section == null || Section == "")
@@ -102,8 +101,7 @@ namespace ZalviVio.Util
                                         {
                                             // The "as" cast yields null for goo holding another
                                             // type, and the fallback below then supplies defaults.
-                                            CalvaDorUnits unitSystem = (((GH_Goo<object>)goOutputSettingsObj.PersistentData.get_DataList(0)[i]).Value as CalvaDorUnits);
-                                            calvaDorUnits = unitSystem;
+                                            calvaDorUnits = (((GH_Goo<object>)goOutputSettingsObj.PersistentData.get_DataList(0)[i]).Value as CalvaDorUnits);
                                         }
                                     }
                                 }
