@@ -88,8 +88,6 @@ namespace ZalviVio.Util
                 // skipped.
                 if (obj.InstanceGuid.ToString() == instanceGuid) continue;
 
-                var name = obj.Name;
-
                 if (obj is SkyCivMemberFromBLC || obj is SkyCivMemberFromPoints || obj is GhcSkyCivPlugin.GhcSkyCivLine2Beam_OBSOLETE)
                 {
                     dynamic member = obj;
@@ -227,8 +225,6 @@ namespace ZalviVio.Util
             // NOTE: This is just for plates and surface
             foreach (var obj in document.Objects)
             {
-                var name = obj.Name;
-
                 if (obj.InstanceGuid.ToString() == instanceGuid) continue;
                 if (obj is SkyCivSurfacePlates plates)
                 {
@@ -264,8 +260,6 @@ namespace ZalviVio.Util
                                     }
                                 }
                             }
-
-                            var allFaces = new List<MeshFace>();
 
                             foreach (var mesh in meshesList)
                             {
@@ -455,8 +449,6 @@ namespace ZalviVio.Util
         {
             var allNodes = new List<Node>();
 
-            int index = 1;
-
             foreach (var obj in document.Objects)
             {
                 // Point 
@@ -495,9 +487,9 @@ namespace ZalviVio.Util
 
                             for (int i = 0; i <= dataList.Count - 1; i++)
                             {
-                                if (dataList[i] != null && dataList[i] != null)
+                                if (dataList[i] != null)
                                 {
-                                    GH_Point point = (GH_Point)dataList[i];
+                                    GH_Point point = dataList[i];
                                     var node1 = new Node(point.Value.X, point.Value.Y, point.Value.Z);
 
                                     if (!allNodes.Contains(node1))
