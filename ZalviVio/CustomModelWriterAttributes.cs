@@ -20,20 +20,20 @@ public class CustomModelWriterAttributes : GH_ComponentAttributes
     {
         base.Layout();
 
-        Rectangle Rec0 = GH_Convert.ToRectangle(Bounds);
+        Rectangle bounds = GH_Convert.ToRectangle(Bounds);
         // Adds 50 px under the component. The button is placed 35 px above the new bottom, is 22
         // px tall and is inset 20 px from the left.
-        Rec0.Height += 50;
+        bounds.Height += 50;
 
-        Rectangle Rec1 = Rec0;
-        Rec1.X = Rec0.Left + 20;
-        Rec1.Y = Rec0.Bottom - 35;
-        Rec1.Width = Rec0.Width / 3 + 60;
-        Rec1.Height = 22;
-        Rec1.Inflate(-2, -2);
+        Rectangle launchBounds = bounds;
+        launchBounds.X = bounds.Left + 20;
+        launchBounds.Y = bounds.Bottom - 35;
+        launchBounds.Width = bounds.Width / 3 + 60;
+        launchBounds.Height = 22;
+        launchBounds.Inflate(-2, -2);
 
-        Bounds = Rec0;
-        LaunchS3DBounds = Rec1;
+        Bounds = bounds;
+        LaunchS3DBounds = launchBounds;
 
     }
 

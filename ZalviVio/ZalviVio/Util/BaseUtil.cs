@@ -39,14 +39,14 @@ namespace ZalviVio.Util
             // never replaced.
             if (attachValList == true && gH_Component.Params.Input[InputIndex].Sources.Count == 0)
             {
-                float X_Offset = 11;
+                float yOffset = 11;
 
                 GH_ValueList tempValList = new GH_ValueList();
                 tempValList.CreateAttributes();
-                float x = (float)gH_Component.Attributes.Pivot.X - 200;
+                float x = gH_Component.Attributes.Pivot.X - 200;
                 // The list is placed 200 units to the left and 40 units lower per input index,
                 // shifted up by 11. For index 2, the offset is 80 - 11 = 69.
-                float y = (float)gH_Component.Attributes.Pivot.Y + InputIndex * 40 - X_Offset;
+                float y = gH_Component.Attributes.Pivot.Y + InputIndex * 40 - yOffset;
                 var pivot = new PointF(x, y);
                 tempValList.Attributes.Pivot = pivot;
 
