@@ -27,13 +27,13 @@ namespace CalvaDor
         /// </summary>
         public int CompareTo(object obj)
         {
-            if (obj is MemberDefinition temp)
+            if (obj is MemberDefinition other)
             {
-                if ((startNodeCoordinates.Equals(temp.startNodeCoordinates) 
-                    && endNodeCoordinates.Equals(temp.endNodeCoordinates)
-                    ||(startNodeCoordinates.Equals(temp.endNodeCoordinates) 
-                    && endNodeCoordinates.Equals(temp.startNodeCoordinates)))
-                    && sectionId == temp.sectionId)
+                if ((startNodeCoordinates.Equals(other.startNodeCoordinates) 
+                    && endNodeCoordinates.Equals(other.endNodeCoordinates)
+                    ||(startNodeCoordinates.Equals(other.endNodeCoordinates) 
+                    && endNodeCoordinates.Equals(other.startNodeCoordinates)))
+                    && sectionId == other.sectionId)
                     return 0;
                 else
                     return -1;

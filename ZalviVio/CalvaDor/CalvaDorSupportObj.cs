@@ -31,14 +31,14 @@ namespace CalvaDor
         public CalvaDorSupportObj(int node, bool Rx,bool Ry,bool Rz,bool Tx,bool Ty, bool Tz)
         {
             Node = node;
-            string temp = "";
-            temp += Rx == true ? "T" : "F";
-            temp += Ry == true ? "T" : "F";
-            temp += Rz == true ? "T" : "F";
-            temp += Tx == true ? "T" : "F";
-            temp += Ty == true ? "T" : "F";
-            temp += Tz == true ? "T" : "F";
-            Restraint_code = temp;
+            string code = "";
+            code += Rx == true ? "T" : "F";
+            code += Ry == true ? "T" : "F";
+            code += Rz == true ? "T" : "F";
+            code += Tx == true ? "T" : "F";
+            code += Ty == true ? "T" : "F";
+            code += Tz == true ? "T" : "F";
+            Restraint_code = code;
         }
 
         /// <summary>

@@ -117,7 +117,7 @@ namespace ZalviVioUtil
 
     public class MemberIdSettings
     {
-        public int memberIdStar { get; set; }
+        public int memberIdStart { get; set; }
         public int memberIdEnd { get; set; }
     }
 

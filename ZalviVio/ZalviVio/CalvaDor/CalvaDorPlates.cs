@@ -33,12 +33,12 @@ namespace ZalviVio.CalvaDor
         /// </summary>
         public string ToString()
         {
-            System.Text.StringBuilder memberText = new System.Text.StringBuilder("");
+            System.Text.StringBuilder plateText = new System.Text.StringBuilder("");
             foreach (KeyValuePair<string, CalvaDorPlateDefinition> kvPair in this.PlateDict)
             {
-                memberText.Append(kvPair.Key).Append("@").Append(kvPair.Value.Nodes).Append(Environment.NewLine);
+                plateText.Append(kvPair.Key).Append("@").Append(kvPair.Value.Nodes).Append(Environment.NewLine);
             }
-            return memberText.ToString();
+            return plateText.ToString();
         }
     }
 
