@@ -55,17 +55,17 @@ namespace ZalviVio.Util
                     if (component != null)
                     {
                         // Check output param
-                        var res = component.Params.Output[0] as Param_GenericObject;
-                        if (res != null)
+                        var output = component.Params.Output[0] as Param_GenericObject;
+                        if (output != null)
                         {
                             // check for empty results
-                            if (!res.VolatileData.IsEmpty)
+                            if (!output.VolatileData.IsEmpty)
                             {
-                                var pathCount = res.VolatileData.PathCount;
+                                var pathCount = output.VolatileData.PathCount;
                                 for (int b = 0; b < pathCount; b++)
                                 {
                                     // Throws if the branch is not stored as a List<IGH_Goo>.
-                                    var resultData = (List<IGH_Goo>)res.VolatileData.get_Branch(b);
+                                    var resultData = (List<IGH_Goo>)output.VolatileData.get_Branch(b);
                                     for (var h = 0; h <= resultData.Count - 1; h++)
                                     {
                                         // Items are matched on TypeName against the POINT_LOAD

@@ -27,11 +27,11 @@ namespace ZalviVio.Util
                 if (obj is SkyCivAssemble assemble)
                 {
                     GH_Structure<IGH_Goo> merged = new GH_Structure<IGH_Goo>();
-                    foreach (IGH_Param res in assemble.Params.Input[1].Sources)
+                    foreach (IGH_Param source in assemble.Params.Input[1].Sources)
                     {
-                        for (int b = 0; b < res.VolatileData.PathCount; b++)
+                        for (int b = 0; b < source.VolatileData.PathCount; b++)
                         {
-                            merged.AppendRange((List<IGH_Goo>)res.VolatileData.get_Branch(b), res.VolatileData.Paths[b]);
+                            merged.AppendRange((List<IGH_Goo>)source.VolatileData.get_Branch(b), source.VolatileData.Paths[b]);
                         }
                     }
                     foreach (IGH_Goo goo in merged.AllData(true))
