@@ -84,7 +84,7 @@ namespace ZalviVio
                     username = account;
                 }
 
-                customPath = String.Format(PathConstants.MODEL_OUPUT_JSON_PATH, username);
+                customPath = String.Format(PathConstants.MODEL_OUTPUT_JSON_PATH, username);
 
             }
 
